@@ -1,0 +1,12 @@
+using PG.Patterns;
+using UnityEngine;
+
+public class CameraSetup : Singleton<CameraSetup> 
+{
+    public Camera TPCamera;
+    public Camera FPCamera;
+    public Camera NPCamera;
+    void Start()
+    {
+    }
+}

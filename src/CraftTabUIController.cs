@@ -1,0 +1,25 @@
+using GALMEZA.Patterns;
+using Shapes2D;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class CraftTabUIController : UIController
+{
+    [SerializeField] private UIController[] _uiControllers;
+    public GameButtonIndicator ButtonIndicator;
+
+    /// <summary>
+    /// Clears the indicator and the active workbench before re-initializing the child controllers.
+    /// </summary>
+    public override void Initialize()
+    {
+        ButtonIndicator.Indicate(null);
+        CraftManager.Instance.ActiveWorkbench = null;
+        foreach (var VARIABLE in _uiControllers)
+        {
+            VARIABLE.Initialize();
+        }
+    }
+}

@@ -1,0 +1,215 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using SQLite4Unity3d;
+using UnityEngine;
+using GALMEZA.Game.SaveLoadModule;
+using GALMEZA.Reusable;
+
+namespace GALMEZA.Game.AI
+{
+    /// <summary>
+    /// Keeps a group of pooled animals around its own position, picks a leader among them and
+    /// respawns members one at a time after a delay.
+    /// </summary>
+    public class SmartAIGroup : MonoBehaviour
+    {
+        [SerializeField]
+		public Dictionary<EnvironmentObject, int> enemiesList = new Dictionary<EnvironmentObject, int>();
+		private Vector3 nestPosition;
+
+		public GameObject[] possibleCreeps;
+		public GameObject CreepToSpawn;
+		public List<SmartAI> Ai = new List<SmartAI>();
+		public bool isRandomize = true;
+        public int groupMaxMembers = 3;
+        public RangedFloatValue patrolDistanceFactor = new RangedFloatValue(0, 2, 1);
+        int _spawnCount;
+        public int SpawnCount { get => _spawnCount; set => _spawnCount = value; }
+
+        float _spawnTime = 3f;
+        public float SpawnTime { get => _spawnTime; set => _spawnTime = value; }
+
+        Transform playerTrans;
+
+        private const string ANIMALS_GROUP_KEY = "ANIMALS_DATA";
+        [SerializeField] private InstanceSave _instanceSave = null;
+        SmartAIData _smartAiData;
+        float _currentSpawnTimer = 0f;
+        SmartAI _groupLeader = null;
+        IEnumerator _delayRespawn = null;
+
+        void Awake()
+        {
+            Init();
+        }
+
+        private void Start()
+        {
+            if (CreepToSpawn == null)
+            {
+                possibleCreeps.PeekRandom();
+            }
+
+            NewLeader();
+        }
+
+        /// <summary>
+        /// Runs from Awake, so the first members exist before Start picks a leader from them.
+        /// </summary>
+        void Init()
+        {
+            if (CreepToSpawn == null)
+            {
+                CreepToSpawn = possibleCreeps.PeekRandom();
+            }
+
+            SpawnAi(CreepToSpawn, groupMaxMembers, 1f);
+        }
+
+        void OnEnable()
+        {
+            SaveController.OnSave += OnSaveHandler;
+        }
+
+        void OnDisable()
+        {
+            SaveController.OnSave -= OnSaveHandler;
+        }
+
+        /// <summary>
+        /// The leader is the first member still hitable; with none left, members keep their
+        /// previous leader.
+        /// </summary>
+        public void NewLeader()
+        {
+            _groupLeader = null;
+            _groupLeader = Ai.FirstOrDefault(x => x.IsHitable);
+
+            if (_groupLeader == null) { return; }
+
+            for (int i = 0; i < Ai.Count; i++)
+            {
+                Ai[i].SetLeader(_groupLeader.transform);
+            }
+        }
+
+        /// <summary>
+        /// Tops the group up to a random size from 1 to groupMaxMembers. If the group already has
+        /// that many or more, spawnCount is zero or negative and nothing spawns; e.g. 2 members and
+        /// a roll of 3 spawns one.
+        /// </summary>
+        public void SpawnAi(GameObject prefab, int groupMaxMembers, float maxScale)
+        {
+            int spawnCount = Random.Range(1, groupMaxMembers + 1) - Ai.Count;
+
+            for (int i = 0; i < spawnCount; i++)
+            {
+                if (prefab == null)
+                {
+                    Debug.LogWarning("Missing prefab");
+                    continue;
+                }
+
+                // Spawns within a 2-unit sphere around the group object and parents the animal to
+                // it.
+                var ai = AutoSingletonMonoBehaviour<SmartPool>.Instance.Spawn(
+                     prefab,
+                     transform.position + Random.insideUnitSphere * 2,
+                     Quaternion.identity
+                    ).GetComponent<SmartAI>();
+
+                ai.transform.parent = transform;
+                Ai.Add(ai);
+            }
+
+            // Every member, old and new, is re-activated and has its leader cleared, so NewLeader
+            // must run afterwards to restore leaders.
+            foreach (var ai in Ai)
+			{
+				ai.SetActive(true);
+                ai.Group = this;
+                ai.CapsuleCollider.enabled = true;
+                ai.Leader = null;
+            }
+        }
+
+        /// <summary>
+        /// Drops destroyed and no-longer-hitable members each frame before checking the leader, so
+        /// NewLeader only ever sees live members.
+        /// </summary>
+        void LateUpdate()
+        {
+            Ai = Ai.Where(x => x != null && x.IsHitable).ToList();
+
+            if (!_groupLeader || !_groupLeader.gameObject.activeInHierarchy)
+            {
+                NewLeader();
+            }
+        }
+
+        void OnSaveHandler(int saveID)
+        {
+            var active = Ai != null && Ai.Count > 0;
+        }
+
+        public void LoadGroup()
+        {
+            var keyToLoad = ANIMALS_GROUP_KEY + _instanceSave;
+
+            string animalsJson = SaveController.GetKey<string>(keyToLoad, SaveController.GlobalSaveId);
+
+            if (string.IsNullOrEmpty(animalsJson))
+            {
+                Debug.Log("empty str");
+                UpdateDelayRespawn(groupMaxMembers, _spawnTime);
+                return;
+            }
+        }
+
+        /// <summary>
+        /// Spawns one animal per pass, waiting the given timer before the first and SpawnTime
+        /// before each later one, until SpawnCount reaches zero.
+        /// </summary>
+        public IEnumerator DelayRespawn(float timer)
+        {
+            _currentSpawnTimer = timer;
+
+            while (SpawnCount > 0)
+            {
+                while (_currentSpawnTimer > 0)
+                {
+                    _currentSpawnTimer -= Time.deltaTime;
+                    yield return null;
+                }
+
+                // Passing 1 as the group size means this only spawns when the group is empty.
+                SpawnAi(CreepToSpawn, 1, .5f);
+
+                SpawnCount--;
+                _currentSpawnTimer = _spawnTime;
+            }
+
+            // Cleared so the next UpdateDelayRespawn call starts a fresh coroutine.
+            _delayRespawn = null;
+        }
+
+        /// <summary>
+        /// Adds to the pending count; while a respawn coroutine is running, its existing loop picks
+        /// up the extra count instead of starting a second one.
+        /// </summary>
+        public void UpdateDelayRespawn(int addAnimalCount, float timer)
+        {
+            if (addAnimalCount <= 0) { return; }
+            SpawnCount += addAnimalCount;
+
+            if (_delayRespawn == null)
+            {
+                _delayRespawn = DelayRespawn(timer);
+                StartCoroutine(_delayRespawn);
+            }
+
+        }
+    }
+
+}
