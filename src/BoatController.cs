@@ -87,7 +87,7 @@ public class BoatController : InteractableBase {
         TipsController.Instance.SetTip("Tap the screen to move.", false);
 
         StartCoroutine(SceneLoader.Loading("GlobalMap", () => {
-            GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.GlobalMap);
+            GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.GlobalMapUIController);
         }));
     }
 

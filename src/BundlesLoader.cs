@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using AssetBundles;
-using PG.Patterns;
+using GALMEZA.Patterns;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
@@ -128,7 +128,7 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
     {
         SetActivePanel(true,"Waiting for config data.");
 
-        yield return PG.Patterns.Base.WWWLoad(FINAL_BUNDLES_PATH+BUDNLES_CONFIG,
+        yield return GALMEZA.Patterns.Base.WWWLoad(FINAL_BUNDLES_PATH+BUDNLES_CONFIG,
         (float progress)=>{
             _uiController.UpdateProgress(progress);
         },(string error)=>{
@@ -151,13 +151,13 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
         {
             var configBinary = JsonUtility.ToJson(_bundlesConfig).Select(c =>(byte) c).ToArray();
 
-            PG.Patterns.Base.SaveFile(configBinary,Application.persistentDataPath + DirectorySeparatorChar + BUDNLES_CONFIG,PG.Patterns.Base.SaveMode.Rewrite);
+            GALMEZA.Patterns.Base.SaveFile(configBinary,Application.persistentDataPath + DirectorySeparatorChar + BUDNLES_CONFIG,GALMEZA.Patterns.Base.SaveMode.Rewrite);
 
             _uiController.SetSizeText(_bundlesConfig.Size);
         }
 
         if(_bundlesConfig == null)
-            _bundlesConfig = JsonUtility.FromJson<BundlesConfig>(PG.Patterns.Base.LoadFile(Application.persistentDataPath + DirectorySeparatorChar + BUDNLES_CONFIG));
+            _bundlesConfig = JsonUtility.FromJson<BundlesConfig>(GALMEZA.Patterns.Base.LoadFile(Application.persistentDataPath + DirectorySeparatorChar + BUDNLES_CONFIG));
 
         if(_bundlesConfig == null)
             _uiController.SetMessage("Cant Load Config.");

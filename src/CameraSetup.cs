@@ -1,4 +1,4 @@
-using PG.Patterns;
+using GALMEZA.Patterns;
 using UnityEngine;
 
 public class CameraSetup : Singleton<CameraSetup> 

@@ -3,7 +3,7 @@ using UnityEngine;
 using RootMotion.FinalIK;
 using GALMEZA.Game;
 using GALMEZA.Game.SaveLoadModule;
-using PG.Patterns;
+using GALMEZA.Patterns;
 
 [RequireComponent(typeof(CharacterController))]
 [RequireComponent(typeof(Animator))]

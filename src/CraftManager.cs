@@ -1,9 +1,6 @@
-using GALMEZA.Analytics;
-using GALMEZA.Game.DataBase.Abstraction;
 using GALMEZA.Game.SaveLoadModule;
 using GALMEZA.Game.UI;
 using GALMEZA.Patterns;
-using GALMEZA.Patterns.Base;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,7 +11,6 @@ using System.Xml.Serialization;
 
 using Game.DataBase;
 using UnityEngine.UI;
-using Logogram.Game;
 
 /// <summary>
 /// Controller class which controll all mechanics periods of craft

@@ -1,5 +1,4 @@
 using GALMEZA.Patterns;
-using Shapes2D;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;

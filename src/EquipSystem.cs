@@ -274,7 +274,7 @@ public class EquipSystem : SingletonMonoBehaviour<EquipSystem>
 
             if (supply != null)
             {
-                OnSupplyEquiped(supply, false);
+                OnSupplyEquiped?.Invoke(supply, false);
                 // Supplies are equipped as a whole stack, so the count drops to zero instead of by
                 // one.
                 removed.Value._equipedCount = 0;

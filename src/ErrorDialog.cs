@@ -1,5 +1,3 @@
-using EnjoyUI.Dialogs;
-using GALMEZA.Analytics;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ using System;
 using System.Timers;
 
 using GALMEZA.Game;
-using GALMEZA.Game.DataBase;
 using GameItems;
 
 /// <summary>

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Firebase.RemoteConfig;
-using PG.Patterns;
+using GALMEZA.Patterns;
 using UnityEngine;
 
 #region .: Additive :.

@@ -1,5 +1,5 @@
 using GALMEZA.Game.SaveLoadModule;
-using PG.Patterns;
+using GALMEZA.Patterns;
 using System;
 using UnityEngine;
 
@@ -88,7 +88,7 @@ public class GameOverManager : SingletonMonoBehaviour<GameOverManager>
     }
 
     Vector3 savedSpawnLocation {
-        get=> PG.Patterns.Base.ToVector(SaveController.GetKey<string>(SpawLocationKey, SaveController.GlobalSaveId));
+        get=> GALMEZA.Patterns.Base.ToVector(SaveController.GetKey<string>(SpawLocationKey, SaveController.GlobalSaveId));
         // Writes SpawnLocation, not value, so _spawnLocation has to be set before this setter
         // runs.
         set => SaveController.WriteKey(SpawLocationKey, SpawnLocation.ToString("F3"), SaveController.GlobalSaveId);
@@ -122,7 +122,7 @@ public class GameOverManager : SingletonMonoBehaviour<GameOverManager>
         GameUIManager.Instance.SetActiveController(GameUIManager.Instance.GetControllerRecursive<GALMEZA.Game.UI.GameCanvasUIController>());
         dieTime = TimeManager.CurrentDateTime;
         CharacterMove.Instance.transform.position = SpawnLocation;
-        GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.GameRUDUIController);
+        GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.GameCanvasUIController);
 
         // Respawn brings stats back at a quarter.
         PlayerStats.Instance.SetStats(0.25f);

@@ -20,7 +20,8 @@ public class GameUIManager : UIControllerParent
         BuildController = 7,
         GlobalMapUIController = 8,
         InventoryUIController = 9,
-        GameOverUIController = 10
+        GameOverUIController = 10,
+        inventory_tab = 11
     }
     /// <summary>
     /// Controller names from convention above

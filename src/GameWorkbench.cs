@@ -3,7 +3,7 @@ using System;
 using Game.DataBase;
 using GameItems;
 using GALMEZA.Game.SaveLoadModule;
-using PG.Patterns;
+using GALMEZA.Patterns;
 using GALMEZA.Game.Interact;
 
 /// <summary>

@@ -2,9 +2,7 @@ using System.Linq;
 using GameItems;
 using GALMEZA.Game;
 using RootMotion;
-using RootMotion.Demos;
 using RootMotion.FinalIK;
-using Shapes2D;
 using UnityEngine;
 
 /// <summary>

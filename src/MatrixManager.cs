@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using PG.Patterns;
+using GALMEZA.Patterns;
 using GALMEZA.Game.SaveLoadModule;
 using UnityEngine;
 
@@ -569,9 +569,9 @@ public class MatrixManager : Singleton<MatrixManager>
         for (int i = 0; i < MatrixList.Count; i++)
         {
             var matrix = MatrixList[i];
-            // Size is stored as "(x,y,z)" from the first row and column lengths, so it assumes a
-            // non-empty, rectangular grid.
-            pivotList[i] = new SaveLoadMatrix.MatrixPivot(matrix.Id, matrix.MatrixRotation.eulerAngles, $"({matrix.Elements.Length},{matrix.Elements[0].Length},{matrix.Elements[0][0].Length})");
+            // Size is stored as "(x,y,z)" from the [x][z][y] lengths of the first row and column, so
+            // it assumes a non-empty, rectangular grid.
+            pivotList[i] = new SaveLoadMatrix.MatrixPivot(matrix.Id, matrix.MatrixRotation.eulerAngles, $"({matrix.Elements.Length},{matrix.Elements[0][0].Length},{matrix.Elements[0].Length})");
 
             for (int j = 0; j < matrix.Elements.Length; j++)
             {
@@ -587,8 +587,8 @@ public class MatrixManager : Singleton<MatrixManager>
                         modelList.Add(new SaveLoadMatrix.MatrixData(
                             matrix.Id,
                             obj.gameObject.name.Split('(')[0], obj.transform.position, obj.transform.rotation.eulerAngles, 
-                            $"({matrix.Elements.Length},{matrix.Elements[j].Length},{matrix.Elements[j][k].Length})",
-                            $"({j},{k},{s})", (bool)obj.InstanceSave ? obj.InstanceSave.HandlerId : 0));
+                            $"({matrix.Elements.Length},{matrix.Elements[j][k].Length},{matrix.Elements[j].Length})",
+                            $"({j},{s},{k})", (bool)obj.InstanceSave ? obj.InstanceSave.HandlerId : 0));
                     }
                 }
             }

@@ -18,11 +18,11 @@ public class PauseUIController : UIController
     }
     public void OpenSettings()
     {
-        GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.SettingsController);
+        GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.SettingsUIController);
     }
     public void Save()
     {
-        GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.SavePanelUIController);
+        GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.SaveUIController);
     }
     public void Play()
     {
@@ -31,6 +31,6 @@ public class PauseUIController : UIController
 
     public void OpenSaves()
     {
-        GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.SavePanelUIController);
+        GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.SaveUIController);
     }
 }

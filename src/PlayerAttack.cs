@@ -23,7 +23,7 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
     public Transform ArrowTarget;
 
     [Header("Shoot")]
-    public PG.Reusable.Scriptable.SimpleAudioEvent _shootAudio;
+    public GALMEZA.Reusable.Scriptable.SimpleAudioEvent _shootAudio;
     public AudioSource _attackAudioSource;
 
     bool isFishing = false;

@@ -2,7 +2,6 @@ using System.Text;
 using UnityEngine;
 using System.Xml.Serialization;
 using Game.DataBase;
-using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine.UI;
 
 

@@ -1,5 +1,5 @@
 using System;
-using PG.Reusable;
+using GALMEZA.Reusable;
 using UnityEngine;
 
 //move state 1 =  running 

@@ -6,9 +6,7 @@ using Game.DataBase;
 using GALMEZA.Game.SaveLoadModule;
 using PG.Interfaces;
 using PG.Interfaces.Survival;
-using PG.Reusable;
-using PG.Tutorials;
-using PG.UiModule;
+using GALMEZA.Reusable;
 using UnityEngine;
 
 #pragma warning disable 67
@@ -219,13 +217,14 @@ public class PlayerStats : EnvironmentObject, IWater, IEat, ISaveObject
         // Waits one frame so other objects can subscribe to OnPlayerStart before it fires.
         yield return null;
 
-        if (Instance == this)
-            PlayerStart();
-
+        // A new game's fresh stats come first, so OnPlayerStart listeners see the Health that stays.
         if (GlobalGameManager.IsNewGame)
         {
             Instance.SetDefaultStats();
         }
+
+        if (Instance == this)
+            PlayerStart();
 
         IsStatsTick = true;
     }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PG.Patterns;
+using GALMEZA.Patterns;
 using SQLite4Unity3d;
 using UnityEngine;
 

@@ -1,5 +1,3 @@
-using Aarthificial;
-using Aarthificial.Serialization;
 using GALMEZA.Patterns;
 using UnityEngine;
 using UnityEngine.Audio;

@@ -360,7 +360,7 @@ namespace Cutscenes
             if (interactableObj != null) {
                 interactableObj.Use();
             }
-            GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.GameController);
+            GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.GameCanvasUIController);
         }
 
         private IEnumerator SlowDownMovement(float time, float targetValue)

@@ -54,7 +54,7 @@ namespace HelperSystem.Actions
         {
             var data = GetData();
             HelperController.Instance.UIController.ShowMessage(data, false);
-            GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.Joystick);
+            GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.GameCanvasUIController);
             yield return WaitForInput();
             CompleteAction();
         }

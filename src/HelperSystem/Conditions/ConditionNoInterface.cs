@@ -17,8 +17,8 @@ namespace HelperSystem.Conditions
             // The null check comes before the controller lookups, and && stops at the first false.
             return base.IsAvailable()
                    && GameUIManager.Instance != null
-                   && GameUIManager.Instance.GetController<GameCanvasUIController>(GameUIManager.ControllerNames.Joystick).gameObject.activeInHierarchy
-                   && !GameUIManager.Instance.GetController<PlayerCanvasUIController>(GameUIManager.ControllerNames.Player).gameObject.activeInHierarchy;
+                   && GameUIManager.Instance.GetController<GameCanvasUIController>(GameUIManager.ControllerNames.GameCanvasUIController).gameObject.activeInHierarchy
+                   && !GameUIManager.Instance.GetController<PlayerCanvasUIController>(GameUIManager.ControllerNames.PlayerCanvasUIController).gameObject.activeInHierarchy;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace HelperSystem.Conditions
         /// must not be empty.
         /// </summary>
         private bool IsInventoryInterface()
-            => GameUIManager.Instance.GetController<PlayerCanvasUIController>(GameUIManager.ControllerNames.Player).UIControllers[0].gameObject.activeInHierarchy;
+            => GameUIManager.Instance.GetController<PlayerCanvasUIController>(GameUIManager.ControllerNames.PlayerCanvasUIController).UIControllers[0].gameObject.activeInHierarchy;
 
         private bool HasItem()
         {

@@ -222,6 +222,8 @@ namespace GALMEZA.Game.AI
             if (state)
             {
                 _Behaviour.Initialize(this);
+                // The scan loop ends at death, so a member brought back from the pool starts it again.
+                StartFinding();
             }
         }
 

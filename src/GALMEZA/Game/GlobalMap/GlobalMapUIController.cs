@@ -4,8 +4,6 @@ using GALMEZA.Reusable.SceneLoader;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Zenject;
-using Game.PlayerControllerModule;
 
 namespace GALMEZA.Game.GlobalMap
 {
@@ -42,11 +40,11 @@ namespace GALMEZA.Game.GlobalMap
             _loading = SceneLoader.Loading("GameScene",
                 () =>
                 {
-                    // When the game scene loads, the map is hidden and the General controller is
+                    // When the game scene loads, the map is hidden and the game canvas is
                     // brought back.
                     SingletonMonoBehaviour<GlobalMapController>.Instance.SetActive(false);
                     _loading = null;
-                    GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.General);
+                    GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.GameCanvasUIController);
                 });
             StartCoroutine(_loading);
         }

@@ -30,7 +30,7 @@ namespace GALMEZA.Game.UI
         {
             StartCoroutine(GALMEZA.Reusable.SceneLoader.SceneLoader.Loading("GlobalMap", () =>
             {
-                GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.CartMapUIController);
+                GameUIManager.Instance.SetActiveController(GameUIManager.ControllerNames.GlobalMapUIController);
             }));
         }
 

@@ -1,0 +1,35 @@
+using System;
+
+namespace GALMEZA.Game.AI
+{
+    /// <summary>
+    /// An animal that deals no damage runs from a target inside its reaction radius.
+    /// </summary>
+    [Serializable]
+    public class EscapeBehaviourState : SmartAIBehaviourState
+    {
+        private UnityEngine.Vector3 _destination;
+
+        public override States StateID => States.Escape;
+
+        public override bool IsActive() => Data != null && !IsFighter && TargetInReaction;
+
+        public override void Enter()
+        {
+            Flee();
+        }
+
+        public override void Execute()
+        {
+            Entity.LerpSpeed(Data.RunSpeed);
+            if (Reached(_destination))
+                Flee();
+        }
+
+        private void Flee()
+        {
+            _destination = AwayFrom(Entity.TargetObject.transform.position, Data.ReactionRadius);
+            MoveTo(_destination, Data.RunSpeed);
+        }
+    }
+}

@@ -1,0 +1,50 @@
+// Stand-in for CnControls (a touch-joystick asset): CnInputManager reads the virtual axes and buttons that the
+// on-screen controls would feed; here the host sets them (CnInputManager.SetAxis/SetButton). A name the host
+// never set falls back to UnityEngine.Input, as the asset does when no virtual control is registered.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace CnControls
+{
+    public static class CnInputManager
+    {
+        class Button { public bool down; public int changedFrame = -1; public Vector2 position; }
+        static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
+        static readonly Dictionary<string, Button> Buttons = new Dictionary<string, Button>();
+
+        /// <summary>HOST: sets a virtual axis.</summary>
+        public static void SetAxis(string name, float value) { Axes[name] = value; }
+
+        /// <summary>HOST: presses or releases a virtual button; GetButtonDown/Up are true during the next frame.</summary>
+        public static void SetButton(string name, bool down) { SetButton(name, down, Input.mousePosition); }
+        public static void SetButton(string name, bool down, Vector2 position)
+        {
+            Button b;
+            if (!Buttons.TryGetValue(name, out b)) Buttons[name] = b = new Button();
+            if (b.down != down) { b.down = down; b.changedFrame = Time.frameCount + 1; }
+            b.position = position;
+        }
+
+        /// <summary>HOST: forgets every virtual axis and button.</summary>
+        public static void Reset() { Axes.Clear(); Buttons.Clear(); }
+
+        public static float GetAxis(string axisName) { float v; return Axes.TryGetValue(axisName, out v) ? v : Input.GetAxis(axisName); }
+        public static float GetAxisRaw(string axisName) { float v; return Axes.TryGetValue(axisName, out v) ? v : Input.GetAxisRaw(axisName); }
+
+        public static bool GetButton(string buttonName) { Button b; return Buttons.TryGetValue(buttonName, out b) ? b.down : Input.GetButton(buttonName); }
+        public static bool GetButtonDown(string buttonName) { Button b; return Buttons.TryGetValue(buttonName, out b) ? b.down && b.changedFrame == Time.frameCount : Input.GetButtonDown(buttonName); }
+        public static bool GetButtonUp(string buttonName) { Button b; return Buttons.TryGetValue(buttonName, out b) ? !b.down && b.changedFrame == Time.frameCount : Input.GetButtonUp(buttonName); }
+
+        /// <summary>Screen position where the button was last pressed or released.</summary>
+        public static Vector2 GetButtonPossition(string buttonName) { Button b; return Buttons.TryGetValue(buttonName, out b) ? b.position : (Vector2)Input.mousePosition; }
+    }
+
+    /// <summary>The on-screen joystick; HideOnRelease hides its graphics while it is not touched.</summary>
+    public class SimpleJoystick : MonoBehaviour
+    {
+        public float MovementRange = 50f;
+        public string HorizontalAxisName = "Horizontal", VerticalAxisName = "Vertical";
+        public bool HideOnRelease;
+        public bool SnapsToFinger = true;
+    }
+}

@@ -1,0 +1,138 @@
+// Stand-in for Stan's Assets Android Native: Google Play Saved Games (GooglePlaySavedGamesManager, snapshots and
+// their results). A snapshot is a real file named after it in the folder of env var SA_SAVED_GAMES_DIR, or
+// <Application.persistentDataPath>/CloudSaves. Calls need a signed-in GooglePlayConnection; each result is
+// raised one frame after the call.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using SA.Common.Pattern;
+using UnityEngine;
+
+public class GooglePlayResult
+{
+    public bool IsSucceeded { get; protected set; }
+    public bool IsFailed => !IsSucceeded;
+    public bool isSuccess => IsSucceeded;
+    public string Message { get; protected set; }
+    public GooglePlayResult(bool success, string message) { IsSucceeded = success; Message = message; }
+}
+
+public class GP_SnapshotMeta
+{
+    public string Title = string.Empty, Description = string.Empty, CoverImageUrl = string.Empty;
+    public long LastModifiedTimestamp, TotalPlayedTime;
+}
+
+public class GP_Snapshot
+{
+    public GP_SnapshotMeta meta = new GP_SnapshotMeta();
+    public byte[] bytes = new byte[0];
+    public string stringData => Encoding.UTF8.GetString(bytes);
+}
+
+public class GP_SpanshotLoadResult : GooglePlayResult
+{
+    public GP_Snapshot Snapshot { get; private set; }
+    public GP_SpanshotLoadResult(bool success, string message, GP_Snapshot snapshot = null) : base(success, message) { Snapshot = snapshot; }
+}
+
+public class GP_DeleteSnapshotResult : GooglePlayResult
+{
+    public string SnapshotName { get; private set; }
+    public GP_DeleteSnapshotResult(bool success, string message, string name) : base(success, message) { SnapshotName = name; }
+}
+
+public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager>
+{
+    public static event Action<GP_SpanshotLoadResult> ActionGameSaveLoaded = delegate { };
+    public static event Action<GP_SpanshotLoadResult> ActionGameSaveResult = delegate { };
+    public static event Action<GooglePlayResult> ActionAvailableGameSavesLoaded = delegate { };
+    public static event Action<GP_DeleteSnapshotResult> ActionGameSaveRemoved = delegate { };
+    public static event Action<GooglePlayResult> ActionNewGameSaveRequest = delegate { };
+
+    public List<GP_SnapshotMeta> AvailableGameSaves = new List<GP_SnapshotMeta>();
+
+    public static string Folder
+    {
+        get
+        {
+            var dir = Environment.GetEnvironmentVariable("SA_SAVED_GAMES_DIR");
+            return string.IsNullOrEmpty(dir) ? Path.Combine(Application.persistentDataPath, "CloudSaves") : dir;
+        }
+    }
+
+    static bool Connected => GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED;
+    static string PathOf(string name) => Path.Combine(Folder, name);
+
+    void Later(Action raise) { StartCoroutine(RaiseNextFrame(raise)); }
+    static IEnumerator RaiseNextFrame(Action raise) { yield return null; raise(); }
+
+    public void CreateNewSnapshot(string name, string description, Texture2D coverImage, string spanshotData, long PlayedTime)
+    {
+        CreateNewSnapshot(name, description, coverImage, Encoding.UTF8.GetBytes(spanshotData ?? ""), PlayedTime);
+    }
+
+    public void CreateNewSnapshot(string name, string description, Texture2D coverImage, byte[] spanshotData, long PlayedTime)
+    {
+        GP_SpanshotLoadResult result;
+        if (!Connected) result = new GP_SpanshotLoadResult(false, "Not connected to Google Play");
+        else
+        {
+            Directory.CreateDirectory(Folder);
+            File.WriteAllBytes(PathOf(name), spanshotData ?? new byte[0]);
+            result = new GP_SpanshotLoadResult(true, "Snapshot saved", Read(name, description, PlayedTime));
+        }
+        Later(() => ActionGameSaveResult(result));
+    }
+
+    public void LoadSpanshotByName(string name)
+    {
+        GP_SpanshotLoadResult result;
+        if (!Connected) result = new GP_SpanshotLoadResult(false, "Not connected to Google Play");
+        else if (!File.Exists(PathOf(name))) result = new GP_SpanshotLoadResult(false, "Snapshot not found: " + name);
+        else result = new GP_SpanshotLoadResult(true, "Snapshot loaded", Read(name, "", 0));
+        Later(() => ActionGameSaveLoaded(result));
+    }
+
+    public void DeleteSpanshotByName(string name)
+    {
+        bool ok = Connected && File.Exists(PathOf(name));
+        if (ok) File.Delete(PathOf(name));
+        var result = new GP_DeleteSnapshotResult(ok, ok ? "Snapshot deleted" : "Snapshot not deleted: " + name, name);
+        Later(() => ActionGameSaveRemoved(result));
+    }
+
+    public void LoadAvailableSavedGames()
+    {
+        bool ok = Connected;
+        AvailableGameSaves = ok && Directory.Exists(Folder)
+            ? Directory.GetFiles(Folder).Select(f => Read(Path.GetFileName(f), "", 0).meta).ToList()
+            : new List<GP_SnapshotMeta>();
+        var result = new GooglePlayResult(ok, ok ? "Saved games loaded" : "Not connected to Google Play");
+        Later(() => ActionAvailableGameSavesLoaded(result));
+    }
+
+    /// <summary>The native picker: logs the saved games that it would list.</summary>
+    public void ShowSavedGamesUI(string title, int maxNumberOfSavedGamesToShow, bool allowAddButton = true, bool allowDelete = true)
+    {
+        var names = Directory.Exists(Folder) ? Directory.GetFiles(Folder).Select(Path.GetFileName).Take(maxNumberOfSavedGamesToShow) : Enumerable.Empty<string>();
+        Debug.Log("[SavedGamesUI] " + title + ": " + string.Join(", ", names));
+    }
+
+    static GP_Snapshot Read(string name, string description, long playedTime)
+    {
+        var path = PathOf(name);
+        return new GP_Snapshot
+        {
+            bytes = File.ReadAllBytes(path),
+            meta = new GP_SnapshotMeta
+            {
+                Title = name, Description = description ?? "", TotalPlayedTime = playedTime,
+                LastModifiedTimestamp = new DateTimeOffset(File.GetLastWriteTimeUtc(path)).ToUnixTimeMilliseconds()
+            }
+        };
+    }
+}

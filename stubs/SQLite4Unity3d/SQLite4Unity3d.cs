@@ -1,0 +1,74 @@
+// Stand-in for SQLite4Unity3d (a Unity port of sqlite-net): hands on to the NuGet package sqlite-net-pcl.
+// sqlite-net honours derived Table/Ignore/Indexed/Unique/MaxLength attributes, but it compares the exact
+// attribute type for PrimaryKey/AutoIncrement/NotNull/Column, so a connection opened here copies those
+// marks from this namespace's attributes onto sqlite-net's cached table mappings.
+using System;
+using System.Linq;
+using System.Reflection;
+
+namespace SQLite4Unity3d
+{
+    [Flags]
+    public enum SQLiteOpenFlags { ReadOnly = 1, ReadWrite = 2, Create = 4, NoMutex = 0x8000, FullMutex = 0x10000, SharedCache = 0x20000, PrivateCache = 0x40000, ProtectionComplete = 0x00100000, ProtectionCompleteUnlessOpen = 0x00200000, ProtectionCompleteUntilFirstUserAuthentication = 0x00300000, ProtectionNone = 0x00400000 }
+
+    public class SQLiteConnection : SQLite.SQLiteConnection
+    {
+        public SQLiteConnection(string databasePath, bool storeDateTimeAsTicks = false) : base(databasePath, storeDateTimeAsTicks) { MapAttributes(); }
+        public SQLiteConnection(string databasePath, SQLiteOpenFlags openFlags, bool storeDateTimeAsTicks = false)
+            : base(databasePath, (SQLite.SQLiteOpenFlags)(int)openFlags, storeDateTimeAsTicks) { MapAttributes(); }
+
+        static readonly Type[] Marks = { typeof(PrimaryKeyAttribute), typeof(AutoIncrementAttribute), typeof(NotNullAttribute), typeof(ColumnAttribute) };
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+        /// <summary>Applies this namespace's column attributes to sqlite-net's mapping of every loaded type that uses them.</summary>
+        void MapAttributes()
+        {
+            var own = typeof(SQLiteConnection).Assembly;
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (asm.IsDynamic || asm != own && !asm.GetReferencedAssemblies().Any(a => a.Name == own.GetName().Name)) continue;
+                Type[] types;
+                try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                foreach (var t in types)
+                    if (!t.IsGenericTypeDefinition && t.GetProperties(BindingFlags.Instance | BindingFlags.Public).Any(p => Marks.Any(m => p.IsDefined(m, true))))
+                        Patch(GetMapping(t));
+            }
+        }
+
+        static void Set(object o, string field, object value) =>
+            o.GetType().GetField(field, Any).SetValue(o, value);
+
+        static void Patch(SQLite.TableMapping map)
+        {
+            foreach (var col in map.Columns)
+            {
+                var p = col.PropertyInfo;
+                if (p == null) continue;
+                var name = p.GetCustomAttribute<ColumnAttribute>(true);
+                if (name != null) Set(col, "<Name>k__BackingField", name.Name);
+                if (p.IsDefined(typeof(PrimaryKeyAttribute), true)) { Set(col, "<IsPK>k__BackingField", true); Set(col, "<IsNullable>k__BackingField", false); }
+                if (p.IsDefined(typeof(AutoIncrementAttribute), true) && col.ColumnType != typeof(Guid)) Set(col, "<IsAutoInc>k__BackingField", true);
+                if (p.IsDefined(typeof(NotNullAttribute), true)) Set(col, "<IsNullable>k__BackingField", false);
+            }
+            var pk = map.Columns.FirstOrDefault(c => c.IsPK);
+            Set(map, "<PK>k__BackingField", pk);
+            Set(map, "_autoPk", pk != null && pk.IsAutoInc ? pk : null);
+            Set(map, "<HasAutoIncPK>k__BackingField", pk != null && pk.IsAutoInc);
+            Set(map, "<GetByPrimaryKeySql>k__BackingField", pk != null
+                ? string.Format("select * from \"{0}\" where \"{1}\" = ?", map.TableName, pk.Name)
+                : string.Format("select * from \"{0}\" limit 1", map.TableName));
+            Set(map, "_insertColumns", map.Columns.Where(c => !c.IsAutoInc).ToArray());
+            Set(map, "_insertOrReplaceColumns", map.Columns.ToArray());
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)] public class TableAttribute : SQLite.TableAttribute { public TableAttribute(string name) : base(name) { } }
+    [AttributeUsage(AttributeTargets.Property)] public class ColumnAttribute : Attribute { public string Name { get; set; } public ColumnAttribute(string name) { Name = name; } }
+    [AttributeUsage(AttributeTargets.Property)] public class PrimaryKeyAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Property)] public class AutoIncrementAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Property)] public class NotNullAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Property)] public class IgnoreAttribute : SQLite.IgnoreAttribute { }
+    [AttributeUsage(AttributeTargets.Property)] public class IndexedAttribute : SQLite.IndexedAttribute { public IndexedAttribute() { } public IndexedAttribute(string name, int order) : base(name, order) { } }
+    [AttributeUsage(AttributeTargets.Property)] public class UniqueAttribute : SQLite.UniqueAttribute { }
+    [AttributeUsage(AttributeTargets.Property)] public class MaxLengthAttribute : SQLite.MaxLengthAttribute { public MaxLengthAttribute(int length) : base(length) { } }
+}

@@ -1,0 +1,339 @@
+// Stand-in for the Unity engine API (UnityEngine): the player loop, object registry, Destroy and Instantiate.
+// HOST API (not Unity): Engine.Reset / Frame / Run / RunUntil / Prefab, Engine.Exceptions.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Engine
+    {
+        static readonly List<GameObject> _gameObjects = new List<GameObject>();
+        internal static readonly List<ScriptableObject> _scriptables = new List<ScriptableObject>();
+        static readonly List<(Object obj, float at)> _destroys = new List<(Object, float)>();
+        static readonly List<GameObject> _pending = new List<GameObject>();
+        static int _suspend, _assetDepth;
+        static float _fixedAccumulator;
+        static MethodInfo[] _resetters;
+        internal static bool InFrame { get; private set; }
+
+        /// <summary>Exceptions thrown by the game's messages and coroutines (Unity logs them and goes on).</summary>
+        public static readonly List<Exception> Exceptions = new List<Exception>();
+        /// <summary>Runs after each fixed step (physics stand-ins hook here).</summary>
+        public static event Action FixedStep;
+        /// <summary>Runs once a frame after Update, before coroutines (engine stand-ins hook here).</summary>
+        public static event Action AfterUpdate;
+
+        // ---------------- host API ----------------
+        public static void Reset()
+        {
+            foreach (var go in _gameObjects.ToArray()) if (!go._destroyed && go.transform.parent == null) DestroyNow(go);
+            foreach (var so in _scriptables.ToArray()) DestroyNow(so);
+            _gameObjects.Clear(); _scriptables.Clear(); _destroys.Clear(); _pending.Clear();
+            _suspend = 0; _assetDepth = 0; _fixedAccumulator = 0; InFrame = false;
+            Coroutines.Clear(); Invokes.Clear(); Exceptions.Clear();
+            FixedStep = null; AfterUpdate = null;
+            // Every stand-in type's static `ResetAll()` (scenes, Resources, Input, Time, PlayerPrefs cache, ...).
+            foreach (var m in _resetters ??= typeof(Engine).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+                         .Select(t => t.GetMethod("ResetAll", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null))
+                         .Where(m => m != null).ToArray())
+                m.Invoke(null, null);
+        }
+
+        public static void Frame(float dt = 1f / 30f)
+        {
+            InFrame = true;
+            try
+            {
+                Time.BeginFrame(dt);
+                SceneManager.ProcessAsync();
+                foreach (var c in Behaviours()) EnsureStarted(c);
+                if (Time.timeScale > 0f)
+                {
+                    _fixedAccumulator += Time.deltaTime;
+                    int steps = 0;
+                    while (_fixedAccumulator >= Time.fixedDeltaTime - 1e-6f && steps++ < 10)
+                    {
+                        _fixedAccumulator -= Time.fixedDeltaTime;
+                        Time.inFixedTimeStep = true;
+                        Time.fixedTime += Time.fixedDeltaTime;
+                        foreach (var c in Behaviours()) if (Runs(c)) { EnsureStarted(c); Messages.Call(c, "FixedUpdate"); }
+                        try { FixedStep?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
+                        Time.inFixedTimeStep = false;
+                        Coroutines.Resume(Coroutines.Phase.Fixed);
+                    }
+                }
+                foreach (var c in Behaviours()) if (Runs(c)) { EnsureStarted(c); if (Runs(c)) Messages.Call(c, "Update"); }
+                try { AfterUpdate?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
+                Invokes.Run();
+                Coroutines.Resume(Coroutines.Phase.Update);
+                foreach (var c in Behaviours()) if (Runs(c) && c._started) Messages.Call(c, "LateUpdate");
+                Coroutines.Resume(Coroutines.Phase.EndOfFrame);
+                ProcessDestroys();
+                SceneManager.ProcessPending();
+            }
+            finally { Time.inFixedTimeStep = false; InFrame = false; }
+        }
+
+        public static void Run(float seconds, float dt = 1f / 30f)
+        {
+            float end = Time.unscaledTime + seconds;
+            while (Time.unscaledTime < end - 1e-5f) Frame(dt);
+        }
+
+        /// <summary>Runs frames until done() is true (checked before each frame); false if maxSeconds passed first.</summary>
+        public static bool RunUntil(Func<bool> done, float maxSeconds = 60f, float dt = 1f / 30f)
+        {
+            float end = Time.unscaledTime + maxSeconds;
+            while (!done())
+            {
+                if (Time.unscaledTime >= end - 1e-5f) return false;
+                Frame(dt);
+            }
+            return true;
+        }
+
+        /// <summary>Builds a prefab: an asset GameObject outside every scene that gets no messages; Instantiate makes live copies.</summary>
+        public static GameObject Prefab(string name, Action<GameObject> build = null)
+        {
+            _assetDepth++;
+            try { var go = new GameObject(name); build?.Invoke(go); return go; }
+            finally { _assetDepth--; }
+        }
+
+        // ---------------- registry ----------------
+        internal static void RegisterGameObject(GameObject go)
+        {
+            if (_assetDepth > 0) { go._isAsset = true; return; }
+            go._scene = SceneManager.SceneForNewObjects;
+            _gameObjects.Add(go);
+            if (_suspend > 0) _pending.Add(go);
+        }
+        internal static void MarkAsset(GameObject go)
+        {
+            foreach (var g in go.SelfAndDescendants(true))
+            {
+                g._isAsset = true;
+                _gameObjects.Remove(g);
+                foreach (var c in g._components) if (c is MonoBehaviour mb) { Coroutines.StopAll(mb); Invokes.Cancel(mb, null); }
+            }
+        }
+        internal static IEnumerable<GameObject> SceneObjects() => _gameObjects.Where(g => !g._destroyed).ToArray();
+        internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+        {
+            foreach (var go in SceneObjects())
+            {
+                if (!includeInactive && !go.activeInHierarchy) continue;
+                if (type.IsInstanceOfType(go)) yield return go;
+                foreach (var c in go._components.ToArray()) if (!c._destroyed && type.IsInstanceOfType(c)) yield return c;
+            }
+            foreach (var so in _scriptables.ToArray()) if (!so._destroyed && type.IsInstanceOfType(so)) yield return so;
+        }
+        static List<Component> Behaviours()
+        {
+            var list = new List<Component>();
+            foreach (var go in _gameObjects.ToArray()) if (!go._destroyed && !go._isAsset) list.AddRange(go._components);
+            return list;
+        }
+        static bool Runs(Component c) => !c._destroyed && c._onEnabled;
+        static void EnsureStarted(Component c)
+        {
+            if (c._started || !Runs(c)) return;
+            c._started = true;
+            Messages.Call(c, "Start");
+        }
+
+        // ---------------- activation ----------------
+        internal static void Suspend() => _suspend++;
+        internal static void Resume()
+        {
+            if (--_suspend > 0) return;
+            while (_pending.Count > 0)
+            {
+                var list = _pending.ToArray(); _pending.Clear();
+                foreach (var go in list) foreach (var c in go._components.ToArray()) Refresh(c);
+            }
+        }
+        /// <summary>Sends Awake / OnEnable / OnDisable as the component's active and enabled state now asks.</summary>
+        internal static void Refresh(Component c)
+        {
+            var go = c._go;
+            if (c._destroyed || go == null || go._isAsset || go._destroyed) return;
+            if (_suspend > 0) { if (!_pending.Contains(go)) _pending.Add(go); return; }
+            bool active = go.activeInHierarchy;
+            if (active && !c._awoken)
+            {
+                c._awoken = true;
+                Messages.Call(c, "Awake");
+                if (c._destroyed) return;
+                active = go.activeInHierarchy;
+            }
+            bool on = active && c.IsEnabledSelf;
+            if (on && !c._onEnabled) { c._onEnabled = true; Messages.Call(c, "OnEnable"); }
+            else if (!on && c._onEnabled) { c._onEnabled = false; Messages.Call(c, "OnDisable"); }
+            if (!active && c is MonoBehaviour mb) Coroutines.StopAll(mb);
+        }
+        internal static void RefreshTree(GameObject go)
+        {
+            foreach (var g in go.SelfAndDescendants(true).ToArray())
+                foreach (var c in g._components.ToArray()) Refresh(c);
+        }
+
+        // ---------------- destroy ----------------
+        internal static void Destroy(Object obj, float t)
+        {
+            if (obj is null || obj._destroyed) return;
+            if (obj is Transform) { Debug.LogError("Can't destroy Transform component of '" + obj.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead."); return; }
+            _destroys.Add((obj, Time.time + Math.Max(0f, t)));
+        }
+        static void ProcessDestroys()
+        {
+            var due = _destroys.Where(d => d.at <= Time.time + 1e-6f).ToList();
+            _destroys.RemoveAll(d => d.at <= Time.time + 1e-6f);
+            foreach (var d in due) DestroyNow(d.obj);
+        }
+        internal static void DestroyNow(Object obj)
+        {
+            if (obj is null || obj._destroyed) return;
+            switch (obj)
+            {
+                case GameObject go:
+                    var all = go.SelfAndDescendants(true).ToArray();
+                    foreach (var g in all) foreach (var c in g._components.ToArray()) Disable(c);
+                    foreach (var g in all) foreach (var c in g._components.ToArray()) Kill(c);
+                    if (go._transform._parent != null) go._transform._parent._children.Remove(go._transform);
+                    foreach (var g in all) { g._destroyed = true; _gameObjects.Remove(g); }
+                    break;
+                case Transform _: break;
+                case Component comp:
+                    Disable(comp); Kill(comp);
+                    comp._go?._components.Remove(comp);
+                    break;
+                case ScriptableObject so:
+                    Messages.Call(so, "OnDisable"); Messages.Call(so, "OnDestroy");
+                    so._destroyed = true; _scriptables.Remove(so);
+                    break;
+                default: obj._destroyed = true; break;
+            }
+        }
+        static void Disable(Component c)
+        {
+            if (c._onEnabled) { c._onEnabled = false; Messages.Call(c, "OnDisable"); }
+        }
+        static void Kill(Component c)
+        {
+            if (c._destroyed) return;
+            if (c._awoken) Messages.Call(c, "OnDestroy");
+            if (c is MonoBehaviour mb) { Coroutines.StopAll(mb); Invokes.Cancel(mb, null); }
+            c._destroyed = true;
+        }
+
+        // ---------------- instantiate ----------------
+        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        {
+            if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
+            GameObject src = original as GameObject ?? (original as Component)?._go;
+            if (src == null)
+            {
+                var copy = Cloner.New(original.GetType()) as Object;
+                var m = new Dictionary<Object, Object> { [original] = copy };
+                Cloner.CopyFields(original, copy, m);
+                copy.name = original.name + "(Clone)";
+                if (copy is ScriptableObject so) ScriptableObject.Register(so);
+                return copy;
+            }
+            var map = new Dictionary<Object, Object>();
+            Suspend();
+            try
+            {
+                var root = CloneTree(src, map);
+                root.name = src.name + "(Clone)";
+                var t = root._transform;
+                if (pos.HasValue || worldStays && parent != null)
+                {
+                    t._localPosition = pos ?? src._transform.position; t._localRotation = rot ?? src._transform.rotation; t._localScale = src._transform.lossyScale;
+                    if (parent != null) t.SetParent(parent, true);
+                }
+                else if (parent != null) t.SetParent(parent, false);
+                foreach (var kv in map) Cloner.CopyFields(kv.Key, kv.Value, map);
+            }
+            finally { Resume(); }
+            return map[original];
+        }
+        static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
+        {
+            var go = new GameObject(src.name) { tag = src.tag, layer = src.layer, isStatic = src.isStatic };
+            go._activeSelf = src._activeSelf;
+            map[src] = go;
+            if (src._transform.GetType() != typeof(Transform)) go.AddComponent(src._transform.GetType());
+            var t = go._transform;
+            t._localPosition = src._transform._localPosition; t._localRotation = src._transform._localRotation; t._localScale = src._transform._localScale;
+            map[src._transform] = t;
+            foreach (var c in src._components)
+            {
+                if (c is Transform || c._destroyed) continue;
+                var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                copy._go = go;
+                go._components.Add(copy);
+                map[c] = copy;
+            }
+            foreach (var ch in src._transform._children.ToArray())
+            {
+                var cg = CloneTree(ch._go, map);
+                cg._transform._parent = t; t._children.Add(cg._transform);
+            }
+            return go;
+        }
+    }
+
+    /// <summary>Finds and calls Unity messages by name, as the engine does (private and inherited methods too).</summary>
+    internal static class Messages
+    {
+        static readonly Dictionary<(Type, string, int), MethodInfo> _cache = new Dictionary<(Type, string, int), MethodInfo>();
+        internal static MethodInfo Find(Type type, string name, int argCount)
+        {
+            var key = (type, name, argCount);
+            if (_cache.TryGetValue(key, out var m)) return m;
+            for (var t = type; t != null && t != typeof(Object) && m == null; t = t.BaseType)
+                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == argCount && !x.IsGenericMethodDefinition);
+            return _cache[key] = m;
+        }
+        internal static object Invoke(Object target, MethodInfo m, object[] args)
+        {
+            try
+            {
+                var r = m.Invoke(target, args);
+                if (r is IEnumerator e && target is MonoBehaviour mb) return mb.StartCoroutine(e);
+                return r;
+            }
+            catch (TargetInvocationException e) { Report(e.InnerException); }
+            catch (ArgumentException e) { Report(e); }
+            return null;
+        }
+        internal static void Report(Exception e) { Engine.Exceptions.Add(e); Debug.LogException(e); }
+        internal static void Call(Object target, string name)
+        {
+            var m = Find(target.GetType(), name, 0);
+            if (m != null) Invoke(target, m, null);
+        }
+        internal static bool Call(Object target, string name, object arg)
+        {
+            var m = Find(target.GetType(), name, 1);
+            if (m != null) { Invoke(target, m, new[] { arg }); return true; }
+            m = Find(target.GetType(), name, 0);
+            if (m != null) { Invoke(target, m, null); return true; }
+            return false;
+        }
+        /// <summary>SendMessage: a method with one parameter when a value is given, else one with none.</summary>
+        internal static bool Send(Object target, string name, object value)
+        {
+            if (value == null) { var m0 = Find(target.GetType(), name, 0); if (m0 != null) { Invoke(target, m0, null); return true; } }
+            return Call(target, name, value);
+        }
+    }
+}

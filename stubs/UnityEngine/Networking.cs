@@ -1,0 +1,404 @@
+// Stand-in for the Unity engine API (UnityEngine.Networking, UnityEngine.WWW): real HTTP through
+// System.Net.Http (and file:// URLs read from disk). The env var UNITY_HOST_MAP (`host=127.0.0.1:port,...`)
+// maps a URL's host name to an address on this machine before the request is sent. Network I/O runs in the
+// background; the download handler's callbacks (ReceiveContentLength, ReceiveData, CompleteContent) and
+// isDone are delivered on the main thread, each frame or when isDone is read. Requests and WWW are yieldable.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    /// <summary>Applies UNITY_HOST_MAP to a URL.</summary>
+    public static class HostMap
+    {
+        public static string Apply(string url)
+        {
+            var map = Environment.GetEnvironmentVariable("UNITY_HOST_MAP");
+            if (string.IsNullOrEmpty(map) || !Uri.TryCreate(url, UriKind.Absolute, out var uri) || uri.IsFile) return url;
+            foreach (var pair in map.Split(','))
+            {
+                int eq = pair.IndexOf('=');
+                if (eq <= 0 || !string.Equals(pair.Substring(0, eq).Trim(), uri.Host, StringComparison.OrdinalIgnoreCase)) continue;
+                var target = pair.Substring(eq + 1).Trim();
+                var b = new UriBuilder(uri);
+                int colon = target.LastIndexOf(':');
+                if (colon > 0 && int.TryParse(target.Substring(colon + 1), out var port)) { b.Host = target.Substring(0, colon); b.Port = port; }
+                else b.Host = target;
+                return b.Uri.ToString();
+            }
+            return url;
+        }
+    }
+
+    public class DownloadHandler : IDisposable
+    {
+        internal bool _done;
+        internal ulong _expected, _received;
+        public bool isDone => _done;
+        public byte[] data => GetData();
+        public string text => GetText();
+        public string error { get; internal set; }
+        protected virtual byte[] GetData() => null;
+        protected virtual string GetText() { var d = GetData(); return d == null ? null : Encoding.UTF8.GetString(d); }
+        protected virtual float GetProgress() => _expected > 0 ? Mathf.Clamp01((float)_received / _expected) : 0f;
+        protected virtual bool ReceiveData(byte[] data, int dataLength) => true;
+        protected virtual void ReceiveContentLength(int contentLength) { }
+        protected virtual void ReceiveContentLengthHeader(ulong contentLength) => ReceiveContentLength((int)contentLength);
+        protected virtual void CompleteContent() { }
+        public virtual void Dispose() { }
+
+        internal float Progress => GetProgress();
+        internal void OnLength(ulong length) { _expected = length; ReceiveContentLengthHeader(length); }
+        internal virtual bool OnData(byte[] chunk, int length) { _received += (ulong)length; return ReceiveData(chunk, length); }
+        internal void OnComplete() { CompleteContent(); _done = true; }
+    }
+
+    public class DownloadHandlerBuffer : DownloadHandler
+    {
+        readonly MemoryStream _stream = new MemoryStream();
+        protected override bool ReceiveData(byte[] data, int dataLength) { _stream.Write(data, 0, dataLength); return true; }
+        protected override byte[] GetData() => _stream.ToArray();
+        public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
+    }
+
+    /// <summary>Hands each received chunk to ReceiveData; with a preallocated buffer, chunks come in that buffer.</summary>
+    public class DownloadHandlerScript : DownloadHandler
+    {
+        readonly byte[] _preallocated;
+        public DownloadHandlerScript() { }
+        public DownloadHandlerScript(byte[] preallocatedBuffer) { _preallocated = preallocatedBuffer; }
+        internal override bool OnData(byte[] chunk, int length)
+        {
+            if (_preallocated == null || _preallocated.Length == 0) return base.OnData(chunk, length);
+            for (int off = 0; off < length; off += _preallocated.Length)
+            {
+                int n = Math.Min(_preallocated.Length, length - off);
+                Buffer.BlockCopy(chunk, off, _preallocated, 0, n);
+                if (!base.OnData(_preallocated, n)) return false;
+            }
+            return true;
+        }
+    }
+
+    public class DownloadHandlerAssetBundle : DownloadHandler
+    {
+        readonly MemoryStream _stream = new MemoryStream();
+        AssetBundle _bundle;
+        bool _loaded;
+        public DownloadHandlerAssetBundle(string url, uint crc) { }
+        public DownloadHandlerAssetBundle(string url, uint version, uint crc) { }
+        public DownloadHandlerAssetBundle(string url, Hash128 hash, uint crc) { }
+        protected override bool ReceiveData(byte[] data, int dataLength) { _stream.Write(data, 0, dataLength); return true; }
+        protected override byte[] GetData() => throw new NotSupportedException("Raw data access is not supported for asset bundles");
+        protected override string GetText() => throw new NotSupportedException("String access is not supported for asset bundles");
+        public AssetBundle assetBundle { get { if (!_loaded && isDone) { _loaded = true; _bundle = AssetBundle.LoadFromMemory(_stream.ToArray()); } return _bundle; } }
+        public static AssetBundle GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAssetBundle)?.assetBundle;
+    }
+
+    public class UploadHandler : IDisposable
+    {
+        public byte[] data { get; protected set; }
+        public string contentType { get; set; }
+        public float progress => 1f;
+        public virtual void Dispose() { }
+    }
+    public sealed class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] data) { this.data = data; } }
+
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        public UnityWebRequest webRequest { get; internal set; }
+        public override bool isDone { get { webRequest.Pump(); return base.isDone; } }
+        public override float progress { get => webRequest.downloadProgress; protected internal set { } }
+    }
+
+    public class UnityWebRequest : IDisposable
+    {
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public const string kHttpVerbGET = "GET", kHttpVerbHEAD = "HEAD", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbCREATE = "CREATE", kHttpVerbDELETE = "DELETE";
+
+        static readonly HttpClient Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true }) { Timeout = Timeout.InfiniteTimeSpan };
+        readonly ConcurrentQueue<Action> _mainThread = new ConcurrentQueue<Action>();
+        readonly Dictionary<string, string> _requestHeaders = new Dictionary<string, string>();
+        Dictionary<string, string> _responseHeaders;
+        CancellationTokenSource _cts;
+        UnityWebRequestAsyncOperation _op;
+        Action _pumpHook;
+        bool _sent, _done, _aborted;
+
+        public string url { get; set; }
+        public Uri uri { get => new Uri(url); set => url = value.ToString(); }
+        public string method { get; set; } = kHttpVerbGET;
+        public DownloadHandler downloadHandler { get; set; }
+        public UploadHandler uploadHandler { get; set; }
+        public int timeout { get; set; }
+        public int redirectLimit { get; set; } = 32;
+        public bool chunkedTransfer { get; set; }
+        public bool useHttpContinue { get; set; } = true;
+        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
+        public bool disposeUploadHandlerOnDispose { get; set; } = true;
+        public long responseCode { get; private set; }
+        public string error { get; private set; }
+        public Result result { get; private set; }
+        public bool isDone { get { Pump(); return _done; } }
+        public bool isNetworkError => result == Result.ConnectionError;
+        public bool isHttpError => result == Result.ProtocolError;
+        public bool isModifiable => !_sent;
+        public ulong downloadedBytes => downloadHandler?._received ?? 0;
+        public ulong uploadedBytes => _done ? (ulong)(uploadHandler?.data?.Length ?? 0) : 0;
+        public float downloadProgress => _done ? 1f : downloadHandler != null ? downloadHandler.Progress : 0f;
+        public float uploadProgress => _done ? 1f : 0f;
+
+        public UnityWebRequest() { }
+        public UnityWebRequest(string url) { this.url = url; }
+        public UnityWebRequest(Uri uri) { url = uri.ToString(); }
+        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) { this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler; }
+
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
+        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
+        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
+        public static UnityWebRequest Put(string uri, byte[] bodyData) => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
+        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData));
+        public static UnityWebRequest Post(string uri, string postData)
+            => new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? ""))) { contentType = "application/x-www-form-urlencoded" });
+        public static UnityWebRequest Post(string uri, WWWForm formData)
+        {
+            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data) { contentType = "application/x-www-form-urlencoded" });
+            return r;
+        }
+        public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
+        {
+            var f = new WWWForm(); foreach (var kv in formFields) f.AddField(kv.Key, kv.Value); return Post(uri, f);
+        }
+        public static UnityWebRequest GetAssetBundle(string uri, uint crc = 0) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
+        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, version, crc), null);
+        public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, hash, crc), null);
+        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
+        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
+
+        public void SetRequestHeader(string name, string value) => _requestHeaders[name] = value;
+        public string GetRequestHeader(string name) => _requestHeaders.TryGetValue(name, out var v) ? v : null;
+        public string GetResponseHeader(string name) => _responseHeaders != null && _responseHeaders.TryGetValue(name.ToUpperInvariant(), out var v) ? v : null;
+        public Dictionary<string, string> GetResponseHeaders() => _responseHeaders;
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            if (_sent) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
+            _sent = true;
+            result = Result.InProgress;
+            _op = new UnityWebRequestAsyncOperation { webRequest = this };
+            _pumpHook = () => Pump(30);
+            Engine.AfterUpdate += _pumpHook;
+            _cts = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
+            var target = HostMap.Apply(url);
+            Task.Run(() => Transfer(target, _cts.Token));
+            return _op;
+        }
+        [Obsolete("Use SendWebRequest.")] public AsyncOperation Send() => SendWebRequest();
+
+        public void Abort()
+        {
+            if (!_sent || _done) return;
+            _aborted = true;
+            _cts?.Cancel();
+        }
+
+        public void Dispose()
+        {
+            Abort();
+            if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
+            if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
+        }
+
+        async Task Transfer(string target, CancellationToken ct)
+        {
+            try
+            {
+                if (Uri.TryCreate(target, UriKind.Absolute, out var u) && u.IsFile)
+                {
+                    if (!File.Exists(u.LocalPath)) { Enqueue(() => Finish(0, Result.ConnectionError, "Cannot connect to destination host")); return; }
+                    var bytes = File.ReadAllBytes(u.LocalPath);
+                    Enqueue(() => downloadHandler?.OnLength((ulong)bytes.Length));
+                    if (bytes.Length > 0) Enqueue(() => Deliver(bytes, bytes.Length));
+                    Enqueue(() => Finish(200, Result.Success, null));
+                    return;
+                }
+                using (var msg = new HttpRequestMessage(new HttpMethod(method), target))
+                {
+                    if (uploadHandler?.data != null)
+                    {
+                        msg.Content = new ByteArrayContent(uploadHandler.data);
+                        if (uploadHandler.contentType != null) msg.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
+                    }
+                    foreach (var h in _requestHeaders)
+                        if (!msg.Headers.TryAddWithoutValidation(h.Key, h.Value)) msg.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                    using (var resp = await Client.SendAsync(msg, HttpCompletionOption.ResponseHeadersRead, ct))
+                    {
+                        var headers = resp.Headers.Concat(resp.Content.Headers).ToDictionary(h => h.Key.ToUpperInvariant(), h => string.Join(", ", h.Value));
+                        long code = (long)resp.StatusCode;
+                        Enqueue(() => { responseCode = code; _responseHeaders = headers; });
+                        if (resp.Content.Headers.ContentLength is long len) Enqueue(() => downloadHandler?.OnLength((ulong)len));
+                        using (var stream = await resp.Content.ReadAsStreamAsync(ct))
+                        {
+                            var buf = new byte[64 * 1024];
+                            int n;
+                            while ((n = await stream.ReadAsync(buf, 0, buf.Length, ct)) > 0)
+                            {
+                                var chunk = new byte[n]; Buffer.BlockCopy(buf, 0, chunk, 0, n);
+                                Enqueue(() => Deliver(chunk, chunk.Length));
+                            }
+                        }
+                        Enqueue(() => Finish(code, code >= 400 ? Result.ProtocolError : Result.Success, code >= 400 ? "HTTP/1.1 " + code + " " + resp.ReasonPhrase : null));
+                    }
+                }
+            }
+            catch (OperationCanceledException)
+            {
+                Enqueue(() => Finish(responseCode, Result.ConnectionError, _aborted ? "Request aborted" : "Request timeout"));
+            }
+            catch (Exception e)
+            {
+                var message = e is HttpRequestException ? "Cannot connect to destination host" : e.Message;
+                Enqueue(() => Finish(0, Result.ConnectionError, message));
+            }
+        }
+
+        readonly SemaphoreSlim _signal = new SemaphoreSlim(0);
+        void Enqueue(Action a) { _mainThread.Enqueue(a); _signal.Release(); }
+
+        void Deliver(byte[] chunk, int length)
+        {
+            if (_done || downloadHandler == null) return;
+            if (!downloadHandler.OnData(chunk, length))
+            {
+                _cts.Cancel();
+                Finish(responseCode, Result.DataProcessingError, "Download handler returned false: the download was aborted");
+            }
+        }
+
+        void Finish(long code, Result r, string err)
+        {
+            if (_done) return;
+            responseCode = code; result = r; error = err;
+            if (downloadHandler != null) { downloadHandler.error = err; if (r == Result.Success || r == Result.ProtocolError) downloadHandler.OnComplete(); else downloadHandler._done = true; }
+            _done = true;
+            if (_pumpHook != null) Engine.AfterUpdate -= _pumpHook;
+            _op?.Complete();
+        }
+
+        /// <summary>Runs the queued network events on the calling (main) thread. Once a frame the loop's hook
+        /// waits up to waitMs for the network when nothing has arrived yet, so transfers progress while frames run.</summary>
+        internal void Pump(int waitMs = 0)
+        {
+            if (!_done && _mainThread.IsEmpty && waitMs > 0) _signal.Wait(waitMs);
+            while (!_done && _mainThread.TryDequeue(out var a))
+            {
+                try { a(); } catch (Exception e) { Debug.LogException(e); Finish(responseCode, Result.DataProcessingError, e.Message); }
+            }
+        }
+
+        /// <summary>HOST/tests: blocks until the transfer finished (pumping its events), at most timeoutSeconds.</summary>
+        public bool WaitForCompletion(float timeoutSeconds = 30f)
+        {
+            var end = DateTime.UtcNow.AddSeconds(timeoutSeconds);
+            while (!_done && DateTime.UtcNow < end) Pump(5);
+            return _done;
+        }
+    }
+
+    public static class UnityWebRequestAssetBundle
+    {
+        public static UnityWebRequest GetAssetBundle(string uri, uint crc = 0) => UnityWebRequest.GetAssetBundle(uri, crc);
+        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) => UnityWebRequest.GetAssetBundle(uri, version, crc);
+        public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc = 0) => UnityWebRequest.GetAssetBundle(uri, hash, crc);
+    }
+}
+
+namespace UnityEngine
+{
+    using UnityEngine.Networking;
+
+    public class WWWForm
+    {
+        readonly List<KeyValuePair<string, string>> _fields = new List<KeyValuePair<string, string>>();
+        public void AddField(string fieldName, string value) => _fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
+        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
+        public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
+        public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", _fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
+    }
+
+    /// <summary>The old WWW class over UnityWebRequest. LoadFromCacheOrDownload keeps downloaded bundles under
+    /// Application.temporaryCachePath/UnityCache keyed by URL and version, and serves them from there later.</summary>
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        readonly UnityWebRequest _request;
+        readonly byte[] _cached;
+        readonly string _cacheFile;
+        AssetBundle _bundle;
+        bool _bundleLoaded;
+
+        public string url { get; }
+        public WWW(string url) : this(url, null, null) { }
+        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
+        public WWW(string url, byte[] postData) : this(url, postData, null) { }
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            this.url = url;
+            _request = new UnityWebRequest(url, postData == null ? UnityWebRequest.kHttpVerbGET : UnityWebRequest.kHttpVerbPOST, new DownloadHandlerBuffer(), postData == null ? null : new UploadHandlerRaw(postData) { contentType = "application/x-www-form-urlencoded" });
+            if (headers != null) foreach (var h in headers) _request.SetRequestHeader(h.Key, h.Value);
+            _request.SendWebRequest();
+        }
+        WWW(string url, string cacheFile)
+        {
+            this.url = url; _cacheFile = cacheFile;
+            if (File.Exists(cacheFile)) _cached = File.ReadAllBytes(cacheFile);
+            else { _request = new UnityWebRequest(url, UnityWebRequest.kHttpVerbGET, new DownloadHandlerBuffer(), null); _request.SendWebRequest(); }
+        }
+
+        public static WWW LoadFromCacheOrDownload(string url, int version) => LoadFromCacheOrDownload(url, version, 0);
+        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) => new WWW(url, WWWCache.PathFor(url, "v" + version));
+        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc = 0) => new WWW(url, WWWCache.PathFor(url, hash.ToString()));
+        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
+        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
+
+        public bool isDone
+        {
+            get
+            {
+                if (_cached != null) return true;
+                bool done = _request.isDone;
+                if (done && _cacheFile != null && _request.error == null && !File.Exists(_cacheFile))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(_cacheFile));
+                    File.WriteAllBytes(_cacheFile, _request.downloadHandler.data);
+                }
+                return done;
+            }
+        }
+        public override bool keepWaiting => !isDone;
+        public float progress => _cached != null ? 1f : _request.downloadProgress;
+        public float uploadProgress => _cached != null ? 1f : _request.uploadProgress;
+        public int bytesDownloaded => (int)(_cached != null ? _cached.Length : (long)_request.downloadedBytes);
+        public string error => _cached != null || !isDone ? null : _request.error;
+        public byte[] bytes => _cached ?? (isDone ? _request.downloadHandler.data : new byte[0]);
+        public string text => Encoding.UTF8.GetString(bytes);
+        public Dictionary<string, string> responseHeaders => _request?.GetResponseHeaders() ?? new Dictionary<string, string>();
+        public AssetBundle assetBundle
+        {
+            get
+            {
+                if (!_bundleLoaded && isDone && error == null) { _bundleLoaded = true; _bundle = AssetBundle.LoadFromMemory(bytes); }
+                return _bundle;
+            }
+        }
+        public Texture2D texture => new Texture2D(2, 2);
+        public void Dispose() => _request?.Dispose();
+    }
+}

@@ -1,0 +1,482 @@
+// Stand-in for the Unity engine API (UnityEngine): colliders with world bounds from their size and transform
+// (box, sphere, capsule, mesh as its mesh bounds, character controller as a capsule), Physics queries tested
+// against them with layer masks and trigger flags, Rigidbody moving by its velocity each fixed step, and a
+// CharacterController whose Move slides it along the colliders it meets. No collision response or messages.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
+    [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+    [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+
+    public struct LayerMask
+    {
+        int m_Mask;
+        public int value { get => m_Mask; set => m_Mask = value; }
+        public static implicit operator int(LayerMask mask) => mask.m_Mask;
+        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
+
+        static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        public static string LayerToName(int layer) => layer >= 0 && layer < Names.Length ? Names[layer] : "";
+        public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(Names, layerName);
+        public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
+    }
+
+    public struct RaycastHit
+    {
+        internal Collider m_Collider;
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Vector2 textureCoord => Vector2.zero;
+        public int triangleIndex => -1;
+        public Collider collider => m_Collider;
+        public Transform transform => m_Collider != null ? m_Collider.transform : null;
+        public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
+        public Vector3 barycentricCoordinate { get; set; }
+    }
+
+    public class PhysicMaterial : Object { public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness; }
+
+    public abstract class Collider : Component
+    {
+        bool _enabled = true;
+        internal override bool IsEnabledSelf => _enabled;
+        public bool enabled { get => _enabled; set { if (_enabled == value) return; _enabled = value; Engine.Refresh(this); } }
+        public bool isTrigger;
+        public float contactOffset = 0.01f;
+        public PhysicMaterial material, sharedMaterial;
+        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+        public Bounds bounds { get { var b = LocalBox(); return WorldAabb(b.center, b.size); } }
+
+        /// <summary>The box this collider fills in its own space (for the AABB and for box tests).</summary>
+        internal abstract Bounds LocalBox();
+        /// <summary>Ray hit against the shape grown by radius (a sphere cast); false when missed.</summary>
+        internal abstract bool Cast(Vector3 origin, Vector3 dir, float radius, float maxDistance, out float distance, out Vector3 normal);
+        public abstract Vector3 ClosestPoint(Vector3 position);
+        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
+
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default;
+            if (!Cast(ray.origin, ray.direction.normalized, 0f, maxDistance, out var d, out var n)) return false;
+            hitInfo = new RaycastHit { m_Collider = this, distance = d, normal = n, point = ray.origin + ray.direction.normalized * d };
+            return true;
+        }
+
+        protected Bounds WorldAabb(Vector3 c, Vector3 size)
+        {
+            var m = transform.localToWorldMatrix;
+            var b = new Bounds(m.MultiplyPoint3x4(c), Vector3.zero);
+            for (int i = 0; i < 8; i++)
+                b.Encapsulate(m.MultiplyPoint3x4(c + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+            return b;
+        }
+
+        protected float MaxScale { get { var s = transform.lossyScale; return Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); } }
+
+        // ---- shared shape tests (world space) ----
+        internal static bool RaySphere(Vector3 o, Vector3 d, Vector3 c, float r, out float t)
+        {
+            var oc = o - c;
+            float b = Vector3.Dot(oc, d), cc = oc.sqrMagnitude - r * r;
+            t = 0f;
+            if (cc <= 0f) return true;              // starts inside
+            float disc = b * b - cc;
+            if (disc < 0f || b > 0f) return false;
+            t = -b - Mathf.Sqrt(disc);
+            return true;
+        }
+
+        internal static bool RayCapsule(Vector3 o, Vector3 d, Vector3 a, Vector3 b, float r, out float t, out Vector3 normal)
+        {
+            t = float.MaxValue; normal = Vector3.up;
+            var ab = b - a; float len2 = ab.sqrMagnitude;
+            if (len2 < 1e-8f) { if (!RaySphere(o, d, a, r, out t)) return false; normal = (o + d * t - a).normalized; return true; }
+            if ((ClosestOnSegment(o, a, b) - o).sqrMagnitude <= r * r) { t = 0f; normal = -d; return true; }
+            bool hit = false;
+            // cylinder side
+            var ao = o - a;
+            float abd = Vector3.Dot(ab, d), abao = Vector3.Dot(ab, ao);
+            float A = len2 - abd * abd, B = len2 * Vector3.Dot(ao, d) - abao * abd, C = len2 * ao.sqrMagnitude - abao * abao - r * r * len2;
+            if (A > 1e-8f)
+            {
+                float disc = B * B - A * C;
+                if (disc >= 0f)
+                {
+                    float tc = (-B - Mathf.Sqrt(disc)) / A, y = abao + tc * abd;
+                    if (tc >= 0f && y > 0f && y < len2) { t = tc; var p = o + d * tc; normal = (p - (a + ab * (y / len2))).normalized; hit = true; }
+                }
+            }
+            foreach (var end in new[] { a, b })
+                if (RaySphere(o, d, end, r, out var ts) && ts < t) { t = ts; normal = (o + d * ts - end).normalized; hit = true; }
+            return hit;
+        }
+
+        internal static Vector3 ClosestOnSegment(Vector3 p, Vector3 a, Vector3 b)
+        {
+            var ab = b - a; float len2 = ab.sqrMagnitude;
+            return len2 < 1e-8f ? a : a + ab * Mathf.Clamp01(Vector3.Dot(p - a, ab) / len2);
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center, size = Vector3.one;
+        internal override Bounds LocalBox() => new Bounds(center, size);
+
+        internal override bool Cast(Vector3 origin, Vector3 dir, float radius, float maxDistance, out float distance, out Vector3 normal)
+            => BoxCast(transform, center, size, origin, dir, radius, maxDistance, out distance, out normal);
+
+        /// <summary>Slab test in the box's space; a sphere cast grows the box by the radius (corners included).</summary>
+        internal static bool BoxCast(Transform tr, Vector3 center, Vector3 size, Vector3 origin, Vector3 dir, float radius, float maxDistance, out float distance, out Vector3 normal)
+        {
+            distance = 0f; normal = Vector3.up;
+            var m = tr.worldToLocalMatrix;
+            var s = tr.lossyScale;
+            var grow = new Vector3(radius / Mathf.Max(Mathf.Abs(s.x), 1e-6f), radius / Mathf.Max(Mathf.Abs(s.y), 1e-6f), radius / Mathf.Max(Mathf.Abs(s.z), 1e-6f));
+            Vector3 o3 = m.MultiplyPoint3x4(origin), d3 = m.MultiplyVector(dir);
+            Vector3 min3 = center - size * 0.5f - grow, max3 = center + size * 0.5f + grow;
+            float[] lo = { o3.x, o3.y, o3.z }, ld = { d3.x, d3.y, d3.z }, min = { min3.x, min3.y, min3.z }, max = { max3.x, max3.y, max3.z };
+            float tmin = 0f, tmax = float.MaxValue; int axis = -1; float sign = 1f;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Mathf.Abs(ld[i]) < 1e-9f) { if (lo[i] < min[i] || lo[i] > max[i]) return false; continue; }
+                float t1 = (min[i] - lo[i]) / ld[i], t2 = (max[i] - lo[i]) / ld[i], sg = -1f;
+                if (t1 > t2) { var x = t1; t1 = t2; t2 = x; sg = 1f; }
+                if (t1 > tmin) { tmin = t1; axis = i; sign = sg; }
+                tmax = Mathf.Min(tmax, t2);
+                if (tmin > tmax) return false;
+            }
+            var localHit = o3 + d3 * tmin;
+            var worldHit = tr.localToWorldMatrix.MultiplyPoint3x4(localHit);
+            distance = (worldHit - origin).magnitude;
+            if (distance > maxDistance) return false;
+            var ln = axis == 0 ? new Vector3(sign, 0f, 0f) : axis == 1 ? new Vector3(0f, sign, 0f) : new Vector3(0f, 0f, sign);
+            normal = axis >= 0 ? tr.TransformDirection(ln).normalized : -dir;
+            return true;
+        }
+
+        public override Vector3 ClosestPoint(Vector3 position)
+        {
+            var l = transform.InverseTransformPoint(position);
+            Vector3 min = center - size * 0.5f, max = center + size * 0.5f;
+            return transform.TransformPoint(new Vector3(Mathf.Clamp(l.x, min.x, max.x), Mathf.Clamp(l.y, min.y, max.y), Mathf.Clamp(l.z, min.z, max.z)));
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+        internal Vector3 WorldCenter => transform.TransformPoint(center);
+        internal float WorldRadius => radius * MaxScale;
+        internal override Bounds LocalBox() => new Bounds(center, Vector3.one * radius * 2f);
+        internal override bool Cast(Vector3 origin, Vector3 dir, float r, float maxDistance, out float distance, out Vector3 normal)
+        {
+            normal = -dir;
+            if (!RaySphere(origin, dir, WorldCenter, WorldRadius + r, out distance) || distance > maxDistance) return false;
+            if (distance > 0f) normal = (origin + dir * distance - WorldCenter).normalized;
+            return true;
+        }
+        public override Vector3 ClosestPoint(Vector3 position)
+        {
+            var c = WorldCenter; var d = position - c;
+            return d.magnitude <= WorldRadius ? position : c + d.normalized * WorldRadius;
+        }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f, height = 2f;
+        /// <summary>0 = X, 1 = Y, 2 = Z.</summary>
+        public int direction = 1;
+        internal override Bounds LocalBox() => Capsule.LocalBox(center, radius, height, direction);
+        internal override bool Cast(Vector3 origin, Vector3 dir, float r, float maxDistance, out float distance, out Vector3 normal)
+            => Capsule.Cast(this, center, radius, height, direction, origin, dir, r, maxDistance, out distance, out normal);
+        public override Vector3 ClosestPoint(Vector3 position) => Capsule.ClosestPoint(this, center, radius, height, direction, position);
+    }
+
+    /// <summary>Capsule shape tests shared by CapsuleCollider and CharacterController.</summary>
+    internal static class Capsule
+    {
+        static float Comp(Vector3 v, int i) => i == 0 ? v.x : i == 2 ? v.z : v.y;
+        internal static Bounds LocalBox(Vector3 center, float radius, float height, int direction)
+        {
+            float d = radius * 2f, h = Mathf.Max(height, d);
+            return new Bounds(center, direction == 0 ? new Vector3(h, d, d) : direction == 2 ? new Vector3(d, d, h) : new Vector3(d, h, d));
+        }
+        internal static void Segment(Component c, Vector3 center, float radius, float height, int direction, out Vector3 a, out Vector3 b, out float r)
+        {
+            var s = c.transform.lossyScale;
+            float along = Mathf.Abs(Comp(s, direction));
+            float across = direction == 0 ? Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)) : direction == 1 ? Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.z)) : Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
+            r = radius * across;
+            float half = Mathf.Max(0f, height * along * 0.5f - r);
+            var axis = direction == 0 ? Vector3.right : direction == 2 ? Vector3.forward : Vector3.up;
+            var mid = c.transform.TransformPoint(center); var ax = c.transform.TransformDirection(axis).normalized;
+            a = mid - ax * half; b = mid + ax * half;
+        }
+        internal static bool Cast(Component c, Vector3 center, float radius, float height, int direction, Vector3 origin, Vector3 dir, float grow, float maxDistance, out float distance, out Vector3 normal)
+        {
+            Segment(c, center, radius, height, direction, out var a, out var b, out var r);
+            return Collider.RayCapsule(origin, dir, a, b, r + grow, out distance, out normal) && distance <= maxDistance;
+        }
+        internal static Vector3 ClosestPoint(Component c, Vector3 center, float radius, float height, int direction, Vector3 position)
+        {
+            Segment(c, center, radius, height, direction, out var a, out var b, out var r);
+            var p = Collider.ClosestOnSegment(position, a, b); var d = position - p;
+            return d.magnitude <= r ? position : p + d.normalized * r;
+        }
+    }
+
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh;
+        public bool convex;
+        Bounds Box => sharedMesh != null ? sharedMesh.bounds : (GetComponent<MeshFilter>() is MeshFilter f && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one));
+        internal override Bounds LocalBox() => Box;
+        internal override bool Cast(Vector3 origin, Vector3 dir, float radius, float maxDistance, out float distance, out Vector3 normal)
+            => BoxCollider.BoxCast(transform, Box.center, Box.size, origin, dir, radius, maxDistance, out distance, out normal);
+        public override Vector3 ClosestPoint(Vector3 position)
+        {
+            var b = Box; var l = transform.InverseTransformPoint(position);
+            return transform.TransformPoint(b.ClosestPoint(l));
+        }
+    }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity, angularVelocity;
+        public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f, sleepThreshold = 0.005f;
+        public bool useGravity = true, isKinematic, detectCollisions = true, freezeRotation;
+        public RigidbodyConstraints constraints;
+        public RigidbodyInterpolation interpolation;
+        public CollisionDetectionMode collisionDetectionMode;
+        public Vector3 centerOfMass, inertiaTensor = Vector3.one;
+        public Vector3 position { get => transform.position; set => transform.position = value; }
+        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
+        public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
+
+        public void MovePosition(Vector3 position) => transform.position = position;
+        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
+        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
+        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            if (isKinematic) return;
+            float m = Mathf.Max(mass, 1e-6f);
+            switch (mode)
+            {
+                case ForceMode.Force: velocity += force / m * Time.fixedDeltaTime; break;
+                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
+                case ForceMode.Impulse: velocity += force / m; break;
+                default: velocity += force; break;
+            }
+        }
+        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) angularVelocity += mode == ForceMode.VelocityChange || mode == ForceMode.Impulse ? torque : torque * Time.fixedDeltaTime; }
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        {
+            var d = transform.position - explosionPosition;
+            if (d.magnitude > explosionRadius) return;
+            AddForce(d.normalized * explosionForce * (1f - d.magnitude / Mathf.Max(explosionRadius, 1e-6f)), mode);
+        }
+        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
+        public void WakeUp() { }
+        public bool IsSleeping() => velocity.sqrMagnitude < sleepThreshold * sleepThreshold;
+
+        /// <summary>Called by the frame loop each fixed step: gravity, drag, then the move (no collisions).</summary>
+        void FixedUpdate()
+        {
+            if (isKinematic) return;
+            float dt = Time.fixedDeltaTime;
+            if (useGravity) velocity += Physics.gravity * dt;
+            velocity *= Mathf.Clamp01(1f - drag * dt);
+            var v = velocity;
+            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
+            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
+            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
+            if (v != Vector3.zero) transform.position += v * dt;
+            if (!freezeRotation && (constraints & RigidbodyConstraints.FreezeRotation) == 0 && angularVelocity != Vector3.zero)
+                transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt * Mathf.Rad2Deg, angularVelocity.normalized) * transform.rotation;
+        }
+    }
+
+    /// <summary>A capsule standing on Y; Move slides it along non-trigger colliders and finds the ground.</summary>
+    public class CharacterController : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f, height = 2f;
+        public float slopeLimit = 45f, stepOffset = 0.3f, skinWidth = 0.08f, minMoveDistance = 0.001f;
+        public bool detectCollisions = true, enableOverlapRecovery = true;
+        public bool isGrounded { get; private set; }
+        public Vector3 velocity { get; private set; }
+        public CollisionFlags collisionFlags { get; private set; }
+        float _fallSpeed;
+
+        internal override Bounds LocalBox() => Capsule.LocalBox(center, radius, height, 1);
+        internal override bool Cast(Vector3 origin, Vector3 dir, float r, float maxDistance, out float distance, out Vector3 normal)
+            => Capsule.Cast(this, center, radius, height, 1, origin, dir, r, maxDistance, out distance, out normal);
+        public override Vector3 ClosestPoint(Vector3 position) => Capsule.ClosestPoint(this, center, radius, height, 1, position);
+
+        public CollisionFlags Move(Vector3 motion)
+        {
+            var start = transform.position;
+            var flags = CollisionFlags.None;
+            var horizontal = new Vector3(motion.x, 0f, motion.z);
+            if (horizontal.sqrMagnitude > 0f)
+            {
+                float len = horizontal.magnitude; var dir = horizontal / len;
+                if (Sweep(dir, len, out var d)) { flags |= CollisionFlags.Sides; len = Mathf.Max(0f, d - skinWidth); }
+                transform.position += dir * len;
+            }
+            if (motion.y != 0f)
+            {
+                float len = Mathf.Abs(motion.y); var dir = motion.y > 0f ? Vector3.up : Vector3.down;
+                if (Sweep(dir, len + skinWidth, out var d))
+                {
+                    flags |= motion.y > 0f ? CollisionFlags.Above : CollisionFlags.Below;
+                    len = Mathf.Max(0f, d - skinWidth);
+                }
+                transform.position += dir * len;
+            }
+            collisionFlags = flags;
+            isGrounded = (flags & CollisionFlags.Below) != 0;
+            velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
+            return flags;
+        }
+
+        /// <summary>Moves at speed (units a second) with gravity; true when grounded.</summary>
+        public bool SimpleMove(Vector3 speed)
+        {
+            _fallSpeed = isGrounded ? 0f : _fallSpeed + Physics.gravity.y * Time.deltaTime;
+            Move(new Vector3(speed.x, 0f, speed.z) * Time.deltaTime + Vector3.up * _fallSpeed * Time.deltaTime);
+            return isGrounded;
+        }
+
+        /// <summary>Sweeps the capsule: nearest non-trigger collider (other than this object's) along dir within dist.</summary>
+        bool Sweep(Vector3 dir, float dist, out float hitDistance)
+        {
+            hitDistance = float.MaxValue;
+            if (!detectCollisions) return false;
+            Capsule.Segment(this, center, radius, height, 1, out var a, out var b, out var r);
+            foreach (var c in Physics.Colliders())
+            {
+                if (c == this || c.isTrigger || c.transform.IsChildOf(transform) || transform.IsChildOf(c.transform)) continue;
+                foreach (var o in new[] { a, b, (a + b) * 0.5f })
+                    if (c.Cast(o, dir, r, dist, out var d, out _) && d > 0f && d < hitDistance) hitDistance = d;
+            }
+            return hitDistance <= dist;
+        }
+    }
+
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 1 << 2, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
+        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+        public static bool queriesHitTriggers = true, queriesHitBackfaces, autoSimulation = true, autoSyncTransforms;
+        public static float defaultContactOffset = 0.01f, bounceThreshold = 2f;
+
+        internal static IEnumerable<Collider> Colliders() =>
+            Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy);
+
+        static IEnumerable<Collider> Query(int layerMask, QueryTriggerInteraction q)
+        {
+            bool triggers = q == QueryTriggerInteraction.Collide || q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers;
+            return Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && (triggers || !c.isTrigger));
+        }
+
+        static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask, QueryTriggerInteraction q)
+        {
+            var hits = new List<RaycastHit>();
+            var dir = direction.normalized;
+            if (dir == Vector3.zero) return hits;
+            foreach (var c in Query(layerMask, q))
+                if (c.Cast(origin, dir, radius, maxDistance, out var d, out var n))
+                    hits.Add(new RaycastHit { m_Collider = c, distance = d, normal = n, point = d == 0f ? origin : origin + dir * d - n * radius });
+            hits.Sort((x, y) => x.distance.CompareTo(y.distance));
+            return hits;
+        }
+
+        // ---- Raycast ----
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Cast(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            var h = Cast(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction);
+            hitInfo = h.Count > 0 ? h[0] : default;
+            return h.Count > 0;
+        }
+        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Cast(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction).ToArray();
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(Cast(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction), results);
+        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => RaycastNonAlloc(ray.origin, ray.direction, results, maxDistance, layerMask, queryTriggerInteraction);
+        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(start, end - start, (end - start).magnitude, layerMask, queryTriggerInteraction);
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask, queryTriggerInteraction);
+
+        // ---- SphereCast ----
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            var h = Cast(origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction);
+            hitInfo = h.Count > 0 ? h[0] : default;
+            return h.Count > 0;
+        }
+        public static bool SphereCast(Ray ray, float radius, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Cast(ray.origin, ray.direction, radius, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
+        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SphereCast(ray.origin, radius, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Cast(origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction).ToArray();
+        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SphereCastAll(ray.origin, radius, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+        public static int SphereCastNonAlloc(Ray ray, float radius, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(Cast(ray.origin, ray.direction, radius, maxDistance, layerMask, queryTriggerInteraction), results);
+
+        // ---- Overlap ----
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Query(layerMask, queryTriggerInteraction).Where(c => (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            var all = OverlapSphere(position, radius, layerMask, queryTriggerInteraction);
+            int n = Mathf.Min(all.Length, results.Length);
+            Array.Copy(all, results, n);
+            return n;
+        }
+        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => OverlapSphere(position, radius, layerMask, queryTriggerInteraction).Length > 0;
+        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            var box = new Bounds(center, halfExtents * 2f);
+            return Query(layerMask, queryTriggerInteraction).Where(c => c.bounds.Intersects(box)).ToArray();
+        }
+
+        static int Fill(List<RaycastHit> hits, RaycastHit[] results)
+        {
+            int n = Mathf.Min(hits.Count, results.Length);
+            for (int i = 0; i < n; i++) results[i] = hits[i];
+            return n;
+        }
+
+        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
+        public static void SyncTransforms() { }
+    }
+}

@@ -1,0 +1,82 @@
+// Stand-in for the Unity engine API (UnityEngine): Resources (a registry the host fills) and TextAsset.
+// HOST API (not Unity): Resources.Register(string path, Object asset).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] _bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { _bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+        internal TextAsset(byte[] bytes) { _bytes = bytes; }
+        public string text => Encoding.UTF8.GetString(_bytes).TrimStart('\uFEFF');
+        public byte[] bytes => _bytes;
+        public override string ToString() => text;
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+    }
+
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>HOST: makes an asset loadable under a path; a GameObject becomes a prefab (outside every scene).</summary>
+        public static void Register(string path, Object asset)
+        {
+            if (asset is GameObject go && !go._isAsset) Engine.MarkAsset(go);
+            if (string.IsNullOrEmpty(asset.name)) asset.name = Path.GetFileName(path);
+            _assets[Norm(path)] = asset;
+        }
+        internal static void ResetAll() => _assets.Clear();
+        static string Norm(string path) => (path ?? "").Replace('\\', '/').Trim('/');
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (_assets.TryGetValue(Norm(path), out var a) && a && systemTypeInstance.IsInstanceOfType(a)) return a;
+            if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+            {
+                var file = FindFile(path);
+                if (file != null) { var t = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(Norm(path)) }; return t; }
+            }
+            return null;
+        }
+        static string FindFile(string path)
+        {
+            var full = Path.Combine(AppContext.BaseDirectory, "Resources", Norm(path));
+            var dir = Path.GetDirectoryName(full);
+            if (!Directory.Exists(dir)) return null;
+            return Directory.GetFiles(dir, Path.GetFileName(full) + ".*").OrderBy(f => f).FirstOrDefault();
+        }
+        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
+        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            var p = Norm(path);
+            var list = _assets.Where(kv => (p == "" || kv.Key.Equals(p, StringComparison.OrdinalIgnoreCase) || kv.Key.StartsWith(p + "/", StringComparison.OrdinalIgnoreCase)) && kv.Value && systemTypeInstance.IsInstanceOfType(kv.Value))
+                .OrderBy(kv => kv.Key).Select(kv => kv.Value).ToList();
+            if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+            {
+                var dir = Path.Combine(AppContext.BaseDirectory, "Resources", p);
+                if (Directory.Exists(dir))
+                    foreach (var f in Directory.GetFiles(dir).OrderBy(f => f))
+                        list.Add(new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) });
+            }
+            return list.ToArray();
+        }
+        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
+        public static ResourceRequest LoadAsync(string path, Type type) { var r = new ResourceRequest { asset = Load(path, type) }; r.Complete(); return r; }
+        public static void UnloadAsset(Object assetToUnload) { }
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+    }
+}

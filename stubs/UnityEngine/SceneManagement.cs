@@ -1,0 +1,170 @@
+// Stand-in for the Unity engine API (UnityEngine.SceneManagement): scenes built by host-registered builders.
+// HOST API (not Unity): SceneManager.Register(string sceneName, Action build).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
+
+    public struct Scene : IEquatable<Scene>
+    {
+        readonly int _handle;
+        internal Scene(int handle) { _handle = handle; }
+        internal SceneManager.SceneData Data => SceneManager.Get(_handle);
+        public int handle => _handle;
+        public string name => Data?.name;
+        public string path => Data == null ? null : "Assets/Scenes/" + Data.name + ".unity";
+        public int buildIndex => Data?.buildIndex ?? -1;
+        public bool isLoaded => Data != null && Data.loaded;
+        public bool isDirty => false;
+        public bool IsValid() => Data != null;
+        public int rootCount => GetRootGameObjects().Length;
+        public GameObject[] GetRootGameObjects() { var h = _handle; return Engine.SceneObjects().Where(g => g.transform.parent == null && g._scene == h).ToArray(); }
+        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
+        public static bool operator ==(Scene a, Scene b) => a._handle == b._handle;
+        public static bool operator !=(Scene a, Scene b) => a._handle != b._handle;
+        public bool Equals(Scene other) => _handle == other._handle;
+        public override bool Equals(object o) => o is Scene s && Equals(s);
+        public override int GetHashCode() => _handle;
+    }
+
+    public static class SceneManager
+    {
+        internal class SceneData { public int handle, buildIndex; public string name; public bool loaded; }
+        const int DontDestroyHandle = -1;
+        static readonly List<(string name, Action build)> _registered = new List<(string, Action)>();
+        static readonly List<SceneData> _scenes = new List<SceneData>();
+        static readonly List<(int index, LoadSceneMode mode, AsyncOperation op)> _pending = new List<(int, LoadSceneMode, AsyncOperation)>();
+        static readonly List<(int handle, AsyncOperation op)> _unloads = new List<(int, AsyncOperation)>();
+        static int _nextHandle = 1, _active, _building;
+
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static event Action<Scene> sceneUnloaded;
+        public static event Action<Scene, Scene> activeSceneChanged;
+
+        static SceneManager() => ResetAll();
+
+        /// <summary>HOST: registers a scene; its build index is the order of registration.</summary>
+        public static void Register(string sceneName, Action build)
+        {
+            int i = _registered.FindIndex(r => r.name == sceneName);
+            if (i >= 0) _registered[i] = (sceneName, build); else _registered.Add((sceneName, build));
+        }
+
+        internal static void ResetAll()
+        {
+            _registered.Clear(); _scenes.Clear(); _pending.Clear(); _unloads.Clear();
+            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
+            _scenes.Add(new SceneData { handle = DontDestroyHandle, buildIndex = -1, name = "DontDestroyOnLoad", loaded = true });
+            _nextHandle = 1; _building = 0;
+            _active = NewScene("", -1).handle;
+        }
+        static SceneData NewScene(string name, int index) { var s = new SceneData { handle = _nextHandle++, name = name, buildIndex = index, loaded = true }; _scenes.Add(s); return s; }
+        internal static SceneData Get(int handle) => _scenes.FirstOrDefault(s => s.handle == handle);
+        internal static int SceneForNewObjects => _building != 0 ? _building : _active;
+        static IEnumerable<SceneData> Loaded => _scenes.Where(s => s.loaded && s.handle != DontDestroyHandle);
+
+        public static int sceneCount => Loaded.Count();
+        public static int sceneCountInBuildSettings => _registered.Count;
+        public static Scene GetActiveScene() => new Scene(_active);
+        public static bool SetActiveScene(Scene scene)
+        {
+            if (!scene.isLoaded || scene.handle == DontDestroyHandle) return false;
+            var old = GetActiveScene(); _active = scene.handle;
+            activeSceneChanged?.Invoke(old, scene);
+            return true;
+        }
+        public static Scene GetSceneAt(int index) => new Scene(Loaded.ElementAt(index).handle);
+        public static Scene GetSceneByName(string name) => new Scene(Loaded.FirstOrDefault(s => s.name == name || s.name == System.IO.Path.GetFileNameWithoutExtension(name ?? ""))?.handle ?? 0);
+        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(Loaded.FirstOrDefault(s => s.buildIndex == buildIndex)?.handle ?? 0);
+        public static void MoveGameObjectToScene(GameObject go, Scene scene)
+        {
+            if (go.transform.parent != null) throw new ArgumentException("Gameobject is not a root in a scene");
+            if (!scene.isLoaded) throw new ArgumentException("Scene is not loaded");
+            go._scene = scene.handle;
+        }
+        internal static void DontDestroy(Object target)
+        {
+            var go = target as GameObject ?? (target as Component)?._go;
+            if (go == null || go._isAsset) return;
+            if (go.transform.parent != null) { Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects."); return; }
+            go._scene = DontDestroyHandle;
+        }
+
+        static int IndexOf(string name) => _registered.FindIndex(r => r.name == name || r.name == System.IO.Path.GetFileNameWithoutExtension(name ?? ""));
+        static bool Check(int index, string what)
+        {
+            if (index >= 0 && index < _registered.Count) return true;
+            Debug.LogError("Scene '" + what + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+            return false;
+        }
+        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { int i = IndexOf(sceneName); if (Check(i, sceneName)) _pending.Add((i, mode, null)); }
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { if (Check(sceneBuildIndex, "#" + sceneBuildIndex)) _pending.Add((sceneBuildIndex, mode, null)); }
+        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(IndexOf(sceneName), mode, sceneName);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneBuildIndex, mode, "#" + sceneBuildIndex);
+        static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode, string what)
+        {
+            if (!Check(index, what)) return null;
+            var op = new AsyncOperation();
+            _pending.Add((index, mode, op));
+            return op;
+        }
+        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
+        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
+        public static AsyncOperation UnloadSceneAsync(Scene scene)
+        {
+            if (!scene.isLoaded || scene.handle == DontDestroyHandle || sceneCount <= 1) { Debug.LogError("Unloading the last loaded scene or an invalid scene is not supported."); return null; }
+            var op = new AsyncOperation();
+            _unloads.Add((scene.handle, op));
+            return op;
+        }
+
+        /// <summary>Start of a frame: async loads (allowed to activate) and unloads asked for earlier complete.</summary>
+        internal static void ProcessAsync()
+        {
+            foreach (var u in _unloads.ToArray()) { _unloads.Remove(u); Unload(Get(u.handle)); u.op.Complete(); }
+            ProcessPending(true);
+        }
+        /// <summary>LoadScene happens at the next frame boundary; LoadSceneAsync (once its activation is allowed) at the start of a later frame.</summary>
+        internal static void ProcessPending(bool includeAsync = false)
+        {
+            while (true)
+            {
+                int i = _pending.FindIndex(p => p.op == null || includeAsync && p.op.allowSceneActivation);
+                if (i < 0) break;
+                var p = _pending[i]; _pending.RemoveAt(i);
+                Load(p.index, p.mode);
+                p.op?.Complete();
+            }
+            foreach (var p in _pending) if (p.op != null) p.op.progress = 0.9f;
+        }
+
+        static void Unload(SceneData s)
+        {
+            if (s == null || !s.loaded) return;
+            foreach (var g in new Scene(s.handle).GetRootGameObjects()) Engine.DestroyNow(g);
+            s.loaded = false; _scenes.Remove(s);
+            sceneUnloaded?.Invoke(new Scene(s.handle));
+        }
+
+        static void Load(int index, LoadSceneMode mode)
+        {
+            var (name, build) = _registered[index];
+            if (mode == LoadSceneMode.Single) foreach (var s in Loaded.ToArray()) Unload(s);
+            var scene = NewScene(name, index);
+            if (mode == LoadSceneMode.Single || Get(_active) == null) { var old = new Scene(_active); _active = scene.handle; activeSceneChanged?.Invoke(old, new Scene(_active)); }
+            if (mode == LoadSceneMode.Single) Time.LevelLoaded();
+            Engine.Suspend();
+            int prev = _building; _building = scene.handle;
+            try { build?.Invoke(); }
+            catch (Exception e) { Messages.Report(e); }
+            finally { _building = prev; Engine.Resume(); }
+            sceneLoaded?.Invoke(new Scene(scene.handle), mode);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the Unity engine API (UnityEngine): ScriptableObject.
+using System;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            so.name = "";
+            Register(so);
+            return so;
+        }
+        public static ScriptableObject CreateInstance(string className) => CreateInstance(Type.GetType(className) ?? throw new ArgumentException("Instance of " + className + " couldn't be created because there is no script with that name."));
+        internal static void Register(ScriptableObject so)
+        {
+            Engine._scriptables.Add(so);
+            Messages.Call(so, "Awake");
+            Messages.Call(so, "OnEnable");
+        }
+    }
+}
