@@ -172,14 +172,14 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
         _downloadingErrors = new List<string>();
         yield return InitializeConfig();
 
+        if(_bundlesConfig != null && !AssetBundleManager.AssetBundleManifestObject && _initManifest == null) 
+        {
+            _initManifest = InitializeManifest();
+            yield return _initManifest;
+        }
+
         if(Connected && IsUpdateRequared)
         {
-            if(_initManifest == null) 
-            {
-                _initManifest = InitializeManifest();
-                yield return _initManifest;
-            }
-
             for (int i = 0; i < _bundlesConfig.BaseBundles.Length; i++)
             {
                 string curBundle = _bundlesConfig.BaseBundles[i];

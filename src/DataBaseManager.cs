@@ -33,7 +33,8 @@ public class DataBaseManager : Singleton<DataBaseManager>
     private static LocalDataBase _balanceDataBase;
 
     /// <summary>
-    /// Opened on first use, and again when the save id or the data path changes.
+    /// Opened on first use, and again when the save id or the data path changes; closed when the
+    /// application quits. What is not saved by then is lost, as with the other save data.
     /// </summary>
     public static LocalDataBase GameDataBase
     {
@@ -42,17 +43,23 @@ public class DataBaseManager : Singleton<DataBaseManager>
             string path = Path.Combine(Application.persistentDataPath, gameDataBaseName);
             if (_gameDataBase == null || _gameDataBase.Path != path)
             {
-                if (_gameDataBase != null)
-                {
-                    SaveController.OnSave -= _gameDataBase.Save;
-                    _gameDataBase.Close();
-                }
+                CloseGameDataBase();
                 Directory.CreateDirectory(Application.persistentDataPath);
                 _gameDataBase = new LocalDataBase(path);
                 SaveController.OnSave += _gameDataBase.Save;
+                Application.quitting -= CloseGameDataBase;
+                Application.quitting += CloseGameDataBase;
             }
             return _gameDataBase;
         }
+    }
+
+    private static void CloseGameDataBase()
+    {
+        if (_gameDataBase == null) return;
+        SaveController.OnSave -= _gameDataBase.Save;
+        _gameDataBase.Close();
+        _gameDataBase = null;
     }
 
     public static LocalDataBase BalanceDataBase

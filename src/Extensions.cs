@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Grid helpers. Grids are indexed [x][z][y]; a grid position is a Vector3 (x, y, z).
 /// </summary>
-public static partial class Extensions
+public static class Extensions
 {
     [System.Serializable]
     public class Pair<TFirst, TSecond>

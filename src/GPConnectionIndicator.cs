@@ -1,4 +1,4 @@
-using System.Collections; using System.Collections.Generic; using UnityEngine;  using UnityEngine.UI;  using SA.Common.Models; using SA.Common.Pattern;
+using System.Collections; using System.Collections.Generic; using UnityEngine;  using UnityEngine.UI; using SA.Common.Pattern;
 
 
 public class GPConnectionIndicator : MonoBehaviour

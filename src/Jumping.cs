@@ -26,13 +26,14 @@ public class Jumping
             _verticalSpeed = 0;
             return;
         }
-        if (cc.isGrounded && _verticalSpeed < 0) _verticalSpeed = 0;
         if (jump && _canJump)
         {
             _verticalSpeed = _jumpSpeed;
             _canJump = false;
         }
         _verticalSpeed -= _gravity * deltaTime;
-        cc.Move(Vector3.up * _verticalSpeed * deltaTime);
+        // Landing stops the fall, so a grounded character is only pressed down by one frame of gravity.
+        if ((cc.Move(Vector3.up * _verticalSpeed * deltaTime) & CollisionFlags.Below) != 0)
+            _verticalSpeed = 0;
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's spawn point: its position is the respawn place of last resort, and Spawn makes a
-/// new player from the prefab at once (its Awake runs before Spawn returns).
+/// new player from the prefab at once and makes it the CharacterMove.Instance before returning.
 /// </summary>
 public class PlayerSpawn : SingletonMonoBehaviour<PlayerSpawn>
 {
@@ -10,6 +10,8 @@ public class PlayerSpawn : SingletonMonoBehaviour<PlayerSpawn>
 
     public Transform Spawn(Vector3 position, Quaternion rotation)
     {
-        return Instantiate(_playerPrefab, position, rotation).transform;
+        var player = Instantiate(_playerPrefab, position, rotation);
+        CharacterMove.Instance = player.GetComponentInChildren<CharacterMove>();
+        return player.transform;
     }
 }

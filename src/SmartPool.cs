@@ -88,4 +88,12 @@ public class SmartPool : AutoSingletonMonoBehaviour<SmartPool>
         foreach (Transform child in root) children.Add(child.gameObject);
         foreach (var child in children) Despawn(child);
     }
+
+    /// <summary>
+    /// Despawns each of the given objects.
+    /// </summary>
+    public void DespawnAll(IEnumerable<GameObject> objects)
+    {
+        foreach (var go in new List<GameObject>(objects)) Despawn(go);
+    }
 }

@@ -31,9 +31,10 @@ public class SoundStateMachine : MonoBehaviour
     /// </summary>
     public void CheckState()
     {
-        if(finiteStateMachine == null || finiteStateMachine.CurrentState == null
-                || finiteStateMachine.CurrentState.IsActive())
+        if(finiteStateMachine == null || finiteStateMachine.CurrentState == null)
         { return; }
+        // While the clip plays the pause start moves along, so the pause counts from its end.
+        if(finiteStateMachine.CurrentState.IsActive()) { setTime = Time.time; return; }
 
         if ((Time.time - setTime) > delay.CurrentValue)
         {

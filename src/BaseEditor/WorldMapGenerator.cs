@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MapMagic;
-using Sirenix.OdinInspector;
 using UnityEngine;
 
 namespace BaseEditor

@@ -3,24 +3,19 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using CnControls;
-using FirstGearGames.SmoothCameraShaker;
 using Game;
 using Game.DataBase;
 using GameItems;
 using HelperSystem;
 using HelperSystem.Actions;
-using JetBrains.Annotations;
 using GALMEZA.Game;
 using GALMEZA.Game.Chests;
 using GALMEZA.Game.Interact;
 using GALMEZA.Game.UI;
 using GALMEZA.Patterns;
 using UnityEngine;
-using UnityEngine.Playables;
-using UnityEngine.Profiling;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityStandardAssets.ImageEffects;
 using Random = UnityEngine.Random;
 
 namespace Cutscenes

@@ -12,13 +12,18 @@ namespace CnControls
         static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
         static readonly Dictionary<string, Button> Buttons = new Dictionary<string, Button>();
 
+        static int _lastFrame;
+        /// <summary>A fresh engine (Engine.Reset sets the frame count back) forgets the virtual controls.</summary>
+        static void Check() { if (Time.frameCount < _lastFrame) Reset(); _lastFrame = Time.frameCount; }
+
         /// <summary>HOST: sets a virtual axis.</summary>
-        public static void SetAxis(string name, float value) { Axes[name] = value; }
+        public static void SetAxis(string name, float value) { Check(); Axes[name] = value; }
 
         /// <summary>HOST: presses or releases a virtual button; GetButtonDown/Up are true during the next frame.</summary>
         public static void SetButton(string name, bool down) { SetButton(name, down, Input.mousePosition); }
         public static void SetButton(string name, bool down, Vector2 position)
         {
+            Check();
             Button b;
             if (!Buttons.TryGetValue(name, out b)) Buttons[name] = b = new Button();
             if (b.down != down) { b.down = down; b.changedFrame = Time.frameCount + 1; }
@@ -28,15 +33,15 @@ namespace CnControls
         /// <summary>HOST: forgets every virtual axis and button.</summary>
         public static void Reset() { Axes.Clear(); Buttons.Clear(); }
 
-        public static float GetAxis(string axisName) { float v; return Axes.TryGetValue(axisName, out v) ? v : Input.GetAxis(axisName); }
-        public static float GetAxisRaw(string axisName) { float v; return Axes.TryGetValue(axisName, out v) ? v : Input.GetAxisRaw(axisName); }
+        public static float GetAxis(string axisName) { Check(); float v; return Axes.TryGetValue(axisName, out v) ? v : Input.GetAxis(axisName); }
+        public static float GetAxisRaw(string axisName) { Check(); float v; return Axes.TryGetValue(axisName, out v) ? v : Input.GetAxisRaw(axisName); }
 
-        public static bool GetButton(string buttonName) { Button b; return Buttons.TryGetValue(buttonName, out b) ? b.down : Input.GetButton(buttonName); }
-        public static bool GetButtonDown(string buttonName) { Button b; return Buttons.TryGetValue(buttonName, out b) ? b.down && b.changedFrame == Time.frameCount : Input.GetButtonDown(buttonName); }
-        public static bool GetButtonUp(string buttonName) { Button b; return Buttons.TryGetValue(buttonName, out b) ? !b.down && b.changedFrame == Time.frameCount : Input.GetButtonUp(buttonName); }
+        public static bool GetButton(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) ? b.down : Input.GetButton(buttonName); }
+        public static bool GetButtonDown(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) ? b.down && b.changedFrame == Time.frameCount : Input.GetButtonDown(buttonName); }
+        public static bool GetButtonUp(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) ? !b.down && b.changedFrame == Time.frameCount : Input.GetButtonUp(buttonName); }
 
         /// <summary>Screen position where the button was last pressed or released.</summary>
-        public static Vector2 GetButtonPossition(string buttonName) { Button b; return Buttons.TryGetValue(buttonName, out b) ? b.position : (Vector2)Input.mousePosition; }
+        public static Vector2 GetButtonPossition(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) ? b.position : (Vector2)Input.mousePosition; }
     }
 
     /// <summary>The on-screen joystick; HideOnRelease hides its graphics while it is not touched.</summary>

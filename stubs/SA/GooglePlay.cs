@@ -32,8 +32,9 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
     public static event Action ActionPlayerConnected = delegate { };
     public static event Action ActionPlayerDisconnected = delegate { };
 
-    static GPConnectionState _state = GPConnectionState.STATE_DISCONNECTED;
-    public static GPConnectionState State => _state;
+    GPConnectionState _state = GPConnectionState.STATE_DISCONNECTED;
+    /// <summary>Kept by the live instance, so a fresh engine (Engine.Reset) starts signed out.</summary>
+    public static GPConnectionState State => HasInstance ? Instance._state : GPConnectionState.STATE_DISCONNECTED;
     public bool IsConnected => _state == GPConnectionState.STATE_CONNECTED;
     public static bool IsSignInAllowed => SignInSucceeds ?? !string.Equals(Environment.GetEnvironmentVariable("SA_SIGN_IN"), "fail", StringComparison.OrdinalIgnoreCase);
 
@@ -71,10 +72,7 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
         ActionPlayerDisconnected();
     }
 
-    static void SetState(GPConnectionState s) { _state = s; ActionConnectionStateChanged(s); }
-
-    /// <summary>HOST: back to signed out (a fresh Engine keeps static state otherwise).</summary>
-    public static void ResetState() { _state = GPConnectionState.STATE_DISCONNECTED; }
+    void SetState(GPConnectionState s) { _state = s; ActionConnectionStateChanged(s); }
 }
 
 /// <summary>The signed-in player; its icon arrives one frame after sign-in as a blank texture (no art here).</summary>

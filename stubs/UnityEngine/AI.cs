@@ -130,11 +130,4 @@ namespace UnityEngine.AI
                 transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * Time.deltaTime);
         }
     }
-
-    public class NavMeshObstacle : Behaviour
-    {
-        public bool carving;
-        public Vector3 center, size = Vector3.one;
-        public float radius = 0.5f, height = 2f;
-    }
 }

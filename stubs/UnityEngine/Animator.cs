@@ -141,18 +141,4 @@ namespace UnityEngine
         public void SetLookAtPosition(Vector3 lookAtPosition) { }
         public void SetLookAtWeight(float weight, float bodyWeight = 0f, float headWeight = 1f, float eyesWeight = 0f, float clampWeight = 0.5f) { }
     }
-
-    public class Animation : Behaviour, System.Collections.IEnumerable
-    {
-        public AnimationClip clip;
-        public bool playAutomatically = true;
-        public WrapMode wrapMode;
-        string _playing; float _end;
-        public bool isPlaying => _playing != null && Time.time < _end;
-        public bool Play() => clip != null && Play(clip.name);
-        public bool Play(string animation) { _playing = animation; _end = Time.time + (clip != null ? clip.length : 0f); return true; }
-        public void Stop() => _playing = null;
-        public bool IsPlaying(string name) => isPlaying && _playing == name;
-        public System.Collections.IEnumerator GetEnumerator() { yield break; }
-    }
 }

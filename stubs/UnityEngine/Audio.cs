@@ -97,8 +97,6 @@ namespace UnityEngine
         public static bool pause;
     }
 
-    public class AudioReverbZone : Behaviour { public float minDistance = 10f, maxDistance = 15f; }
-    public class AudioLowPassFilter : Behaviour { public float cutoffFrequency = 5000f; }
 }
 
 namespace UnityEngine.Audio

@@ -119,6 +119,17 @@ namespace UnityEngine
             if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            var g = new GameObject(type.ToString());
+            g.AddComponent<MeshFilter>();
+            g.AddComponent<MeshRenderer>();
+            if (type == PrimitiveType.Sphere) g.AddComponent<SphereCollider>();
+            else if (type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder) g.AddComponent<CapsuleCollider>();
+            else g.AddComponent<BoxCollider>();
+            return g;
+        }
+
         public static GameObject Find(string name)
         {
             var parts = name.Trim('/').Split('/');
@@ -140,4 +151,5 @@ namespace UnityEngine
     public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
     public class UnassignedReferenceException : Exception { public UnassignedReferenceException(string message) : base(message) { } }
     public class MissingComponentException : Exception { public MissingComponentException(string message) : base(message) { } }
+    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

@@ -373,12 +373,8 @@ namespace UnityEngine
         public float intensity = 1f, range = 10f, spotAngle = 30f, shadowStrength = 1f, bounceIntensity = 1f, colorTemperature = 6570f;
         public LightShadows shadows;
         public int cullingMask = -1;
-        public Flare flare;
         public static Light[] GetLights(LightType type, int layer) => Object.FindObjectsOfType<Light>().Where(l => l.type == type).ToArray();
     }
-    public class Flare : Object { }
-
-    public class Skybox : Behaviour { public Material material; }
 
     public static class RenderSettings
     {
@@ -536,6 +532,23 @@ namespace UnityEngine
         public Matrix4x4 worldToCameraMatrix => transform.worldToLocalMatrix;
         public Matrix4x4 cameraToWorldMatrix => transform.localToWorldMatrix;
         public void Render() { }
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>Editor scene-view drawing: nothing is drawn (only the colour is kept).</summary>
+    public static class Gizmos
+    {
+        public static Color color = Color.white;
+        public static Matrix4x4 matrix = Matrix4x4.identity;
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawRay(Vector3 from, Vector3 direction) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+        public static void DrawIcon(Vector3 center, string name) { }
     }
 }
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using GALMEZA.Game.UI;
-using PoolSystem.Pools;
 
 namespace HelperSystem.Actions
 {

@@ -1,4 +1,3 @@
-using PoolSystem.Pools;
 using System.Collections.Generic;
 using UnityEngine;
 

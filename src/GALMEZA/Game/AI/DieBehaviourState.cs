@@ -24,9 +24,7 @@ namespace GALMEZA.Game.AI
         {
             _deathTime = Time.time;
             Entity.TargetObject = null;
-            Entity.NavAgent.ResetPath();
-            Entity.NavAgent.speed = 0;
-            Entity.Animator.SetFloat("Speed", 0);
+            Stop();
             if (Entity.CapsuleCollider)
                 Entity.CapsuleCollider.enabled = false;
             if (Entity.Group)
@@ -36,7 +34,12 @@ namespace GALMEZA.Game.AI
         public override void Execute()
         {
             if (Time.time - _deathTime < CORPSE_TIME)
+            {
+                // Keeps easing to zero, so no speed lerp is left running when the object is switched off.
+                Stop();
                 return;
+            }
+
             Entity.SetActive(false);
             if (Entity.Group)
                 AutoSingletonMonoBehaviour<SmartPool>.Instance.Despawn(Entity.gameObject);

@@ -29,10 +29,15 @@ namespace GALMEZA.Game.AI
             Entity.LerpSpeed(speed);
         }
 
+        /// <summary>
+        /// Drops the path and eases the speed to zero; the easing reads the balance row, so without one (before
+        /// SetAnimalConfig) only the path is dropped.
+        /// </summary>
         protected void Stop()
         {
             Entity.NavAgent.ResetPath();
-            Entity.LerpSpeed(0);
+            if (Data != null)
+                Entity.LerpSpeed(0);
         }
 
         /// <summary>

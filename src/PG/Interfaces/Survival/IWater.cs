@@ -1,3 +1,5 @@
+using GALMEZA.Reusable;
+
 namespace PG.Interfaces.Survival
 {
     /// <summary>
