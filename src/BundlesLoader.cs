@@ -35,8 +35,6 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
 
     List<string> _downloadingErrors = new List<string>();
 
-    public BundlesLoader(UpdateDataUIController uiController){_uiController = uiController;}
-
     public int BundlesConfigVersion
     {
         get
@@ -202,8 +200,8 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
             _uiController.SetMessage("You should connect to dowload content.");
             _uiController.SetActive(true);
         }
-        
-        _uiController.SetActive(false);
+        else
+            _uiController.SetActive(false);
         _initialize = null;
         if (OnBundleLoaderInitialized != null)
             OnBundleLoaderInitialized(Connected);
@@ -245,7 +243,7 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
             _uiController.SetTitle("Need Internet Connection.");
 		}
 
-        while(AssetBundleManager.AssetBundleManifestObject == null)
+        while(AssetBundleManager.AssetBundleManifestObject == null && _downloadingErrors.Count == 0)
         {
             if(_initManifest == null)
             {

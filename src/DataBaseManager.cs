@@ -46,7 +46,7 @@ public class DataBaseManager : Singleton<DataBaseManager>
                 CloseGameDataBase();
                 Directory.CreateDirectory(Application.persistentDataPath);
                 _gameDataBase = new LocalDataBase(path);
-                SaveController.OnSave += _gameDataBase.Save;
+                SaveController.OnSave += SaveGameDataBase;
                 Application.quitting -= CloseGameDataBase;
                 Application.quitting += CloseGameDataBase;
             }
@@ -57,10 +57,15 @@ public class DataBaseManager : Singleton<DataBaseManager>
     private static void CloseGameDataBase()
     {
         if (_gameDataBase == null) return;
-        SaveController.OnSave -= _gameDataBase.Save;
+        SaveController.OnSave -= SaveGameDataBase;
         _gameDataBase.Close();
         _gameDataBase = null;
     }
+
+    /// <summary>
+    /// Writes the database of the current save and data path; one still open for another is closed unwritten.
+    /// </summary>
+    private static void SaveGameDataBase(int saveId) => GameDataBase.Save(saveId);
 
     public static LocalDataBase BalanceDataBase
     {

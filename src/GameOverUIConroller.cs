@@ -40,8 +40,8 @@ public class GameOverUIConroller : UIController
 
     public void RespawnNow()
     {
-        // Negative remaining time gives a price of zero or less.
-        var lasts = (int)(TimeLasts.TotalSeconds / 2);
+        // Once the countdown is over the respawn is free.
+        var lasts = Mathf.Max(0, (int)(TimeLasts.TotalSeconds / 2));
         if(Wallet.GetCurrency("SOFT") >= lasts)
         {
             Wallet.Spend("SOFT", lasts);

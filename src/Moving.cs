@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Walks (state 0) or runs (state 1) the character along its own axes from the joystick, turns
-/// the body toward the look direction and feeds the animator. A state of -1 or below (lying,
-/// getting up) does not move it.
+/// the body toward the look direction and feeds the animator. A state of -3 (the tutorial's look
+/// step) does not move it; the tutorial's -2 walks.
 /// </summary>
 [System.Serializable]
 public class Moving
@@ -23,7 +23,7 @@ public class Moving
         if (EnableAdditiveRotate)
             transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, _lookRoot.eulerAngles.y, 0), deltaTime * _rotateSpeed);
 
-        var speed = Mathf.Lerp(_walkSpeed, _runSpeed, state) * Mathf.Clamp01(state + 1);
+        var speed = Mathf.Lerp(_walkSpeed, _runSpeed, state) * Mathf.Clamp01(state + 3);
         var direction = transform.TransformDirection(Vector3.ClampMagnitude(new Vector3(horizontal, 0, vertical), 1));
         transform.GetComponent<CharacterController>().Move(direction * speed * deltaTime);
     }

@@ -11,7 +11,7 @@ public class PlayerNameManager : MonoBehaviour
     public InputField InputField;
     void Start()
     {
-        // Asks the cloud service for the saved name. The name comes back as the snapshot title.
+        // Asks the cloud service for the saved name. The name comes back as the snapshot's bytes.
         AutoSingletonMonoBehaviour<CloudServicesManager>.Instance.LoadData(NAME_KEY, LoadResult);
     }
 
@@ -25,7 +25,7 @@ public class PlayerNameManager : MonoBehaviour
         if (result.isSuccess)
         {//load
 
-            InputField.text = result.Snapshot.meta.Title;
+            InputField.text = Encoding.Default.GetString(result.Snapshot.bytes);
         }
         else
         {

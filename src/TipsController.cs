@@ -90,6 +90,7 @@ public class TipsController : SingletonMonoBehaviour<TipsController>
         }
         if(_background) { _background.enabled = true; }
         if(_border) { _border.enabled = true; }
+        _tipText.enabled = true;
         _tipText.text = Localization.GetTip(msg) == string.Empty ? msg : Localization.GetTip(msg);
         _tipText.color = Color.white;
     }

@@ -45,9 +45,7 @@ namespace HelperSystem
             _conditions.Add(new ConditionTutorialPhase3());
             _conditions.Add(new ConditionPlayerHasItemToEquip(GAME_SCENE_NAME));
             _conditions.Add(new ConditionPlayerUnderwater(GAME_SCENE_NAME));
-            _conditions.Add(new ConditionNoInterface(HelperMessageType.WorkbenchEatPlaced, GAME_SCENE_NAME, HelperEventType.WorkbenchEatPlaced));
-            _conditions.Add(new ConditionNoInterface(HelperMessageType.WorkbenchSmithyPlaced, GAME_SCENE_NAME, HelperEventType.WorkbenchSmithyPlaced));
-            _conditions.Add(new ConditionNoInterface(HelperMessageType.WorkbenchWoodPlaced, GAME_SCENE_NAME, HelperEventType.WorkbenchWoodPlaced));
+            // The workbench messages get no condition: nothing in the game reports a workbench placement event.
 
             _actions.Add(new ActionTutorialPhase1(OnActionComplete));
             _actions.Add(new ActionTutorialPhase2(OnActionComplete));

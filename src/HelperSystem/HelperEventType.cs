@@ -8,9 +8,6 @@ namespace HelperSystem
         TutorialPhase1 = 0,
         TutorialPhase2 = 1,
         TutorialPhase3 = 2,
-        TutorialPhase4 = 3,
-        WorkbenchEatPlaced = 4,
-        WorkbenchSmithyPlaced = 5,
-        WorkbenchWoodPlaced = 6
+        TutorialPhase4 = 3
     }
 }

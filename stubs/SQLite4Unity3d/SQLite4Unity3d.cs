@@ -2,6 +2,7 @@
 // sqlite-net honours derived Table/Ignore/Indexed/Unique/MaxLength attributes, but it compares the exact
 // attribute type for PrimaryKey/AutoIncrement/NotNull/Column, so a connection opened here copies those
 // marks from this namespace's attributes onto sqlite-net's cached table mappings.
+// SQLite4Unity3d (older sqlite-net) also maps properties whose setter is not public; CreateTable adds those columns.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -35,11 +36,24 @@ namespace SQLite4Unity3d
             }
         }
 
+        /// <summary>As the older sqlite-net of SQLite4Unity3d, a property with a public getter and a non-public setter
+        /// is a column too (sqlite-net-pcl maps only public setters).</summary>
+        public new SQLite.CreateTableResult CreateTable<T>(SQLite.CreateFlags createFlags = SQLite.CreateFlags.None)
+        {
+            Patch(GetMapping<T>(createFlags));
+            return base.CreateTable<T>(createFlags);
+        }
+
         static void Set(object o, string field, object value) =>
             o.GetType().GetField(field, Any).SetValue(o, value);
 
         static void Patch(SQLite.TableMapping map)
         {
+            var hidden = map.MappedType.GetProperties(BindingFlags.Instance | BindingFlags.Public)
+                .Where(p => p.SetMethod != null && !p.SetMethod.IsPublic && !p.IsDefined(typeof(SQLite.IgnoreAttribute), true)
+                            && map.Columns.All(c => c.PropertyName != p.Name))
+                .Select(p => new SQLite.TableMapping.Column(p)).ToArray();
+            if (hidden.Length > 0) Set(map, "<Columns>k__BackingField", map.Columns.Concat(hidden).ToArray());
             foreach (var col in map.Columns)
             {
                 var p = col.PropertyInfo;

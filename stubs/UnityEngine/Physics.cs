@@ -400,7 +400,8 @@ namespace UnityEngine
             var dir = direction.normalized;
             if (dir == Vector3.zero) return hits;
             foreach (var c in Query(layerMask, q))
-                if (c.Cast(origin, dir, radius, maxDistance, out var d, out var n))
+                // As in Unity, a ray (radius 0) does not hit a collider that it starts inside.
+                if (c.Cast(origin, dir, radius, maxDistance, out var d, out var n) && (radius > 0f || d > 0f))
                     hits.Add(new RaycastHit { m_Collider = c, distance = d, normal = n, point = d == 0f ? origin : origin + dir * d - n * radius });
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));
             return hits;

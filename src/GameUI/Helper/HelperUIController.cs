@@ -78,13 +78,13 @@ namespace GameUI.Helper
         }
 
         /// <summary>
-        /// Reveals TypingSpeed characters a second in real time; 0 or less shows the whole text at once.
+        /// Reveals one character every TypingSpeed seconds of real time; 0 or less shows the whole text at once.
         /// </summary>
-        IEnumerator Typing(string text, float speed)
+        IEnumerator Typing(string text, float delay)
         {
-            for (float shown = 0; speed > 0 && shown < text.Length; shown += speed * Time.unscaledDeltaTime)
+            for (float time = 0; delay > 0 && time / delay < text.Length; time += Time.unscaledDeltaTime)
             {
-                _messageText.text = text.Substring(0, (int)shown);
+                _messageText.text = text.Substring(0, (int)(time / delay));
                 yield return null;
             }
             _messageText.text = text;

@@ -44,7 +44,7 @@ namespace HelperSystem.Actions
             // Without an inventory controller or a matching slot the highlight stays where it was.
             if (!inventoryController) return;
             _inventorySlot = inventoryController.GetSlot((s) 
-                => itemsToEquipID.Contains(DataBaseManager.IdToTypeId((s.OnClickData as InventoryRecord).Id)));
+                => itemsToEquipID.Contains((s.OnClickData as InventoryRecord).Id));
             if (_inventorySlot == null) return;
             UiController.HighlightBG.position = _inventorySlot.transform.position;
             UiController.GestureRoot.position = _inventorySlot.transform.position;
