@@ -308,6 +308,8 @@ public class CraftManager : Singleton<CraftManager>
         }
 
         _activeWorkbenchData = data;
+        // A craft started by hand is the global craft, the one saved with the slot.
+        if (!_activeWorkbench) _craftingData = data;
 
         _crafting = Craft(_activeWorkbenchData);
         StartCoroutine(_crafting);

@@ -20,6 +20,8 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
+        // The program ends: what it keeps open (the game database) is closed before the folder goes.
+        Application.Quit();
         Engine.Reset();
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
     }

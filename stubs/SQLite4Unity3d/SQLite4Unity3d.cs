@@ -52,7 +52,7 @@ namespace SQLite4Unity3d
             var hidden = map.MappedType.GetProperties(BindingFlags.Instance | BindingFlags.Public)
                 .Where(p => p.SetMethod != null && !p.SetMethod.IsPublic && !p.IsDefined(typeof(SQLite.IgnoreAttribute), true)
                             && map.Columns.All(c => c.PropertyName != p.Name))
-                .Select(p => new SQLite.TableMapping.Column(p)).ToArray();
+                .Select(p => new SQLite.TableMapping.Column(new OpenSetter(p))).ToArray();
             if (hidden.Length > 0) Set(map, "<Columns>k__BackingField", map.Columns.Concat(hidden).ToArray());
             foreach (var col in map.Columns)
             {
@@ -74,6 +74,30 @@ namespace SQLite4Unity3d
             Set(map, "_insertColumns", map.Columns.Where(c => !c.IsAutoInc).ToArray());
             Set(map, "_insertOrReplaceColumns", map.Columns.ToArray());
         }
+    }
+
+    /// <summary>A property whose non-public setter is handed out as its setter (sqlite-net binds setters by GetSetMethod()).</summary>
+    sealed class OpenSetter : PropertyInfo
+    {
+        readonly PropertyInfo _p;
+        public OpenSetter(PropertyInfo p) { _p = p; }
+        public override MethodInfo GetSetMethod(bool nonPublic) => _p.GetSetMethod(true);
+        public override MethodInfo GetGetMethod(bool nonPublic) => _p.GetGetMethod(nonPublic);
+        public override MethodInfo[] GetAccessors(bool nonPublic) => _p.GetAccessors(true);
+        public override ParameterInfo[] GetIndexParameters() => _p.GetIndexParameters();
+        public override object GetValue(object obj, BindingFlags f, Binder b, object[] i, System.Globalization.CultureInfo c) => _p.GetValue(obj, f, b, i, c);
+        public override void SetValue(object obj, object v, BindingFlags f, Binder b, object[] i, System.Globalization.CultureInfo c) => _p.SetValue(obj, v, f, b, i, c);
+        public override object[] GetCustomAttributes(bool inherit) => _p.GetCustomAttributes(inherit);
+        public override object[] GetCustomAttributes(Type t, bool inherit) => _p.GetCustomAttributes(t, inherit);
+        public override System.Collections.Generic.IList<CustomAttributeData> GetCustomAttributesData() => _p.GetCustomAttributesData();
+        public override bool IsDefined(Type t, bool inherit) => _p.IsDefined(t, inherit);
+        public override PropertyAttributes Attributes => _p.Attributes;
+        public override bool CanRead => _p.CanRead;
+        public override bool CanWrite => true;
+        public override Type PropertyType => _p.PropertyType;
+        public override Type DeclaringType => _p.DeclaringType;
+        public override Type ReflectedType => _p.ReflectedType;
+        public override string Name => _p.Name;
     }
 
     [AttributeUsage(AttributeTargets.Class)] public class TableAttribute : SQLite.TableAttribute { public TableAttribute(string name) : base(name) { } }

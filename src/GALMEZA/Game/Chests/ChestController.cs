@@ -95,12 +95,12 @@ namespace GALMEZA.Game.Chests
             // the record's values before removal.
             var _recordToAdd = ChestRecord.FromInventoryRecord(inventoryRecord, ActiveChest.InstanceSave.HandlerId);
             DataBaseManager.Instance.RemoveInventoryRecord(inventoryRecord);
-            // A chest record with the same Id is merged with + instead of added as a duplicate
-            // entry.
+            // A record of the same item in this chest is merged with + instead of added as a
+            // duplicate entry.
             DataBaseManager.GameDataBase.AddRecord
             (
                 _recordToAdd,
-                (ChestRecord rec) => rec.Id == _recordToAdd.Id,
+                (ChestRecord rec) => rec.Id == _recordToAdd.Id && rec.HandlerId == _recordToAdd.HandlerId,
                 (record, record1) => record + record1
             );
             Debug.Log("MoveToChest");
