@@ -319,7 +319,9 @@ public class PlayerTests : GameTest
         Player();
         SaveController.WriteKey("WALLETSOFT", "100", 0); Wallet.Load();
         Stats.GetDamage(1000, 0); Engine.Frame(.25f);
-        Assert.Equal((true, "Respanw in: 00:02:59", "89", true, false), (over.gameObject.activeSelf, over._TimerText.text, over._crystalText.text, Anim.GetBool("Dead"), Stats.IsStatsTick));
+        Assert.Equal((true, "89", true, false), (over.gameObject.activeSelf, over._crystalText.text, Anim.GetBool("Dead"), Stats.IsStatsTick));
+        // The death time is kept to the whole second, so the countdown starts at 2:59 or 2:58.
+        Assert.Matches(@"^Respanw in: 00:02:5[89]$", over._TimerText.text);
         over.RespawnNow();
         Assert.Equal((11, new Vector3(10, 0, 10), 150f, false, false, true), (Wallet.GetCurrency("SOFT"), Move.transform.position, HP, over.gameObject.activeSelf, SaveController.HasKey("GameOver", 0), Stats.IsStatsTick));
         Move.transform.position = new Vector3(5, 0, 5); bed.Use(); Move.transform.position = Vector3.one;

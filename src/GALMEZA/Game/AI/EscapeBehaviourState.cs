@@ -26,9 +26,14 @@ namespace GALMEZA.Game.AI
                 Flee();
         }
 
+        /// <summary>
+        /// The point to run away from.
+        /// </summary>
+        protected virtual UnityEngine.Vector3 Threat() => Entity.TargetObject.transform.position;
+
         private void Flee()
         {
-            _destination = AwayFrom(Entity.TargetObject.transform.position, Data.ReactionRadius);
+            _destination = AwayFrom(Threat(), Data.ReactionRadius);
             MoveTo(_destination, Data.RunSpeed);
         }
     }

@@ -8,36 +8,20 @@ namespace GALMEZA.Game.AI
     /// its reaction radius.
     /// </summary>
     [Serializable]
-    public class EvadeBehaviourState : SmartAIBehaviourState
+    public class EvadeBehaviourState : EscapeBehaviourState
     {
         public const float EVADE_HEALTH_PERCENT = 0.2f;
-
-        private Vector3 _destination;
 
         public override States StateID => States.Evade;
 
         public override bool IsActive() =>
             IsFighter && Entity.Health.Percents < EVADE_HEALTH_PERCENT && TargetInReaction;
 
-        public override void Enter()
-        {
-            Flee();
-        }
-
-        public override void Execute()
-        {
-            Entity.LerpSpeed(Data.RunSpeed);
-            if (Reached(_destination))
-                Flee();
-        }
-
-        private void Flee()
+        protected override Vector3 Threat()
         {
             var target = Entity.TargetObject;
             var ai = target as SmartAI;
-            var heading = target.transform.position + (ai ? ai.NavAgent.desiredVelocity : Vector3.zero);
-            _destination = AwayFrom(heading, Data.ReactionRadius);
-            MoveTo(_destination, Data.RunSpeed);
+            return target.transform.position + (ai ? ai.NavAgent.desiredVelocity : Vector3.zero);
         }
     }
 }
