@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,7 @@ public abstract class GameTest : IDisposable
         DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataPath);
         Engine.Reset();
+        ResetGameStatics();
         Application.persistentDataPath = DataPath;
     }
 
@@ -24,5 +26,17 @@ public abstract class GameTest : IDisposable
         Application.Quit();
         Engine.Reset();
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
+    }
+
+    // A new run of the program: the game's static events and its static references to objects start empty.
+    static void ResetGameStatics()
+    {
+        foreach (var type in typeof(GameUIManager).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters) continue;
+            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!field.IsInitOnly && (typeof(Delegate).IsAssignableFrom(field.FieldType) || typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType)))
+                    field.SetValue(null, null);
+        }
     }
 }

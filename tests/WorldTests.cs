@@ -23,13 +23,7 @@ public class WorldTests : GameTest, IDisposable
 {
     const int Wood = 11000001, Stone = 11000002, Fiber = 11000003, Axe = 12100001, Apple = 14000001, Seeds = 17000001, ChestItem = 18000001;
 
-    void IDisposable.Dispose()
-    {
-        var thrown = Engine.Exceptions.ToList();
-        (FarmInteractable.ActiveFarm, InventoryUIController.InventoryRecord) = (null, null); // statics outlive the scene
-        Dispose();
-        Assert.Empty(thrown);
-    }
+    void IDisposable.Dispose() { var thrown = Engine.Exceptions.ToList(); Dispose(); Assert.Empty(thrown); }
     static T Set<T>(T o, string field, object v)
     {
         for (var t = o.GetType(); t != null; t = t.BaseType)
