@@ -18,12 +18,6 @@ using Object = UnityEngine.Object;
 // Issue 9: animals, taming and feeding, the boat, the global map and its game event.
 public class AnimalsTests : GameTest
 {
-    static T Set<T>(T o, string field, object v)
-    {
-        for (var t = o.GetType(); ; t = t.BaseType)
-            if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) { f.SetValue(o, v); return o; }
-    }
-
     static T Add<T>(string name, Component parent = null) where T : Component
     {
         var go = new GameObject(name);

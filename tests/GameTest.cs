@@ -39,4 +39,13 @@ public abstract class GameTest : IDisposable
                     field.SetValue(null, null);
         }
     }
+
+    // Sets a serialized field as a scene file would, on the class that declares it.
+    public static T Set<T>(T target, string field, object value)
+    {
+        for (var type = target.GetType(); type != null; type = type.BaseType)
+            if (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo info)
+            { info.SetValue(target, value); return target; }
+        throw new MissingFieldException(field);
+    }
 }

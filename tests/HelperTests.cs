@@ -23,13 +23,6 @@ using N = GameUIManager.ControllerNames;
 // Issue 12: the new-game cutscene, the tutorial helper and its hints, joined as the scenes join them.
 public class HelperTests : GameTest
 {
-    internal static T Set<T>(T o, string field, object value)
-    {
-        for (var t = o.GetType(); t != null; t = t.BaseType)
-            if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f)
-            { f.SetValue(o, value); return o; }
-        throw new MissingFieldException(field);
-    }
     internal static GameObject Obj(string n, Transform p = null, bool on = true, float y = 0, float z = 0)
     {
         var go = new GameObject(n);

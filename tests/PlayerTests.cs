@@ -19,7 +19,6 @@ public class PlayerTests : GameTest
     CharacterMove Move; PlayerStats Stats; Animator Anim; PlayerAttack Attack; Text Tip;
     float HP => Stats.Health.CurrentValue;
     static ContextMenuUIController Menu => ContextMenuUIController.Instance;
-    static T Set<T>(T o, string f, object v) { for (var t = o.GetType(); t != null; t = t.BaseType) t.GetField(f, (System.Reflection.BindingFlags)54)?.SetValue(o, v); return o; }
     static GameObject Obj(string n, Transform p = null, float y = 0, float z = 0, bool on = true) { var g = new GameObject(n); g.SetActive(on); g.transform.SetParent(p, false); g.transform.localPosition = new Vector3(0, y, z); return g; }
     static T Add<T>(string n, Transform p = null, float y = 0, float z = 0) where T : Component => Obj(n, p, y, z).AddComponent<T>();
     static void Run(float s) => Engine.Run(s, .25f);

@@ -92,7 +92,6 @@ public class ServicesTests : GameTest, IDisposable
         });
     }
 
-    static void Set(object o, string field, object v) => o.GetType().GetField(field, BF).SetValue(o, v);
     static T Make<T>(string name = null) where T : Component => new GameObject(name ?? typeof(T).Name).AddComponent<T>();
     string Local(string file) => Path.Combine(DataPath, file);
     string Cloud(string file) => Path.Combine(DataPath, "CloudSaves", file);

@@ -15,7 +15,7 @@ public class SoundTests : GameTest
     {
         var m = HelperTests.Add<SoundStateMachine>(name, parent);
         (m.ActiveAudioSource, m.LastAudioSource) = (m.gameObject.AddComponent<AudioSource>(), m.gameObject.AddComponent<AudioSource>());
-        return HelperTests.Set(m, "possibleStates", new[] { S.Beach, S.Forest }.Select(s =>
+        return GameTest.Set(m, "possibleStates", new[] { S.Beach, S.Forest }.Select(s =>
         {
             var e = ScriptableObject.CreateInstance<FadingAudioEvent>();
             e.clips = new[] { AudioClip.Create(s.ToString(), (int)(44100 * clipSeconds), 1, 44100, false) };

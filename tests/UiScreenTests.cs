@@ -12,6 +12,7 @@ using UnityEngine.UI;
 using Xunit;
 using Names = GameUIManager.ControllerNames;
 using static UiKit;
+using static GameTest;
 
 // Builds screens as a scene would: the game's components, serialized fields set.
 static class UiKit
@@ -24,14 +25,6 @@ static class UiKit
         return go;
     }
     public static T Add<T>(string name, Component parent = null, bool active = true) where T : Component => Obj(name, parent, active).AddComponent<T>();
-    const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    public static T Set<T>(T target, string field, object value)
-    {
-        var t = target.GetType();
-        while (t.GetField(field, Fields) == null) t = t.BaseType;
-        t.GetField(field, Fields).SetValue(target, value);
-        return target;
-    }
     public static GameButtonIndicator Indicator(string name, Component parent) =>
         Set(Add<GameButtonIndicator>(name, parent), "_badge", Obj(name + "Badge", parent, false));
     public static bool Badge(GameButtonIndicator i) => i.transform.parent.Find(i.name + "Badge").gameObject.activeSelf;

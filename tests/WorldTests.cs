@@ -24,12 +24,6 @@ public class WorldTests : GameTest, IDisposable
     const int Wood = 11000001, Stone = 11000002, Fiber = 11000003, Axe = 12100001, Apple = 14000001, Seeds = 17000001, ChestItem = 18000001;
 
     void IDisposable.Dispose() { var thrown = Engine.Exceptions.ToList(); Dispose(); Assert.Empty(thrown); }
-    static T Set<T>(T o, string field, object v)
-    {
-        for (var t = o.GetType(); t != null; t = t.BaseType)
-            if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) { f.SetValue(o, v); return o; }
-        throw new MissingFieldException(field);
-    }
     static GameObject Obj(string name, Component parent = null, bool active = true)
     {
         var go = new GameObject(name);
