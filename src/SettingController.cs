@@ -1,6 +1,5 @@
 using GALMEZA.Patterns;
 using UnityEngine;
-using UnityEngine.Audio;
 using System.Linq;
 using System.Xml.Serialization;
 

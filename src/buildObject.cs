@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using GALMEZA;
 using GALMEZA.Game.SaveLoadModule;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 
 [System.Serializable]

@@ -34,7 +34,6 @@ namespace CnControls
         public static void Reset() { Axes.Clear(); Buttons.Clear(); }
 
         public static float GetAxis(string axisName) { Check(); float v; return Axes.TryGetValue(axisName, out v) ? v : Input.GetAxis(axisName); }
-        public static float GetAxisRaw(string axisName) { Check(); float v; return Axes.TryGetValue(axisName, out v) ? v : Input.GetAxisRaw(axisName); }
 
         public static bool GetButton(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) ? b.down : Input.GetButton(buttonName); }
         public static bool GetButtonDown(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) ? b.down && b.changedFrame == Time.frameCount : Input.GetButtonDown(buttonName); }
@@ -47,9 +46,6 @@ namespace CnControls
     /// <summary>The on-screen joystick; HideOnRelease hides its graphics while it is not touched.</summary>
     public class SimpleJoystick : MonoBehaviour
     {
-        public float MovementRange = 50f;
-        public string HorizontalAxisName = "Horizontal", VerticalAxisName = "Vertical";
         public bool HideOnRelease;
-        public bool SnapsToFinger = true;
     }
 }

@@ -25,9 +25,6 @@ namespace Firebase.RemoteConfig
         readonly string _value;
         internal ConfigValue(string value) { _value = value ?? string.Empty; }
         public string StringValue { get { return _value ?? string.Empty; } }
-        public bool BooleanValue { get { return StringValue == "1" || StringValue.Equals("true", StringComparison.OrdinalIgnoreCase); } }
-        public long LongValue { get { long v; long.TryParse(StringValue, out v); return v; } }
-        public double DoubleValue { get { double v; double.TryParse(StringValue, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v); return v; } }
     }
 
     public static class FirebaseRemoteConfig
@@ -67,8 +64,6 @@ namespace Firebase.RemoteConfig
         {
             lock (Gate) _defaults = defaults.ToDictionary(p => p.Key, p => p.Value == null ? string.Empty : Convert.ToString(p.Value, System.Globalization.CultureInfo.InvariantCulture));
         }
-
-        public static Task FetchAsync() { return FetchAsync(TimeSpan.FromHours(12)); }
 
         public static Task FetchAsync(TimeSpan cacheExpiration)
         {

@@ -24,23 +24,19 @@ namespace RootMotion.FinalIK
     [System.Serializable]
     public class IKSolver
     {
-        public Vector3 IKPosition;
         [Range(0f, 1f)] public float IKPositionWeight = 1f;
         /// <summary>How many times the solver was updated (the stand-in does not move bones).</summary>
         public int updateCount { get; private set; }
         public void Update() { updateCount++; }
-        public void SetIKPositionWeight(float weight) { IKPositionWeight = Mathf.Clamp01(weight); }
-        public float GetIKPositionWeight() { return IKPositionWeight; }
 
         [System.Serializable]
-        public class Point { public Transform transform; public float weight = 1f; }
+        public class Point { public Transform transform; }
 
         [System.Serializable]
         public class Bone : Point
         {
             public Bone() { }
             public Bone(Transform transform) { this.transform = transform; }
-            public Bone(Transform transform, float weight) { this.transform = transform; this.weight = weight; }
         }
     }
 
@@ -48,8 +44,6 @@ namespace RootMotion.FinalIK
     public class IKSolverHeuristic : IKSolver
     {
         public Transform target;
-        public float tolerance;
-        public int maxIterations = 4;
         public Bone[] bones = new Bone[0];
     }
 
@@ -57,30 +51,21 @@ namespace RootMotion.FinalIK
     public class IKSolverAim : IKSolverHeuristic
     {
         public Transform transform;
-        public Vector3 axis = Vector3.forward;
-        public Transform poleTarget;
     }
 
     [System.Serializable]
     public class IKSolverLookAt : IKSolver
     {
-        public Transform target;
-        public float bodyWeight = 0.5f, headWeight = 0.5f, eyesWeight = 1f, clampWeight = 0.5f;
-        public void SetLookAtWeight(float weight) { IKPositionWeight = Mathf.Clamp01(weight); }
     }
 
     [System.Serializable]
     public class IKSolverTrigonometric : IKSolver
     {
-        public Transform target;
         [Range(0f, 1f)] public float IKRotationWeight = 1f;
-        public Quaternion IKRotation = Quaternion.identity;
-        public Bone bone1 = new Bone(), bone2 = new Bone(), bone3 = new Bone();
     }
 
     [System.Serializable]
     public class IKSolverLimb : IKSolverTrigonometric
     {
-        public AvatarIKGoal goal;
     }
 }

@@ -58,8 +58,6 @@ public class AndroidNotificationManager : Singleton<AndroidNotificationManager>
         return n.id;
     }
 
-    public void CancelLocalNotification(int id) { _scheduled.RemoveAll(n => n.id == id); }
-
     public void CancelAllLocalNotifications()
     {
         _scheduled.Clear();

@@ -17,7 +17,6 @@ public enum GP_ConnectionResultCode { SUCCESS = 0, SERVICE_MISSING = 1, SERVICE_
 public class GooglePlayConnectionResult
 {
     public GP_ConnectionResultCode code;
-    public bool HasResolution;
     public GooglePlayConnectionResult(GP_ConnectionResultCode code) { this.code = code; }
     public bool IsSuccess => code == GP_ConnectionResultCode.SUCCESS;
 }
@@ -83,7 +82,6 @@ public class GooglePlayerTemplate
     public event Action<Texture2D> SmallPhotoLoaded = delegate { };
     public event Action<Texture2D> BigPhotoLoaded = delegate { };
     public GooglePlayerTemplate(string id, string name) { playerId = id; this.name = name; }
-    public bool hasIconImage => icon != null;
     internal void LoadPhotos()
     {
         icon = new Texture2D(96, 96); SmallPhotoLoaded(icon);
@@ -129,7 +127,6 @@ public class UM_GameServiceManager : Singleton<UM_GameServiceManager>
 {
     public void Connect() { Singleton<GooglePlayConnection>.Instance.Connect(); }
     public void Disconnect() { Singleton<GooglePlayConnection>.Instance.Disconnect(); }
-    public bool IsConnected => GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED;
 }
 
 public static class SA_TextureExtensions

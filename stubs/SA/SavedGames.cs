@@ -4,17 +4,14 @@
 // raised one frame after the call.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using SA.Common.Pattern;
 using UnityEngine;
 
 public class GooglePlayResult
 {
     public bool IsSucceeded { get; protected set; }
-    public bool IsFailed => !IsSucceeded;
     public bool isSuccess => IsSucceeded;
     public string Message { get; protected set; }
     public GooglePlayResult(bool success, string message) { IsSucceeded = success; Message = message; }
@@ -22,7 +19,7 @@ public class GooglePlayResult
 
 public class GP_SnapshotMeta
 {
-    public string Title = string.Empty, Description = string.Empty, CoverImageUrl = string.Empty;
+    public string Title = string.Empty, Description = string.Empty;
     public long LastModifiedTimestamp, TotalPlayedTime;
 }
 
@@ -30,7 +27,6 @@ public class GP_Snapshot
 {
     public GP_SnapshotMeta meta = new GP_SnapshotMeta();
     public byte[] bytes = new byte[0];
-    public string stringData => Encoding.UTF8.GetString(bytes);
 }
 
 public class GP_SpanshotLoadResult : GooglePlayResult
@@ -39,21 +35,10 @@ public class GP_SpanshotLoadResult : GooglePlayResult
     public GP_SpanshotLoadResult(bool success, string message, GP_Snapshot snapshot = null) : base(success, message) { Snapshot = snapshot; }
 }
 
-public class GP_DeleteSnapshotResult : GooglePlayResult
-{
-    public string SnapshotName { get; private set; }
-    public GP_DeleteSnapshotResult(bool success, string message, string name) : base(success, message) { SnapshotName = name; }
-}
-
 public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager>
 {
     public static event Action<GP_SpanshotLoadResult> ActionGameSaveLoaded = delegate { };
     public static event Action<GP_SpanshotLoadResult> ActionGameSaveResult = delegate { };
-    public static event Action<GooglePlayResult> ActionAvailableGameSavesLoaded = delegate { };
-    public static event Action<GP_DeleteSnapshotResult> ActionGameSaveRemoved = delegate { };
-    public static event Action<GooglePlayResult> ActionNewGameSaveRequest = delegate { };
-
-    public List<GP_SnapshotMeta> AvailableGameSaves = new List<GP_SnapshotMeta>();
 
     public static string Folder
     {
@@ -69,11 +54,6 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
 
     void Later(Action raise) { StartCoroutine(RaiseNextFrame(raise)); }
     static IEnumerator RaiseNextFrame(Action raise) { yield return null; raise(); }
-
-    public void CreateNewSnapshot(string name, string description, Texture2D coverImage, string spanshotData, long PlayedTime)
-    {
-        CreateNewSnapshot(name, description, coverImage, Encoding.UTF8.GetBytes(spanshotData ?? ""), PlayedTime);
-    }
 
     public void CreateNewSnapshot(string name, string description, Texture2D coverImage, byte[] spanshotData, long PlayedTime)
     {
@@ -95,24 +75,6 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
         else if (!File.Exists(PathOf(name))) result = new GP_SpanshotLoadResult(false, "Snapshot not found: " + name);
         else result = new GP_SpanshotLoadResult(true, "Snapshot loaded", Read(name, "", 0));
         Later(() => ActionGameSaveLoaded(result));
-    }
-
-    public void DeleteSpanshotByName(string name)
-    {
-        bool ok = Connected && File.Exists(PathOf(name));
-        if (ok) File.Delete(PathOf(name));
-        var result = new GP_DeleteSnapshotResult(ok, ok ? "Snapshot deleted" : "Snapshot not deleted: " + name, name);
-        Later(() => ActionGameSaveRemoved(result));
-    }
-
-    public void LoadAvailableSavedGames()
-    {
-        bool ok = Connected;
-        AvailableGameSaves = ok && Directory.Exists(Folder)
-            ? Directory.GetFiles(Folder).Select(f => Read(Path.GetFileName(f), "", 0).meta).ToList()
-            : new List<GP_SnapshotMeta>();
-        var result = new GooglePlayResult(ok, ok ? "Saved games loaded" : "Not connected to Google Play");
-        Later(() => ActionAvailableGameSavesLoaded(result));
     }
 
     /// <summary>The native picker: logs the saved games that it would list.</summary>

@@ -9,14 +9,9 @@ using System.Reflection;
 
 namespace SQLite4Unity3d
 {
-    [Flags]
-    public enum SQLiteOpenFlags { ReadOnly = 1, ReadWrite = 2, Create = 4, NoMutex = 0x8000, FullMutex = 0x10000, SharedCache = 0x20000, PrivateCache = 0x40000, ProtectionComplete = 0x00100000, ProtectionCompleteUnlessOpen = 0x00200000, ProtectionCompleteUntilFirstUserAuthentication = 0x00300000, ProtectionNone = 0x00400000 }
-
     public class SQLiteConnection : SQLite.SQLiteConnection
     {
         public SQLiteConnection(string databasePath, bool storeDateTimeAsTicks = false) : base(databasePath, storeDateTimeAsTicks) { MapAttributes(); }
-        public SQLiteConnection(string databasePath, SQLiteOpenFlags openFlags, bool storeDateTimeAsTicks = false)
-            : base(databasePath, (SQLite.SQLiteOpenFlags)(int)openFlags, storeDateTimeAsTicks) { MapAttributes(); }
 
         static readonly Type[] Marks = { typeof(PrimaryKeyAttribute), typeof(AutoIncrementAttribute), typeof(NotNullAttribute), typeof(ColumnAttribute) };
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
@@ -101,12 +96,8 @@ namespace SQLite4Unity3d
     }
 
     [AttributeUsage(AttributeTargets.Class)] public class TableAttribute : SQLite.TableAttribute { public TableAttribute(string name) : base(name) { } }
-    [AttributeUsage(AttributeTargets.Property)] public class ColumnAttribute : Attribute { public string Name { get; set; } public ColumnAttribute(string name) { Name = name; } }
+    [AttributeUsage(AttributeTargets.Property)] public class ColumnAttribute : Attribute { public string Name { get; set; } }
     [AttributeUsage(AttributeTargets.Property)] public class PrimaryKeyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Property)] public class AutoIncrementAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Property)] public class NotNullAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Property)] public class IgnoreAttribute : SQLite.IgnoreAttribute { }
-    [AttributeUsage(AttributeTargets.Property)] public class IndexedAttribute : SQLite.IndexedAttribute { public IndexedAttribute() { } public IndexedAttribute(string name, int order) : base(name, order) { } }
-    [AttributeUsage(AttributeTargets.Property)] public class UniqueAttribute : SQLite.UniqueAttribute { }
-    [AttributeUsage(AttributeTargets.Property)] public class MaxLengthAttribute : SQLite.MaxLengthAttribute { public MaxLengthAttribute(int length) : base(length) { } }
 }

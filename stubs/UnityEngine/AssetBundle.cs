@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine API (UnityEngine): AssetBundle, AssetBundleManifest, Hash128, Caching.
 // THE STAND-IN'S BUNDLE FORM: a bundle is a ZIP archive; each entry is one asset, found by its entry path or
 // by its file name without extension (case-insensitive, as Unity finds assets):
-//   *.unity           a scene (GetAllScenePaths; its name must be a scene registered with SceneManager.Register)
+//   *.unity           a scene (its name must be a scene registered with SceneManager.Register)
 //   *.prefab          text: the Resources path of a registered prefab (LoadAsset returns that prefab)
 //   AssetBundleManifest  text, one bundle a line: `<bundleName> <hash (32 hex digits)> [<dependency> ...]`
 //                     (loaded as an AssetBundleManifest, asset name "assetbundlemanifest")
@@ -21,24 +21,16 @@ namespace UnityEngine
     {
         readonly ulong _a, _b;
         public Hash128(ulong u64_0, ulong u64_1) { _a = u64_0; _b = u64_1; }
-        public bool isValid => _a != 0 || _b != 0;
         public static Hash128 Parse(string hashString)
         {
             var s = (hashString ?? "").Trim().PadRight(32, '0');
             return ulong.TryParse(s.Substring(0, 16), System.Globalization.NumberStyles.HexNumber, null, out var a) && ulong.TryParse(s.Substring(16, 16), System.Globalization.NumberStyles.HexNumber, null, out var b) ? new Hash128(a, b) : default;
-        }
-        public static Hash128 Compute(string data)
-        {
-            var h = System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(data ?? ""));
-            return new Hash128(BitConverter.ToUInt64(h, 0), BitConverter.ToUInt64(h, 8));
         }
         public override string ToString() => _a.ToString("x16") + _b.ToString("x16");
         public bool Equals(Hash128 other) => _a == other._a && _b == other._b;
         public override bool Equals(object obj) => obj is Hash128 h && Equals(h);
         public override int GetHashCode() => (_a ^ _b).GetHashCode();
         public int CompareTo(Hash128 other) => _a != other._a ? _a.CompareTo(other._a) : _b.CompareTo(other._b);
-        public static bool operator ==(Hash128 x, Hash128 y) => x.Equals(y);
-        public static bool operator !=(Hash128 x, Hash128 y) => !x.Equals(y);
     }
 
     public class AssetBundleManifest : Object
@@ -54,9 +46,6 @@ namespace UnityEngine
             }
             return m;
         }
-        public string[] GetAllAssetBundles() => _bundles.Keys.OrderBy(k => k, StringComparer.Ordinal).ToArray();
-        public string[] GetAllAssetBundlesWithVariant() => _bundles.Keys.Where(k => k.Contains('.')).ToArray();
-        public Hash128 GetAssetBundleHash(string assetBundleName) => _bundles.TryGetValue(assetBundleName, out var b) ? b.hash : default;
         public string[] GetDirectDependencies(string assetBundleName) => _bundles.TryGetValue(assetBundleName, out var b) ? (string[])b.deps.Clone() : new string[0];
         /// <summary>Dependencies of dependencies too, each once.</summary>
         public string[] GetAllDependencies(string assetBundleName)
@@ -80,19 +69,12 @@ namespace UnityEngine
         public Object[] allAssets { get; internal set; } = new Object[0];
     }
 
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        public AssetBundle assetBundle { get; internal set; }
-    }
-
     public class AssetBundle : Object
     {
         static readonly List<AssetBundle> Loaded = new List<AssetBundle>();
         readonly Dictionary<string, byte[]> _entries = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         bool _unloaded;
-
-        public bool isStreamedSceneAssetBundle => _entries.Keys.Any(k => k.EndsWith(".unity", StringComparison.OrdinalIgnoreCase));
 
         /// <summary>Reads the stand-in's bundle form (a ZIP archive, see the top of this file); null if it is not one.</summary>
         public static AssetBundle LoadFromMemory(byte[] binary) => LoadFromMemory(binary, 0);
@@ -116,11 +98,6 @@ namespace UnityEngine
             Loaded.Add(b);
             return b;
         }
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary, uint crc = 0) { var r = new AssetBundleCreateRequest { assetBundle = LoadFromMemory(binary, crc) }; r.Complete(); return r; }
-        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? LoadFromMemory(File.ReadAllBytes(path)) : null;
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) { var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) }; r.Complete(); return r; }
-        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() => Loaded.Where(b => b != null && !b._unloaded).ToArray();
-        public static void UnloadAllAssetBundles(bool unloadAllObjects) { foreach (var b in Loaded.ToArray()) b.Unload(unloadAllObjects); }
 
         string Find(string nameOrPath)
         {
@@ -142,11 +119,6 @@ namespace UnityEngine
             return _assets[key] = a;
         }
 
-        public bool Contains(string name) => Find(name) != null;
-        public string[] GetAllAssetNames() => _entries.Keys.Where(k => k != "_bundle" && !k.EndsWith(".unity", StringComparison.OrdinalIgnoreCase)).Select(k => k.ToLowerInvariant()).ToArray();
-        public string[] GetAllScenePaths() => _entries.Keys.Where(k => k.EndsWith(".unity", StringComparison.OrdinalIgnoreCase)).ToArray();
-
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
         public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
         public Object LoadAsset(string name, Type type)
         {
@@ -156,8 +128,6 @@ namespace UnityEngine
             if (a is GameObject go && type != typeof(GameObject) && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
             return a != null && type.IsInstanceOfType(a) ? a : null;
         }
-        public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => LoadAssetAsync(name, typeof(T));
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
             var a = LoadAsset(name, type);
@@ -165,29 +135,13 @@ namespace UnityEngine
             r.Complete();
             return r;
         }
-        public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
-        public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).Cast<T>().ToArray();
-        public Object[] LoadAllAssets(Type type) => GetAllAssetNames().Select(n => LoadAsset(n, type)).Where(a => a != null).ToArray();
-        public AssetBundleRequest LoadAllAssetsAsync() { var all = LoadAllAssets(); var r = new AssetBundleRequest { allAssets = all, asset = all.FirstOrDefault() }; r.Complete(); return r; }
-
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            _unloaded = true;
-            Loaded.Remove(this);
-            if (unloadAllLoadedObjects) foreach (var a in _assets.Values) if (a is TextAsset || a is AssetBundleManifest) Destroy(a);
-            _assets.Clear();
-        }
     }
 
     /// <summary>The download cache that WWW.LoadFromCacheOrDownload uses (Application.temporaryCachePath/UnityCache).</summary>
     public static class Caching
     {
         static string Folder => Path.Combine(Application.temporaryCachePath, "UnityCache");
-        public static bool ready => true;
-        public static bool compressionEnabled { get; set; } = true;
         public static bool ClearCache() { if (Directory.Exists(Folder)) Directory.Delete(Folder, true); return true; }
-        public static bool IsVersionCached(string url, int version) => WWWCache.Exists(url, "v" + version);
-        public static bool IsVersionCached(string url, Hash128 hash) => WWWCache.Exists(url, hash.ToString());
     }
 
     internal static class WWWCache
@@ -197,6 +151,5 @@ namespace UnityEngine
             var key = Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(Encoding.UTF8.GetBytes(url))).ToLowerInvariant();
             return Path.Combine(Application.temporaryCachePath, "UnityCache", key + "_" + version);
         }
-        internal static bool Exists(string url, string version) => File.Exists(PathFor(url, version));
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour _owner;
         internal IEnumerator _routine;
-        internal string _method;
         internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         internal object _wait;
         internal int _frame;
@@ -42,12 +41,6 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
         public override bool keepWaiting => !_predicate();
     }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
-    }
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
         float _until = -1f;
@@ -73,12 +66,6 @@ namespace UnityEngine
         public virtual bool isDone => _done;
         public virtual float progress { get; protected internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed
-        {
-            add { if (isDone) value?.Invoke(this); else _completed += value; }
-            remove => _completed -= value;
-        }
         /// <summary>Marks the operation done and tells its listeners.</summary>
         protected internal void Complete()
         {
@@ -96,7 +83,7 @@ namespace UnityEngine
 
         internal static void Clear() => _all.Clear();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (owner._go == null || !owner._go.activeInHierarchy || owner._go._isAsset)
@@ -104,7 +91,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { _owner = owner, _routine = routine, _method = method };
+            var co = new Coroutine { _owner = owner, _routine = routine };
             co._stack.Push(routine);
             _all.Add(co);
             Step(co);
@@ -154,8 +141,6 @@ namespace UnityEngine
         }
 
         internal static void Stop(MonoBehaviour owner, IEnumerator routine) { foreach (var c in _all.Where(c => c._owner == owner && c._routine == routine).ToArray()) Finish(c); }
-        internal static void Stop(MonoBehaviour owner, Coroutine co) { if (co != null && co._owner == owner) Finish(co); }
-        internal static void Stop(MonoBehaviour owner, string method) { foreach (var c in _all.Where(c => c._owner == owner && c._method == method).ToArray()) Finish(c); }
         internal static void StopAll(MonoBehaviour owner) { foreach (var c in _all.Where(c => ReferenceEquals(c._owner, owner)).ToArray()) Finish(c); }
     }
 
@@ -170,7 +155,6 @@ namespace UnityEngine
             _all.Add(new Entry { owner = owner, method = method, at = Time.time + Math.Max(0f, time), repeat = repeat });
         }
         internal static void Cancel(MonoBehaviour owner, string method) => _all.RemoveAll(e => ReferenceEquals(e.owner, owner) && (method == null || e.method == method));
-        internal static bool Has(MonoBehaviour owner, string method) => _all.Any(e => ReferenceEquals(e.owner, owner) && (method == null || e.method == method));
         internal static void Run()
         {
             foreach (var e in _all.OrderBy(x => x.at).ToArray())

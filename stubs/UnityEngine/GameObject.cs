@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -27,7 +26,6 @@ namespace UnityEngine
             if (components != null) foreach (var t in components) AddComponent(t);
         }
 
-        public GameObject gameObject => this;
         public Transform transform => _transform;
         public int layer { get; set; }
         public bool isStatic { get; set; }
@@ -65,11 +63,7 @@ namespace UnityEngine
         static bool Match<T>(Component c) => c is T && !c._destroyed;
         public T GetComponent<T>() { foreach (var c in _components) if (c is T t && !c._destroyed) return t; return default; }
         public Component GetComponent(Type type) { foreach (var c in _components) if (type.IsInstanceOfType(c) && !c._destroyed) return c; return null; }
-        public Component GetComponent(string type) => _components.FirstOrDefault(c => c.GetType().Name == type && !c._destroyed);
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => _components.Where(Match<T>).Cast<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-        public Component[] GetComponents(Type type) => _components.Where(c => type.IsInstanceOfType(c) && !c._destroyed).ToArray();
 
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {
@@ -87,26 +81,13 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => All(SelfAndDescendants(includeInactive)).OfType<T>().FirstOrDefault();
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => All(SelfAndDescendants(includeInactive)).FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => All(SelfAndDescendants(includeInactive)).OfType<T>().ToArray();
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => All(SelfAndDescendants(includeInactive)).Where(type.IsInstanceOfType).ToArray();
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => All(SelfAndAncestors(includeInactive)).OfType<T>().FirstOrDefault();
-        public Component GetComponentInParent(Type type) => All(SelfAndAncestors(false)).FirstOrDefault(type.IsInstanceOfType);
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive) => All(SelfAndAncestors(includeInactive)).OfType<T>().ToArray();
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false) => All(SelfAndAncestors(includeInactive)).Where(type.IsInstanceOfType).ToArray();
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => Deliver(new[] { this }, methodName, value, options);
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Deliver(SelfAndAncestors(true), methodName, value, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Deliver(SelfAndDescendants(false), methodName, parameter, options);
         static void Deliver(IEnumerable<GameObject> gos, string methodName, object value, SendMessageOptions options)
         {
             bool found = false;
@@ -143,13 +124,8 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => Engine.SceneObjects().FirstOrDefault(g => g._tag == tag && g.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects().Where(g => g._tag == tag && g.activeInHierarchy).ToArray();
     }
 
     public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
-    public class UnassignedReferenceException : Exception { public UnassignedReferenceException(string message) : base(message) { } }
-    public class MissingComponentException : Exception { public MissingComponentException(string message) : base(message) { } }
     public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

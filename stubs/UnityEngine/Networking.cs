@@ -7,7 +7,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -39,9 +38,7 @@ namespace UnityEngine.Networking
 
     public class DownloadHandler : IDisposable
     {
-        internal bool _done;
         internal ulong _expected, _received;
-        public bool isDone => _done;
         public byte[] data => GetData();
         public string text => GetText();
         public string error { get; internal set; }
@@ -57,7 +54,7 @@ namespace UnityEngine.Networking
         internal float Progress => GetProgress();
         internal void OnLength(ulong length) { _expected = length; ReceiveContentLengthHeader(length); }
         internal virtual bool OnData(byte[] chunk, int length) { _received += (ulong)length; return ReceiveData(chunk, length); }
-        internal void OnComplete() { CompleteContent(); _done = true; }
+        internal void OnComplete() { CompleteContent(); }
     }
 
     public class DownloadHandlerBuffer : DownloadHandler
@@ -65,7 +62,6 @@ namespace UnityEngine.Networking
         readonly MemoryStream _stream = new MemoryStream();
         protected override bool ReceiveData(byte[] data, int dataLength) { _stream.Write(data, 0, dataLength); return true; }
         protected override byte[] GetData() => _stream.ToArray();
-        public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
     }
 
     /// <summary>Hands each received chunk to ReceiveData; with a preallocated buffer, chunks come in that buffer.</summary>
@@ -87,29 +83,12 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class DownloadHandlerAssetBundle : DownloadHandler
-    {
-        readonly MemoryStream _stream = new MemoryStream();
-        AssetBundle _bundle;
-        bool _loaded;
-        public DownloadHandlerAssetBundle(string url, uint crc) { }
-        public DownloadHandlerAssetBundle(string url, uint version, uint crc) { }
-        public DownloadHandlerAssetBundle(string url, Hash128 hash, uint crc) { }
-        protected override bool ReceiveData(byte[] data, int dataLength) { _stream.Write(data, 0, dataLength); return true; }
-        protected override byte[] GetData() => throw new NotSupportedException("Raw data access is not supported for asset bundles");
-        protected override string GetText() => throw new NotSupportedException("String access is not supported for asset bundles");
-        public AssetBundle assetBundle { get { if (!_loaded && isDone) { _loaded = true; _bundle = AssetBundle.LoadFromMemory(_stream.ToArray()); } return _bundle; } }
-        public static AssetBundle GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAssetBundle)?.assetBundle;
-    }
-
     public class UploadHandler : IDisposable
     {
         public byte[] data { get; protected set; }
         public string contentType { get; set; }
-        public float progress => 1f;
         public virtual void Dispose() { }
     }
-    public sealed class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] data) { this.data = data; } }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
@@ -121,72 +100,33 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-        public const string kHttpVerbGET = "GET", kHttpVerbHEAD = "HEAD", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbCREATE = "CREATE", kHttpVerbDELETE = "DELETE";
+        public const string kHttpVerbGET = "GET";
 
         static readonly HttpClient Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true }) { Timeout = Timeout.InfiniteTimeSpan };
         readonly ConcurrentQueue<Action> _mainThread = new ConcurrentQueue<Action>();
         readonly Dictionary<string, string> _requestHeaders = new Dictionary<string, string>();
-        Dictionary<string, string> _responseHeaders;
         CancellationTokenSource _cts;
         UnityWebRequestAsyncOperation _op;
         Action _pumpHook;
         bool _sent, _done, _aborted;
 
         public string url { get; set; }
-        public Uri uri { get => new Uri(url); set => url = value.ToString(); }
         public string method { get; set; } = kHttpVerbGET;
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public int timeout { get; set; }
-        public int redirectLimit { get; set; } = 32;
-        public bool chunkedTransfer { get; set; }
-        public bool useHttpContinue { get; set; } = true;
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public Result result { get; private set; }
         public bool isDone { get { Pump(); return _done; } }
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
-        public bool isModifiable => !_sent;
-        public ulong downloadedBytes => downloadHandler?._received ?? 0;
-        public ulong uploadedBytes => _done ? (ulong)(uploadHandler?.data?.Length ?? 0) : 0;
         public float downloadProgress => _done ? 1f : downloadHandler != null ? downloadHandler.Progress : 0f;
-        public float uploadProgress => _done ? 1f : 0f;
 
         public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
-        public UnityWebRequest(Uri uri) { url = uri.ToString(); }
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) { this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler; }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-        public static UnityWebRequest Put(string uri, byte[] bodyData) => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData));
-        public static UnityWebRequest Post(string uri, string postData)
-            => new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? ""))) { contentType = "application/x-www-form-urlencoded" });
-        public static UnityWebRequest Post(string uri, WWWForm formData)
-        {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data) { contentType = "application/x-www-form-urlencoded" });
-            return r;
-        }
-        public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
-        {
-            var f = new WWWForm(); foreach (var kv in formFields) f.AddField(kv.Key, kv.Value); return Post(uri, f);
-        }
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc = 0) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
-        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, version, crc), null);
-        public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, hash, crc), null);
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
-
-        public void SetRequestHeader(string name, string value) => _requestHeaders[name] = value;
-        public string GetRequestHeader(string name) => _requestHeaders.TryGetValue(name, out var v) ? v : null;
-        public string GetResponseHeader(string name) => _responseHeaders != null && _responseHeaders.TryGetValue(name.ToUpperInvariant(), out var v) ? v : null;
-        public Dictionary<string, string> GetResponseHeaders() => _responseHeaders;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -201,7 +141,6 @@ namespace UnityEngine.Networking
             Task.Run(() => Transfer(target, _cts.Token));
             return _op;
         }
-        [Obsolete("Use SendWebRequest.")] public AsyncOperation Send() => SendWebRequest();
 
         public void Abort()
         {
@@ -241,9 +180,8 @@ namespace UnityEngine.Networking
                         if (!msg.Headers.TryAddWithoutValidation(h.Key, h.Value)) msg.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
                     using (var resp = await Client.SendAsync(msg, HttpCompletionOption.ResponseHeadersRead, ct))
                     {
-                        var headers = resp.Headers.Concat(resp.Content.Headers).ToDictionary(h => h.Key.ToUpperInvariant(), h => string.Join(", ", h.Value));
                         long code = (long)resp.StatusCode;
-                        Enqueue(() => { responseCode = code; _responseHeaders = headers; });
+                        Enqueue(() => { responseCode = code; });
                         if (resp.Content.Headers.ContentLength is long len) Enqueue(() => downloadHandler?.OnLength((ulong)len));
                         using (var stream = await resp.Content.ReadAsStreamAsync(ct))
                         {
@@ -287,7 +225,7 @@ namespace UnityEngine.Networking
         {
             if (_done) return;
             responseCode = code; result = r; error = err;
-            if (downloadHandler != null) { downloadHandler.error = err; if (r == Result.Success || r == Result.ProtocolError) downloadHandler.OnComplete(); else downloadHandler._done = true; }
+            if (downloadHandler != null) { downloadHandler.error = err; if (r == Result.Success || r == Result.ProtocolError) downloadHandler.OnComplete(); }
             _done = true;
             if (_pumpHook != null) Engine.AfterUpdate -= _pumpHook;
             _op?.Complete();
@@ -303,36 +241,12 @@ namespace UnityEngine.Networking
                 try { a(); } catch (Exception e) { Debug.LogException(e); Finish(responseCode, Result.DataProcessingError, e.Message); }
             }
         }
-
-        /// <summary>HOST/tests: blocks until the transfer finished (pumping its events), at most timeoutSeconds.</summary>
-        public bool WaitForCompletion(float timeoutSeconds = 30f)
-        {
-            var end = DateTime.UtcNow.AddSeconds(timeoutSeconds);
-            while (!_done && DateTime.UtcNow < end) Pump(5);
-            return _done;
-        }
-    }
-
-    public static class UnityWebRequestAssetBundle
-    {
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc = 0) => UnityWebRequest.GetAssetBundle(uri, crc);
-        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) => UnityWebRequest.GetAssetBundle(uri, version, crc);
-        public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc = 0) => UnityWebRequest.GetAssetBundle(uri, hash, crc);
     }
 }
 
 namespace UnityEngine
 {
     using UnityEngine.Networking;
-
-    public class WWWForm
-    {
-        readonly List<KeyValuePair<string, string>> _fields = new List<KeyValuePair<string, string>>();
-        public void AddField(string fieldName, string value) => _fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-        public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
-        public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", _fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
-    }
 
     /// <summary>The old WWW class over UnityWebRequest. LoadFromCacheOrDownload keeps downloaded bundles under
     /// Application.temporaryCachePath/UnityCache keyed by URL and version, and serves them from there later.</summary>
@@ -345,16 +259,6 @@ namespace UnityEngine
         bool _bundleLoaded;
 
         public string url { get; }
-        public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
-        {
-            this.url = url;
-            _request = new UnityWebRequest(url, postData == null ? UnityWebRequest.kHttpVerbGET : UnityWebRequest.kHttpVerbPOST, new DownloadHandlerBuffer(), postData == null ? null : new UploadHandlerRaw(postData) { contentType = "application/x-www-form-urlencoded" });
-            if (headers != null) foreach (var h in headers) _request.SetRequestHeader(h.Key, h.Value);
-            _request.SendWebRequest();
-        }
         WWW(string url, string cacheFile)
         {
             this.url = url; _cacheFile = cacheFile;
@@ -364,9 +268,6 @@ namespace UnityEngine
 
         public static WWW LoadFromCacheOrDownload(string url, int version) => LoadFromCacheOrDownload(url, version, 0);
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) => new WWW(url, WWWCache.PathFor(url, "v" + version));
-        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc = 0) => new WWW(url, WWWCache.PathFor(url, hash.ToString()));
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
 
         public bool isDone
         {
@@ -384,12 +285,8 @@ namespace UnityEngine
         }
         public override bool keepWaiting => !isDone;
         public float progress => _cached != null ? 1f : _request.downloadProgress;
-        public float uploadProgress => _cached != null ? 1f : _request.uploadProgress;
-        public int bytesDownloaded => (int)(_cached != null ? _cached.Length : (long)_request.downloadedBytes);
         public string error => _cached != null || !isDone ? null : _request.error;
         public byte[] bytes => _cached ?? (isDone ? _request.downloadHandler.data : new byte[0]);
-        public string text => Encoding.UTF8.GetString(bytes);
-        public Dictionary<string, string> responseHeaders => _request?.GetResponseHeaders() ?? new Dictionary<string, string>();
         public AssetBundle assetBundle
         {
             get
@@ -398,7 +295,6 @@ namespace UnityEngine
                 return _bundle;
             }
         }
-        public Texture2D texture => new Texture2D(2, 2);
         public void Dispose() => _request?.Dispose();
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
         static int _nextId;
         int _id;
         internal bool _destroyed;
-        internal bool _destroyQueued;
         string _name = "";
 
         public string name { get => GetName(); set => SetName(value); }
@@ -30,29 +29,16 @@ namespace UnityEngine
         public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
 
         public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) => SceneManagement.SceneManager.DontDestroy(target);
 
         public static Object Instantiate(Object original) => Engine.Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Engine.Clone(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Engine.Clone(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Engine.Clone(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Clone(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, null, true, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, parent, true, position, rotation);
 
-        /// <summary>Live objects of a type: components on active scene objects, and loaded ScriptableObjects.</summary>
-        public static Object[] FindObjectsOfType(Type type) => Engine.FindAll(type, false).ToArray();
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => Engine.FindAll(type, includeInactive).ToArray();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindAll(typeof(T), false).Cast<T>().ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Engine.FindAll(typeof(T), includeInactive).Cast<T>().ToArray();
-        public static Object FindObjectOfType(Type type) => Engine.FindAll(type, false).FirstOrDefault();
-        public static Object FindObjectOfType(Type type, bool includeInactive) => Engine.FindAll(type, includeInactive).FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => (T)Engine.FindAll(typeof(T), false).FirstOrDefault();
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)Engine.FindAll(typeof(T), includeInactive).FirstOrDefault();
     }

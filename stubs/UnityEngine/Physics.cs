@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine API (UnityEngine): colliders with world bounds from their size and transform
-// (box, sphere, capsule, mesh as its mesh bounds, character controller as a capsule), Physics queries tested
+// (box, sphere, capsule, character controller as a capsule), Physics queries tested
 // against them with layer masks and trigger flags, Rigidbody moving by its velocity each fixed step, and a
 // CharacterController whose Move slides it along the colliders it meets. No collision response or messages.
 using System;
@@ -10,23 +10,8 @@ namespace UnityEngine
 {
     public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
     [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
     [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
-
-    public struct LayerMask
-    {
-        int m_Mask;
-        public int value { get => m_Mask; set => m_Mask = value; }
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
-
-        static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public static string LayerToName(int layer) => layer >= 0 && layer < Names.Length ? Names[layer] : "";
-        public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(Names, layerName);
-        public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
-    }
 
     public struct RaycastHit
     {
@@ -34,15 +19,9 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Vector2 textureCoord => Vector2.zero;
-        public int triangleIndex => -1;
         public Collider collider => m_Collider;
         public Transform transform => m_Collider != null ? m_Collider.transform : null;
-        public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
-        public Vector3 barycentricCoordinate { get; set; }
     }
-
-    public class PhysicMaterial : Object { public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness; }
 
     public abstract class Collider : Component
     {
@@ -50,9 +29,6 @@ namespace UnityEngine
         internal override bool IsEnabledSelf => _enabled;
         public bool enabled { get => _enabled; set { if (_enabled == value) return; _enabled = value; Engine.Refresh(this); } }
         public bool isTrigger;
-        public float contactOffset = 0.01f;
-        public PhysicMaterial material, sharedMaterial;
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         public Bounds bounds { get { var b = LocalBox(); return WorldAabb(b.center, b.size); } }
 
         /// <summary>The box this collider fills in its own space (for the AABB and for box tests).</summary>
@@ -60,15 +36,6 @@ namespace UnityEngine
         /// <summary>Ray hit against the shape grown by radius (a sphere cast); false when missed.</summary>
         internal abstract bool Cast(Vector3 origin, Vector3 dir, float radius, float maxDistance, out float distance, out Vector3 normal);
         public abstract Vector3 ClosestPoint(Vector3 position);
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = default;
-            if (!Cast(ray.origin, ray.direction.normalized, 0f, maxDistance, out var d, out var n)) return false;
-            hitInfo = new RaycastHit { m_Collider = this, distance = d, normal = n, point = ray.origin + ray.direction.normalized * d };
-            return true;
-        }
 
         protected Bounds WorldAabb(Vector3 c, Vector3 size)
         {
@@ -237,38 +204,14 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : Collider
-    {
-        public Mesh sharedMesh;
-        public bool convex;
-        Bounds Box => sharedMesh != null ? sharedMesh.bounds : (GetComponent<MeshFilter>() is MeshFilter f && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one));
-        internal override Bounds LocalBox() => Box;
-        internal override bool Cast(Vector3 origin, Vector3 dir, float radius, float maxDistance, out float distance, out Vector3 normal)
-            => BoxCollider.BoxCast(transform, Box.center, Box.size, origin, dir, radius, maxDistance, out distance, out normal);
-        public override Vector3 ClosestPoint(Vector3 position)
-        {
-            var b = Box; var l = transform.InverseTransformPoint(position);
-            return transform.TransformPoint(b.ClosestPoint(l));
-        }
-    }
-
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f, sleepThreshold = 0.005f;
-        public bool useGravity = true, isKinematic, detectCollisions = true, freezeRotation;
+        public float mass = 1f, drag;
+        public bool useGravity = true, isKinematic, freezeRotation;
         public RigidbodyConstraints constraints;
-        public RigidbodyInterpolation interpolation;
-        public CollisionDetectionMode collisionDetectionMode;
-        public Vector3 centerOfMass, inertiaTensor = Vector3.one;
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
 
         public void MovePosition(Vector3 position) => transform.position = position;
-        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
@@ -281,17 +224,6 @@ namespace UnityEngine
                 default: velocity += force; break;
             }
         }
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) angularVelocity += mode == ForceMode.VelocityChange || mode == ForceMode.Impulse ? torque : torque * Time.fixedDeltaTime; }
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
-        {
-            var d = transform.position - explosionPosition;
-            if (d.magnitude > explosionRadius) return;
-            AddForce(d.normalized * explosionForce * (1f - d.magnitude / Mathf.Max(explosionRadius, 1e-6f)), mode);
-        }
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
-        public bool IsSleeping() => velocity.sqrMagnitude < sleepThreshold * sleepThreshold;
 
         /// <summary>Called by the frame loop each fixed step: gravity, drag, then the move (no collisions).</summary>
         void FixedUpdate()
@@ -315,12 +247,11 @@ namespace UnityEngine
     {
         public Vector3 center;
         public float radius = 0.5f, height = 2f;
-        public float slopeLimit = 45f, stepOffset = 0.3f, skinWidth = 0.08f, minMoveDistance = 0.001f;
-        public bool detectCollisions = true, enableOverlapRecovery = true;
+        public float skinWidth = 0.08f;
+        public bool detectCollisions = true;
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
-        float _fallSpeed;
 
         internal override Bounds LocalBox() => Capsule.LocalBox(center, radius, height, 1);
         internal override bool Cast(Vector3 origin, Vector3 dir, float r, float maxDistance, out float distance, out Vector3 normal)
@@ -354,14 +285,6 @@ namespace UnityEngine
             return flags;
         }
 
-        /// <summary>Moves at speed (units a second) with gravity; true when grounded.</summary>
-        public bool SimpleMove(Vector3 speed)
-        {
-            _fallSpeed = isGrounded ? 0f : _fallSpeed + Physics.gravity.y * Time.deltaTime;
-            Move(new Vector3(speed.x, 0f, speed.z) * Time.deltaTime + Vector3.up * _fallSpeed * Time.deltaTime);
-            return isGrounded;
-        }
-
         /// <summary>Sweeps the capsule: nearest non-trigger collider (other than this object's) along dir within dist.</summary>
         bool Sweep(Vector3 dir, float dist, out float hitDistance)
         {
@@ -382,8 +305,7 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-        public static bool queriesHitTriggers = true, queriesHitBackfaces, autoSimulation = true, autoSyncTransforms;
-        public static float defaultContactOffset = 0.01f, bounceThreshold = 2f;
+        public static bool queriesHitTriggers = true;
 
         internal static IEnumerable<Collider> Colliders() =>
             Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy);
@@ -408,66 +330,26 @@ namespace UnityEngine
         }
 
         // ---- Raycast ----
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Cast(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             var h = Cast(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction);
             hitInfo = h.Count > 0 ? h[0] : default;
             return h.Count > 0;
         }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Raycast(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Cast(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction).ToArray();
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
         public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => Fill(Cast(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction), results);
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => RaycastNonAlloc(ray.origin, ray.direction, results, maxDistance, layerMask, queryTriggerInteraction);
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Raycast(start, end - start, (end - start).magnitude, layerMask, queryTriggerInteraction);
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask, queryTriggerInteraction);
 
         // ---- SphereCast ----
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            var h = Cast(origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction);
-            hitInfo = h.Count > 0 ? h[0] : default;
-            return h.Count > 0;
-        }
-        public static bool SphereCast(Ray ray, float radius, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Cast(ray.origin, ray.direction, radius, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => SphereCast(ray.origin, radius, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
         public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => Cast(origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction).ToArray();
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => SphereCastAll(ray.origin, radius, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
-        public static int SphereCastNonAlloc(Ray ray, float radius, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Fill(Cast(ray.origin, ray.direction, radius, maxDistance, layerMask, queryTriggerInteraction), results);
 
         // ---- Overlap ----
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => Query(layerMask, queryTriggerInteraction).Where(c => (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
-        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            var all = OverlapSphere(position, radius, layerMask, queryTriggerInteraction);
-            int n = Mathf.Min(all.Length, results.Length);
-            Array.Copy(all, results, n);
-            return n;
-        }
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => OverlapSphere(position, radius, layerMask, queryTriggerInteraction).Length > 0;
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            var box = new Bounds(center, halfExtents * 2f);
-            return Query(layerMask, queryTriggerInteraction).Where(c => c.bounds.Intersects(box)).ToArray();
-        }
 
         static int Fill(List<RaycastHit> hits, RaycastHit[] results)
         {
@@ -475,9 +357,5 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) results[i] = hits[i];
             return n;
         }
-
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
-        public static void SyncTransforms() { }
     }
 }

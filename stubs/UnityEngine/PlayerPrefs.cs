@@ -6,8 +6,6 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public class PlayerPrefsException : System.Exception { public PlayerPrefsException(string error) : base(error) { } }
-
     public static class PlayerPrefs
     {
         const string FileName = "PlayerPrefs.json";
@@ -39,7 +37,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Get(key, "string") ?? defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
             var v = Values;

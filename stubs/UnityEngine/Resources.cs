@@ -19,11 +19,6 @@ namespace UnityEngine
         public override string ToString() => text;
     }
 
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-    }
-
     public static class Resources
     {
         static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
@@ -57,26 +52,5 @@ namespace UnityEngine
             if (!Directory.Exists(dir)) return null;
             return Directory.GetFiles(dir, Path.GetFileName(full) + ".*").OrderBy(f => f).FirstOrDefault();
         }
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            var p = Norm(path);
-            var list = _assets.Where(kv => (p == "" || kv.Key.Equals(p, StringComparison.OrdinalIgnoreCase) || kv.Key.StartsWith(p + "/", StringComparison.OrdinalIgnoreCase)) && kv.Value && systemTypeInstance.IsInstanceOfType(kv.Value))
-                .OrderBy(kv => kv.Key).Select(kv => kv.Value).ToList();
-            if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
-            {
-                var dir = Path.Combine(AppContext.BaseDirectory, "Resources", p);
-                if (Directory.Exists(dir))
-                    foreach (var f in Directory.GetFiles(dir).OrderBy(f => f))
-                        list.Add(new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) });
-            }
-            return list.ToArray();
-        }
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type) { var r = new ResourceRequest { asset = Load(path, type) }; r.Complete(); return r; }
-        public static void UnloadAsset(Object assetToUnload) { }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 }

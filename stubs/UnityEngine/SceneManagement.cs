@@ -7,7 +7,6 @@ using System.Linq;
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
-    public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
 
     public struct Scene : IEquatable<Scene>
     {
@@ -16,16 +15,8 @@ namespace UnityEngine.SceneManagement
         internal SceneManager.SceneData Data => SceneManager.Get(_handle);
         public int handle => _handle;
         public string name => Data?.name;
-        public string path => Data == null ? null : "Assets/Scenes/" + Data.name + ".unity";
-        public int buildIndex => Data?.buildIndex ?? -1;
         public bool isLoaded => Data != null && Data.loaded;
-        public bool isDirty => false;
-        public bool IsValid() => Data != null;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects() { var h = _handle; return Engine.SceneObjects().Where(g => g.transform.parent == null && g._scene == h).ToArray(); }
-        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
-        public static bool operator ==(Scene a, Scene b) => a._handle == b._handle;
-        public static bool operator !=(Scene a, Scene b) => a._handle != b._handle;
         public bool Equals(Scene other) => _handle == other._handle;
         public override bool Equals(object o) => o is Scene s && Equals(s);
         public override int GetHashCode() => _handle;
@@ -67,8 +58,6 @@ namespace UnityEngine.SceneManagement
         internal static int SceneForNewObjects => _building != 0 ? _building : _active;
         static IEnumerable<SceneData> Loaded => _scenes.Where(s => s.loaded && s.handle != DontDestroyHandle);
 
-        public static int sceneCount => Loaded.Count();
-        public static int sceneCountInBuildSettings => _registered.Count;
         public static Scene GetActiveScene() => new Scene(_active);
         public static bool SetActiveScene(Scene scene)
         {
@@ -77,9 +66,7 @@ namespace UnityEngine.SceneManagement
             activeSceneChanged?.Invoke(old, scene);
             return true;
         }
-        public static Scene GetSceneAt(int index) => new Scene(Loaded.ElementAt(index).handle);
         public static Scene GetSceneByName(string name) => new Scene(Loaded.FirstOrDefault(s => s.name == name || s.name == System.IO.Path.GetFileNameWithoutExtension(name ?? ""))?.handle ?? 0);
-        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(Loaded.FirstOrDefault(s => s.buildIndex == buildIndex)?.handle ?? 0);
         public static void MoveGameObjectToScene(GameObject go, Scene scene)
         {
             if (go.transform.parent != null) throw new ArgumentException("Gameobject is not a root in a scene");
@@ -103,24 +90,12 @@ namespace UnityEngine.SceneManagement
         }
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) { int i = IndexOf(sceneName); if (Check(i, sceneName)) _pending.Add((i, mode, null)); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { if (Check(sceneBuildIndex, "#" + sceneBuildIndex)) _pending.Add((sceneBuildIndex, mode, null)); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(IndexOf(sceneName), mode, sceneName);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneBuildIndex, mode, "#" + sceneBuildIndex);
         static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode, string what)
         {
             if (!Check(index, what)) return null;
             var op = new AsyncOperation();
             _pending.Add((index, mode, op));
-            return op;
-        }
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            if (!scene.isLoaded || scene.handle == DontDestroyHandle || sceneCount <= 1) { Debug.LogError("Unloading the last loaded scene or an invalid scene is not supported."); return null; }
-            var op = new AsyncOperation();
-            _unloads.Add((scene.handle, op));
             return op;
         }
 
@@ -158,7 +133,6 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single) foreach (var s in Loaded.ToArray()) Unload(s);
             var scene = NewScene(name, index);
             if (mode == LoadSceneMode.Single || Get(_active) == null) { var old = new Scene(_active); _active = scene.handle; activeSceneChanged?.Invoke(old, new Scene(_active)); }
-            if (mode == LoadSceneMode.Single) Time.LevelLoaded();
             Engine.Suspend();
             int prev = _building; _building = scene.handle;
             try { build?.Invoke(); }

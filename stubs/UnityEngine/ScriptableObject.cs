@@ -13,7 +13,6 @@ namespace UnityEngine
             Register(so);
             return so;
         }
-        public static ScriptableObject CreateInstance(string className) => CreateInstance(Type.GetType(className) ?? throw new ArgumentException("Instance of " + className + " couldn't be created because there is no script with that name."));
         internal static void Register(ScriptableObject so)
         {
             Engine._scriptables.Add(so);

@@ -8,19 +8,13 @@ namespace UnityEngine
         public static float deltaTime => inFixedTimeStep ? fixedDeltaTime : _deltaTime;
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float smoothDeltaTime => _deltaTime;
         public static float timeScale { get => _timeScale; set => _timeScale = value < 0f ? 0f : value; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float fixedTime { get; internal set; }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float realtimeSinceStartup { get; private set; }
-        public static double realtimeSinceStartupAsDouble => realtimeSinceStartup;
-        public static double timeAsDouble => time;
-        public static float timeSinceLevelLoad => time - _levelLoadTime;
         public static int frameCount { get; private set; }
         public static bool inFixedTimeStep { get; internal set; }
-        static float _levelLoadTime;
 
         internal static void BeginFrame(float dt)
         {
@@ -31,10 +25,9 @@ namespace UnityEngine
             _deltaTime = System.Math.Min(dt, maximumDeltaTime) * _timeScale;
             time += _deltaTime;
         }
-        internal static void LevelLoaded() => _levelLoadTime = time;
         internal static void ResetAll()
         {
-            time = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = fixedTime = _deltaTime = _levelLoadTime = 0f;
+            time = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = fixedTime = _deltaTime = 0f;
             _timeScale = 1f; fixedDeltaTime = 0.02f; maximumDeltaTime = 0.3333333f; frameCount = 0; inFixedTimeStep = false;
         }
     }
