@@ -96,9 +96,7 @@ public class DataBaseManager : Singleton<DataBaseManager>
 
     #region Items
 
-    public static ItemTypes IdToType(int id) => UltimateDataService.ToItemType(id);
-
-    public static int IdToTypeId(int id) => (int)IdToType(id);
+    public static ItemTypes IdToType(int id) => (ItemTypes)UltimateDataService.ToItemType(id);
 
     public static string IdToName(int id)
     {

@@ -12,11 +12,8 @@ public class GameButtonSpriteSwap : MonoBehaviour
 
     public Button Button => GetComponent<Button>();
 
-    public bool IsSelected { get; private set; }
-
     public void SetSelected(bool state)
     {
-        IsSelected = state;
         if (_image) _image.sprite = state ? _selected : _normal;
     }
 }

@@ -8,6 +8,7 @@ using Game.DataBase;
 using GameItems;
 using HelperSystem;
 using HelperSystem.Actions;
+using JetBrains.Annotations;
 using GALMEZA.Game;
 using GALMEZA.Game.Chests;
 using GALMEZA.Game.Interact;

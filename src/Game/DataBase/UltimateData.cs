@@ -21,7 +21,7 @@ namespace Game.DataBase
     /// </summary>
     public static class UltimateDataService
     {
-        public static ItemTypes ToItemType(int id) => (ItemTypes)(id / 1000000 - 10);
+        public static int ToItemType(int id) => id / 1000000 - 10;
 
         public static int ToItemTir(int id) => id % 1000000 / 100000;
     }

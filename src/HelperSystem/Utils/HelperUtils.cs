@@ -30,7 +30,7 @@ namespace HelperSystem.Utils {
         public static List<int> GetCanEquipItemsID() {
             // Keeps only records whose item type is in _itemsCanEquip and returns their ids in
             // record order.
-            return DataBaseManager.BalanceDataBase.GetRecords<UltimateData, UltimateData>(x => _itemsCanEquip.Contains((int)UltimateDataService.ToItemType(x.Id))).Select(x => x.Id).ToList();
+            return DataBaseManager.BalanceDataBase.GetRecords<UltimateData, UltimateData>(x => _itemsCanEquip.Contains(UltimateDataService.ToItemType(x.Id))).Select(x => x.Id).ToList();
         }
     }
 }
