@@ -2,7 +2,7 @@
 // and reads typed lines:
 //   ObjectName.Method [argument]   sent to the named object as a wired UI button would ("MainMenu.Play",
 //                                  "RecipeSlots/0.OnClick": child 0 of RecipeSlots, "PlayerCanvas.SetActive Inventory")
-//   wait N                         runs N seconds of frames (half a second runs after every other line)
+//   wait N                         runs N seconds of frames (half a second runs after every other line but show)
 //   show ObjectName                prints what that part of the screen shows (texts, bars, slots)
 //   tap ObjectName                 a tap on the screen where the object is seen
 //   axis Name value                a finger on the joystick or touch pad ("axis Vertical 1", "axis Vertical 0")

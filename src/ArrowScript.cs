@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// A launched arrow flies along its up axis at _speed, homing on the target when there is one.
-/// The first EnvironmentObject it strikes (or the target, once reached) gets the callback with the
-/// arrow's transform; the arrow then goes back to the pool, as it does after _maxDistance.
+/// It stops at the target, once reached, or at the first solid collider in its way; the target, or
+/// the EnvironmentObject that collider belongs to, gets the callback with the arrow's transform.
+/// The arrow then goes back to the pool, as it does after _maxDistance.
 /// </summary>
 public class ArrowScript : MonoBehaviour
 {

@@ -65,7 +65,7 @@ public class DataBaseManager : Singleton<DataBaseManager>
     /// <summary>
     /// Writes the database of the current save and data path; one still open for another is closed unwritten.
     /// </summary>
-    private static void SaveGameDataBase(int saveId) => GameDataBase.Save(saveId);
+    private static void SaveGameDataBase(int saveId) => GameDataBase.Save();
 
     public static LocalDataBase BalanceDataBase
     {
@@ -251,7 +251,7 @@ public class DataBaseManager : Singleton<DataBaseManager>
             Write(table);
         }
 
-        public void Save(int saveId)
+        public void Save()
         {
             foreach (var write in _writers.Values) write();
             Debug.Log("[DataBaseManager] Saved " + Path);

@@ -30,17 +30,10 @@ public class EnvironmentObject : MonoBehaviour
     }
 
     /// <summary>
-    /// Balance name of the object; the object's name without "(Clone)" when not set.
+    /// Balance name of the object; the object's name without an instance suffix (DataBaseManager.ClearName) when
+    /// not set.
     /// </summary>
-    public string SourceName
-    {
-        get
-        {
-            if (string.IsNullOrEmpty(_sourceName)) _sourceName = name.Replace("(Clone)", string.Empty).Trim();
-            return _sourceName;
-        }
-        set { _sourceName = value; }
-    }
+    public string SourceName => string.IsNullOrEmpty(_sourceName) ? DataBaseManager.ClearName(name) : _sourceName;
 
     public string DisplayName
     {

@@ -12,7 +12,8 @@ public class UIController : MonoBehaviour
     public virtual GameUIManager.ControllerNames Name => ControllerName;
 
     /// <summary>
-    /// Called by the parent when the player starts; prepares the screen's content.
+    /// Called by the parent when the player starts (and by the player menu when its tab opens); prepares the
+    /// screen's content.
     /// </summary>
     public virtual void Initialize()
     {

@@ -22,7 +22,7 @@ namespace GameItems
         private SourceDrop[] _drops;
         private bool _rolled;
 
-        public string SourceName => string.IsNullOrEmpty(_sourceName) ? name.Replace("(Clone)", string.Empty).Trim() : _sourceName;
+        public string SourceName => string.IsNullOrEmpty(_sourceName) ? DataBaseManager.ClearName(name) : _sourceName;
 
         public void Initialize(string sourceName, bool isPickupAble, InventoryRecord[] records, SourceDrop[] drops)
         {

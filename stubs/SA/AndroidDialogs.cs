@@ -1,5 +1,5 @@
 // Stand-in for Stan's Assets Android Native: AndroidDialog (a native yes/no popup, answered here by the host
-// through AndroidDialog.HostAnswer) and AndroidNotificationManager (toasts and local notifications written
+// through AndroidDialog.Answer) and AndroidNotificationManager (toasts and local notifications written
 // to Debug.Log; a scheduled notification is logged again when its time comes).
 using System;
 using System.Collections.Generic;
@@ -10,8 +10,6 @@ public enum AndroidDialogResult { YES, NO, NEUTRAL, CLOSED }
 
 public class AndroidDialog : MonoBehaviour
 {
-    /// <summary>HOST: the button the user presses on open dialogs; null leaves them waiting.</summary>
-    public static AndroidDialogResult? HostAnswer;
     /// <summary>HOST: dialogs shown and not yet answered.</summary>
     public static readonly List<AndroidDialog> Open = new List<AndroidDialog>();
 
@@ -25,11 +23,6 @@ public class AndroidDialog : MonoBehaviour
         Open.Add(dialog);
         Debug.Log("[AndroidDialog] " + title + ": " + message + " [" + yes + "/" + no + "]");
         return dialog;
-    }
-
-    void Update()
-    {
-        if (HostAnswer.HasValue) Answer(HostAnswer.Value);
     }
 
     /// <summary>HOST: presses a button on this dialog.</summary>

@@ -78,14 +78,12 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
 public class GooglePlayerTemplate
 {
     public string playerId, name;
-    public Texture2D icon, image;
+    public Texture2D icon;
     public event Action<Texture2D> SmallPhotoLoaded = delegate { };
-    public event Action<Texture2D> BigPhotoLoaded = delegate { };
     public GooglePlayerTemplate(string id, string name) { playerId = id; this.name = name; }
     internal void LoadPhotos()
     {
         icon = new Texture2D(96, 96); SmallPhotoLoaded(icon);
-        image = new Texture2D(256, 256); BigPhotoLoaded(image);
     }
 }
 

@@ -56,7 +56,6 @@ namespace UnityEngine.AI
         public NavMeshPath path
         {
             get { var p = new NavMeshPath(); if (hasPath) { p._corners = new[] { transform.position, _destination }; p.status = NavMeshPathStatus.PathComplete; } return p; }
-            set => SetPath(value);
         }
 
         public bool SetDestination(Vector3 target)
@@ -64,12 +63,6 @@ namespace UnityEngine.AI
             if (!isOnNavMesh) { Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh."); return false; }
             _destination = target; hasPath = true;
             return true;
-        }
-        public bool SetPath(NavMeshPath p)
-        {
-            var c = p._corners;
-            if (c.Length == 0) { ResetPath(); return false; }
-            return SetDestination(c[c.Length - 1]);
         }
         public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
         public void Move(Vector3 offset) { transform.position += offset; }

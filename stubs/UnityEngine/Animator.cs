@@ -23,11 +23,9 @@ namespace UnityEngine
         public bool GetBool(string name) => GetBool(Key(name));
         public bool GetBool(int id) => _bools.TryGetValue(id, out var v) && v;
         public void SetBool(string name, bool value) => _bools[Key(name)] = value;
-        /// <summary>Triggers are kept as bools until reset (no state machine consumes them).</summary>
+        /// <summary>Triggers are kept as bools that stay set (no state machine consumes them).</summary>
         public void SetTrigger(string name) => _bools[Key(name)] = true;
 
         public void SetLayerWeight(int layerIndex, float weight) => _layerWeights[layerIndex] = weight;
-
-        public void Update(float deltaTime) { }
     }
 }

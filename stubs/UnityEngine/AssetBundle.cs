@@ -142,14 +142,12 @@ namespace UnityEngine
     {
         static string Folder => Path.Combine(Application.temporaryCachePath, "UnityCache");
         public static bool ClearCache() { if (Directory.Exists(Folder)) Directory.Delete(Folder, true); return true; }
-    }
 
-    internal static class WWWCache
-    {
+        /// <summary>The cache file of a URL at a version.</summary>
         internal static string PathFor(string url, string version)
         {
             var key = Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(Encoding.UTF8.GetBytes(url))).ToLowerInvariant();
-            return Path.Combine(Application.temporaryCachePath, "UnityCache", key + "_" + version);
+            return Path.Combine(Folder, key + "_" + version);
         }
     }
 }

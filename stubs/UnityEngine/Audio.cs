@@ -22,28 +22,20 @@ namespace UnityEngine
         public float pitch { get => _pitch; set => _pitch = value; }
         public bool loop, playOnAwake = true;
 
-        float _start = -1f, _pausedAt = -1f, _oneShotEnd = -1f;
+        float _start = -1f;
         static float Now => Time.unscaledTime;
         bool Live => enabled && gameObject != null && gameObject.activeInHierarchy;
         float Duration => clip == null ? 0f : clip.length / Mathf.Max(Mathf.Abs(_pitch), 1e-4f);
 
-        public bool isPlaying
-        {
-            get
-            {
-                if (!Live) return false;
-                bool main = _start >= 0f && _pausedAt < 0f && clip != null && (loop || Now < _start + Duration);
-                return main || Now < _oneShotEnd;
-            }
-        }
+        public bool isPlaying => Live && _start >= 0f && clip != null && (loop || Now < _start + Duration);
         public float time
         {
-            get { if (_start < 0f || clip == null) return 0f; float t = ((_pausedAt >= 0f ? _pausedAt : Now) - _start) * Mathf.Abs(_pitch); return loop && clip.length > 0f ? t % clip.length : Mathf.Min(t, clip.length); }
-            set { _start = (_pausedAt >= 0f ? _pausedAt : Now) - value / Mathf.Max(Mathf.Abs(_pitch), 1e-4f); }
+            get { if (_start < 0f || clip == null) return 0f; float t = (Now - _start) * Mathf.Abs(_pitch); return loop && clip.length > 0f ? t % clip.length : Mathf.Min(t, clip.length); }
+            set { _start = Now - value / Mathf.Max(Mathf.Abs(_pitch), 1e-4f); }
         }
 
-        public void Play() { if (!Live) { Debug.LogWarning("Can not play a disabled audio source"); return; } _start = Now; _pausedAt = -1f; }
-        public void Stop() { _start = -1f; _pausedAt = -1f; _oneShotEnd = -1f; }
+        public void Play() { if (!Live) { Debug.LogWarning("Can not play a disabled audio source"); return; } _start = Now; }
+        public void Stop() { _start = -1f; }
 
         /// <summary>Called by the frame loop: Play On Awake starts the clip when the source becomes enabled.</summary>
         void OnEnable() { if (playOnAwake && clip != null) Play(); }

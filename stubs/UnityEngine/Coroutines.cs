@@ -25,8 +25,6 @@ namespace UnityEngine
         internal readonly float _seconds;
         public WaitForSeconds(float seconds) { _seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -62,23 +60,18 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         bool _done;
-        Action<AsyncOperation> _completed;
         public virtual bool isDone => _done;
         public virtual float progress { get; protected internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        /// <summary>Marks the operation done and tells its listeners.</summary>
+        /// <summary>Marks the operation done.</summary>
         protected internal void Complete()
         {
-            if (_done) return;
             _done = true; progress = 1f;
-            var c = _completed; _completed = null;
-            try { c?.Invoke(this); } catch (Exception e) { Messages.Report(e); }
         }
     }
 
     internal static class Coroutines
     {
-        internal enum Phase { Update, Fixed, EndOfFrame }
         static readonly List<Coroutine> _all = new List<Coroutine>();
 
         internal static void Clear() => _all.Clear();
@@ -120,23 +113,22 @@ namespace UnityEngine
 
         static void Finish(Coroutine co) { co._done = true; _all.Remove(co); }
 
-        static bool Ready(Coroutine co, Phase phase)
+        static bool Ready(Coroutine co)
         {
             switch (co._wait)
             {
-                case WaitForEndOfFrame _: return phase == Phase.EndOfFrame && Engine.InFrame;
-                case WaitForFixedUpdate _: return phase == Phase.Fixed;
-                case WaitForSeconds _: return phase == Phase.Update && Time.frameCount > co._frame && Time.time >= co._resumeAt - 1e-5f;
-                case Coroutine c: return phase == Phase.Update && c._done;
-                case AsyncOperation op: return phase == Phase.Update && op.isDone;
-                default: return phase == Phase.Update && Time.frameCount > co._frame;
+                case WaitForSeconds _: return Time.frameCount > co._frame && Time.time >= co._resumeAt - 1e-5f;
+                case Coroutine c: return c._done;
+                case AsyncOperation op: return op.isDone;
+                default: return Time.frameCount > co._frame;
             }
         }
 
-        internal static void Resume(Phase phase)
+        /// <summary>Once a frame after Update: steps the coroutines whose wait is over.</summary>
+        internal static void Resume()
         {
             foreach (var co in _all.ToArray())
-                if (!co._done && co._owner && Ready(co, phase)) Step(co);
+                if (!co._done && co._owner && Ready(co)) Step(co);
             _all.RemoveAll(c => c._done || !c._owner);
         }
 
@@ -146,22 +138,22 @@ namespace UnityEngine
 
     internal static class Invokes
     {
-        class Entry { public MonoBehaviour owner; public string method; public float at, repeat; }
+        class Entry { public MonoBehaviour owner; public string method; public float at; }
         static readonly List<Entry> _all = new List<Entry>();
         internal static void Clear() => _all.Clear();
-        internal static void Add(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void Add(MonoBehaviour owner, string method, float time)
         {
             if (Messages.Find(owner.GetType(), method, 0) == null) { Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + method + " couldn't be called."); return; }
-            _all.Add(new Entry { owner = owner, method = method, at = Time.time + Math.Max(0f, time), repeat = repeat });
+            _all.Add(new Entry { owner = owner, method = method, at = Time.time + Math.Max(0f, time) });
         }
-        internal static void Cancel(MonoBehaviour owner, string method) => _all.RemoveAll(e => ReferenceEquals(e.owner, owner) && (method == null || e.method == method));
+        internal static void Cancel(MonoBehaviour owner) => _all.RemoveAll(e => ReferenceEquals(e.owner, owner));
         internal static void Run()
         {
             foreach (var e in _all.OrderBy(x => x.at).ToArray())
             {
                 if (!_all.Contains(e) || e.at > Time.time + 1e-5f) continue;
                 if (!e.owner) { _all.Remove(e); continue; }
-                if (e.repeat > 0f) e.at += e.repeat; else _all.Remove(e);
+                _all.Remove(e);
                 Messages.Call(e.owner, e.method);
             }
         }

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -14,17 +13,14 @@ namespace UnityEngine
     {
         static readonly List<GameObject> _gameObjects = new List<GameObject>();
         internal static readonly List<ScriptableObject> _scriptables = new List<ScriptableObject>();
-        static readonly List<(Object obj, float at)> _destroys = new List<(Object, float)>();
+        static readonly List<Object> _destroys = new List<Object>();
         static readonly List<GameObject> _pending = new List<GameObject>();
         static int _suspend, _assetDepth;
         static float _fixedAccumulator;
         static MethodInfo[] _resetters;
-        internal static bool InFrame { get; private set; }
 
         /// <summary>Exceptions thrown by the game's messages and coroutines (Unity logs them and goes on).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
-        /// <summary>Runs after each fixed step (physics stand-ins hook here).</summary>
-        public static event Action FixedStep;
         /// <summary>Runs once a frame after Update, before coroutines (engine stand-ins hook here).</summary>
         public static event Action AfterUpdate;
 
@@ -34,9 +30,9 @@ namespace UnityEngine
             foreach (var go in _gameObjects.ToArray()) if (!go._destroyed && go.transform.parent == null) DestroyNow(go);
             foreach (var so in _scriptables.ToArray()) DestroyNow(so);
             _gameObjects.Clear(); _scriptables.Clear(); _destroys.Clear(); _pending.Clear();
-            _suspend = 0; _assetDepth = 0; _fixedAccumulator = 0; InFrame = false;
+            _suspend = 0; _assetDepth = 0; _fixedAccumulator = 0;
             Coroutines.Clear(); Invokes.Clear(); Exceptions.Clear();
-            FixedStep = null; AfterUpdate = null;
+            AfterUpdate = null;
             // Every stand-in type's static `ResetAll()` (scenes, Resources, Input, Time, PlayerPrefs cache, ...).
             foreach (var m in _resetters ??= typeof(Engine).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
                          .Select(t => t.GetMethod("ResetAll", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null))
@@ -46,11 +42,10 @@ namespace UnityEngine
 
         public static void Frame(float dt = 1f / 30f)
         {
-            InFrame = true;
             try
             {
                 Time.BeginFrame(dt);
-                SceneManager.ProcessAsync();
+                SceneManager.ProcessPending(includeAsync: true);
                 foreach (var c in Behaviours()) EnsureStarted(c);
                 if (Time.timeScale > 0f)
                 {
@@ -60,23 +55,19 @@ namespace UnityEngine
                     {
                         _fixedAccumulator -= Time.fixedDeltaTime;
                         Time.inFixedTimeStep = true;
-                        Time.fixedTime += Time.fixedDeltaTime;
                         foreach (var c in Behaviours()) if (Runs(c)) { EnsureStarted(c); Messages.Call(c, "FixedUpdate"); }
-                        try { FixedStep?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
                         Time.inFixedTimeStep = false;
-                        Coroutines.Resume(Coroutines.Phase.Fixed);
                     }
                 }
                 foreach (var c in Behaviours()) if (Runs(c)) { EnsureStarted(c); if (Runs(c)) Messages.Call(c, "Update"); }
                 try { AfterUpdate?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
                 Invokes.Run();
-                Coroutines.Resume(Coroutines.Phase.Update);
+                Coroutines.Resume();
                 foreach (var c in Behaviours()) if (Runs(c) && c._started) Messages.Call(c, "LateUpdate");
-                Coroutines.Resume(Coroutines.Phase.EndOfFrame);
                 ProcessDestroys();
                 SceneManager.ProcessPending();
             }
-            finally { Time.inFixedTimeStep = false; InFrame = false; }
+            finally { Time.inFixedTimeStep = false; }
         }
 
         public static void Run(float seconds, float dt = 1f / 30f)
@@ -119,7 +110,7 @@ namespace UnityEngine
             {
                 g._isAsset = true;
                 _gameObjects.Remove(g);
-                foreach (var c in g._components) if (c is MonoBehaviour mb) { Coroutines.StopAll(mb); Invokes.Cancel(mb, null); }
+                foreach (var c in g._components) if (c is MonoBehaviour mb) { Coroutines.StopAll(mb); Invokes.Cancel(mb); }
             }
         }
         internal static IEnumerable<GameObject> SceneObjects() => _gameObjects.Where(g => !g._destroyed).ToArray();
@@ -184,17 +175,18 @@ namespace UnityEngine
         }
 
         // ---------------- destroy ----------------
-        internal static void Destroy(Object obj, float t)
+        /// <summary>Destroy: the object goes at the end of the frame.</summary>
+        internal static void Destroy(Object obj)
         {
             if (obj is null || obj._destroyed) return;
             if (obj is Transform) { Debug.LogError("Can't destroy Transform component of '" + obj.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead."); return; }
-            _destroys.Add((obj, Time.time + Math.Max(0f, t)));
+            _destroys.Add(obj);
         }
         static void ProcessDestroys()
         {
-            var due = _destroys.Where(d => d.at <= Time.time + 1e-6f).ToList();
-            _destroys.RemoveAll(d => d.at <= Time.time + 1e-6f);
-            foreach (var d in due) DestroyNow(d.obj);
+            var due = _destroys.ToArray();
+            _destroys.Clear();
+            foreach (var obj in due) DestroyNow(obj);
         }
         internal static void DestroyNow(Object obj)
         {
@@ -228,12 +220,12 @@ namespace UnityEngine
         {
             if (c._destroyed) return;
             if (c._awoken) Messages.Call(c, "OnDestroy");
-            if (c is MonoBehaviour mb) { Coroutines.StopAll(mb); Invokes.Cancel(mb, null); }
+            if (c is MonoBehaviour mb) { Coroutines.StopAll(mb); Invokes.Cancel(mb); }
             c._destroyed = true;
         }
 
         // ---------------- instantiate ----------------
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original, Transform parent, (Vector3 position, Quaternion rotation)? place)
         {
             if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?._go;
@@ -253,9 +245,9 @@ namespace UnityEngine
                 var root = CloneTree(src, map);
                 root.name = src.name + "(Clone)";
                 var t = root._transform;
-                if (pos.HasValue || worldStays && parent != null)
+                if (place.HasValue)
                 {
-                    t._localPosition = pos ?? src._transform.position; t._localRotation = rot ?? src._transform.rotation; t._localScale = src._transform.lossyScale;
+                    t._localPosition = place.Value.position; t._localRotation = place.Value.rotation; t._localScale = src._transform.lossyScale;
                     if (parent != null) t.SetParent(parent, true);
                 }
                 else if (parent != null) t.SetParent(parent, false);
@@ -321,19 +313,15 @@ namespace UnityEngine
             var m = Find(target.GetType(), name, 0);
             if (m != null) Invoke(target, m, null);
         }
-        internal static bool Call(Object target, string name, object arg)
-        {
-            var m = Find(target.GetType(), name, 1);
-            if (m != null) { Invoke(target, m, new[] { arg }); return true; }
-            m = Find(target.GetType(), name, 0);
-            if (m != null) { Invoke(target, m, null); return true; }
-            return false;
-        }
-        /// <summary>SendMessage: a method with one parameter when a value is given, else one with none.</summary>
+        /// <summary>SendMessage: a method with one parameter when a value is given, else one with none; failing that, the other.</summary>
         internal static bool Send(Object target, string name, object value)
         {
-            if (value == null) { var m0 = Find(target.GetType(), name, 0); if (m0 != null) { Invoke(target, m0, null); return true; } }
-            return Call(target, name, value);
+            var withValue = Find(target.GetType(), name, 1);
+            var without = Find(target.GetType(), name, 0);
+            if (without != null && (value == null || withValue == null)) Invoke(target, without, null);
+            else if (withValue != null) Invoke(target, withValue, new[] { value });
+            else return false;
+            return true;
         }
     }
 }

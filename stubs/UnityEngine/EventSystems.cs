@@ -1,10 +1,7 @@
 // Stand-in for the Unity engine API (UnityEngine.EventSystems): UIBehaviour, the base of the UI widgets.
-using System;
-
 namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        public virtual bool IsActive() => isActiveAndEnabled;
     }
 }

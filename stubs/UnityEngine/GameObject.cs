@@ -50,8 +50,7 @@ namespace UnityEngine
             if (type.IsDefined(typeof(DisallowMultipleComponent), true) && _components.Any(c => c.GetType() == type))
             { Debug.LogWarning("Can't add component '" + type.Name + "' to " + name + " because such a component is already added."); return null; }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
+                if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null && !rc.m_Type0.IsAbstract) AddComponent(rc.m_Type0);
             var comp = (Component)Activator.CreateInstance(type, true);
             comp._go = this;
             if (comp is Transform t) { t.TakeOver(_transform); _components[0] = t; _transform = t; return t; }
@@ -87,16 +86,12 @@ namespace UnityEngine
         public T GetComponentInParent<T>(bool includeInactive) => All(SelfAndAncestors(includeInactive)).OfType<T>().FirstOrDefault();
 
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => Deliver(new[] { this }, methodName, value, options);
-        static void Deliver(IEnumerable<GameObject> gos, string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool found = false;
-            foreach (var g in gos.ToArray())
-            {
-                if (!g.activeInHierarchy) continue;
-                foreach (var c in g._components.ToArray())
+            if (activeInHierarchy)
+                foreach (var c in _components.ToArray())
                     if (c is MonoBehaviour && !c._destroyed && Messages.Send(c, methodName, value)) found = true;
-            }
             if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 

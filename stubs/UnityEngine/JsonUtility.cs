@@ -25,17 +25,10 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null) return "";
-            var sb = new StringBuilder();
-            using (var w = new Utf8JsonWriterText(sb, prettyPrint)) WriteObject(w.W, obj, 0);
-            return sb.ToString();
-        }
-
-        sealed class Utf8JsonWriterText : IDisposable
-        {
-            readonly StringBuilder _sb; readonly System.IO.MemoryStream _ms = new System.IO.MemoryStream();
-            public readonly Utf8JsonWriter W;
-            public Utf8JsonWriterText(StringBuilder sb, bool indented) { _sb = sb; W = new Utf8JsonWriter(_ms, new JsonWriterOptions { Indented = indented, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }); }
-            public void Dispose() { W.Flush(); _sb.Append(Encoding.UTF8.GetString(_ms.ToArray())); W.Dispose(); }
+            var ms = new System.IO.MemoryStream();
+            using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Indented = prettyPrint, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
+                WriteObject(w, obj, 0);
+            return Encoding.UTF8.GetString(ms.ToArray());
         }
 
         static void WriteObject(Utf8JsonWriter w, object obj, int depth)

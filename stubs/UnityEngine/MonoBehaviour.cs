@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine API (UnityEngine): MonoBehaviour (coroutines, Invoke).
-using System;
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -10,6 +8,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
 
-        public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time, -1f);
+        public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time);
     }
 }

@@ -5,7 +5,6 @@
 // isDone are delivered on the main thread, each frame or when isDone is read. Requests and WWW are yieldable.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
@@ -85,8 +84,6 @@ namespace UnityEngine.Networking
 
     public class UploadHandler : IDisposable
     {
-        public byte[] data { get; protected set; }
-        public string contentType { get; set; }
         public virtual void Dispose() { }
     }
 
@@ -104,7 +101,6 @@ namespace UnityEngine.Networking
 
         static readonly HttpClient Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true }) { Timeout = Timeout.InfiniteTimeSpan };
         readonly ConcurrentQueue<Action> _mainThread = new ConcurrentQueue<Action>();
-        readonly Dictionary<string, string> _requestHeaders = new Dictionary<string, string>();
         CancellationTokenSource _cts;
         UnityWebRequestAsyncOperation _op;
         Action _pumpHook;
@@ -171,13 +167,6 @@ namespace UnityEngine.Networking
                 }
                 using (var msg = new HttpRequestMessage(new HttpMethod(method), target))
                 {
-                    if (uploadHandler?.data != null)
-                    {
-                        msg.Content = new ByteArrayContent(uploadHandler.data);
-                        if (uploadHandler.contentType != null) msg.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
-                    }
-                    foreach (var h in _requestHeaders)
-                        if (!msg.Headers.TryAddWithoutValidation(h.Key, h.Value)) msg.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
                     using (var resp = await Client.SendAsync(msg, HttpCompletionOption.ResponseHeadersRead, ct))
                     {
                         long code = (long)resp.StatusCode;
@@ -267,7 +256,7 @@ namespace UnityEngine
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) => LoadFromCacheOrDownload(url, version, 0);
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) => new WWW(url, WWWCache.PathFor(url, "v" + version));
+        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) => new WWW(url, Caching.PathFor(url, "v" + version));
 
         public bool isDone
         {
@@ -275,7 +264,7 @@ namespace UnityEngine
             {
                 if (_cached != null) return true;
                 bool done = _request.isDone;
-                if (done && _cacheFile != null && _request.error == null && !File.Exists(_cacheFile))
+                if (done && _request.error == null && !File.Exists(_cacheFile))
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(_cacheFile));
                     File.WriteAllBytes(_cacheFile, _request.downloadHandler.data);

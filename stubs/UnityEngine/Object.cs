@@ -28,14 +28,14 @@ namespace UnityEngine
         public override int GetHashCode() => GetInstanceID();
         public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
 
-        public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
+        public static void Destroy(Object obj) => Engine.Destroy(obj);
         public static void DontDestroyOnLoad(Object target) => SceneManagement.SceneManager.DontDestroy(target);
 
-        public static Object Instantiate(Object original) => Engine.Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, parent, true, position, rotation);
+        public static Object Instantiate(Object original) => Engine.Clone(original, null, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, null, (position, rotation));
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, parent, (position, rotation));
 
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindAll(typeof(T), false).Cast<T>().ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Engine.FindAll(typeof(T), includeInactive).Cast<T>().ToArray();

@@ -307,8 +307,9 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers = true;
 
+        /// <summary>Enabled colliders on active objects (FindObjectsOfType leaves out inactive ones).</summary>
         internal static IEnumerable<Collider> Colliders() =>
-            Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy);
+            Object.FindObjectsOfType<Collider>().Where(c => c.enabled);
 
         static IEnumerable<Collider> Query(int layerMask, QueryTriggerInteraction q)
         {

@@ -28,11 +28,8 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
-        readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
         readonly Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
-        readonly Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
-        readonly Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>(), _scales = new Dictionary<string, Vector2>();
-        readonly HashSet<string> _keywords = new HashSet<string>();
+        readonly Dictionary<string, Vector2> _scales = new Dictionary<string, Vector2>();
 
         public Shader shader;
         public int renderQueue = 2000;
@@ -44,19 +41,15 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => _floats[name] = value;
         public float GetFloat(string name) => _floats.TryGetValue(name, out var v) ? v : 0f;
         public void SetVector(string name, Vector4 value) => _vectors[name] = value;
-        public Vector4 GetVector(string name) => _vectors.TryGetValue(name, out var v) ? v : (_colors.TryGetValue(name, out var c) ? new Vector4(c.r, c.g, c.b, c.a) : Vector4.zero);
+        public Vector4 GetVector(string name) => _vectors.TryGetValue(name, out var v) ? v : Vector4.zero;
         public void SetTextureScale(string name, Vector2 value) => _scales[name] = value;
         public Vector2 GetTextureScale(string name) => _scales.TryGetValue(name, out var v) ? v : Vector2.one;
         public void CopyPropertiesFromMaterial(Material mat)
         {
             shader = mat.shader; renderQueue = mat.renderQueue;
             foreach (var kv in mat._floats) _floats[kv.Key] = kv.Value;
-            foreach (var kv in mat._colors) _colors[kv.Key] = kv.Value;
             foreach (var kv in mat._vectors) _vectors[kv.Key] = kv.Value;
-            foreach (var kv in mat._textures) _textures[kv.Key] = kv.Value;
-            foreach (var kv in mat._offsets) _offsets[kv.Key] = kv.Value;
             foreach (var kv in mat._scales) _scales[kv.Key] = kv.Value;
-            foreach (var k in mat._keywords) _keywords.Add(k);
         }
     }
 
@@ -104,24 +97,19 @@ namespace UnityEngine
         bool _enabled = true;
         internal override bool IsEnabledSelf => _enabled;
         public bool enabled { get => _enabled; set { if (_enabled == value) return; _enabled = value; Engine.Refresh(this); } }
-        Material[] _materials = new Material[0];
-        bool[] _owned = new bool[0];
+        Material _material;
+        bool _owned;
 
-        public Material sharedMaterial { get => _materials.Length > 0 ? _materials[0] : null; set => sharedMaterials = new[] { value }; }
-        public Material[] sharedMaterials { get => (Material[])_materials.Clone(); set { _materials = value != null ? (Material[])value.Clone() : new Material[0]; _owned = new bool[_materials.Length]; } }
+        public Material sharedMaterial { get => _material; set { _material = value; _owned = false; } }
         /// <summary>As in Unity, reading material gives this renderer its own copy of the shared one.</summary>
         public Material material
         {
-            get { Own(0); return sharedMaterial; }
-            set { if (_materials.Length == 0) { _materials = new Material[1]; _owned = new bool[1]; } _materials[0] = value; _owned[0] = true; }
-        }
-        void Own(int i)
-        {
-            if (i >= _materials.Length) { if (i == 0) { _materials = new Material[] { null }; _owned = new bool[1]; } else return; }
-            if (_owned[i]) return;
-            var src = _materials[i];
-            _materials[i] = src != null ? new Material(src) { name = src.name + " (Instance)" } : new Material(Shader.Find("Standard"));
-            _owned[i] = true;
+            get
+            {
+                if (!_owned) { _material = _material != null ? new Material(_material) { name = _material.name + " (Instance)" } : new Material(Shader.Find("Standard")); _owned = true; }
+                return _material;
+            }
+            set { _material = value; _owned = true; }
         }
     }
 
@@ -246,13 +234,8 @@ namespace UnityEngine
         /// <summary>A ray from the near plane through the viewport point.</summary>
         public Ray ViewportPointToRay(Vector3 position)
         {
-            if (orthographic)
-            {
-                var o = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-                return new Ray(o, transform.forward);
-            }
             var near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            return new Ray(near, (near - transform.position).normalized);
+            return new Ray(near, orthographic ? transform.forward : (near - transform.position).normalized);
         }
         public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
     }

@@ -15,7 +15,7 @@ namespace UnityEngine.SceneManagement
         internal SceneManager.SceneData Data => SceneManager.Get(_handle);
         public int handle => _handle;
         public string name => Data?.name;
-        public bool isLoaded => Data != null && Data.loaded;
+        public bool isLoaded => Data != null;
         public GameObject[] GetRootGameObjects() { var h = _handle; return Engine.SceneObjects().Where(g => g.transform.parent == null && g._scene == h).ToArray(); }
         public bool Equals(Scene other) => _handle == other._handle;
         public override bool Equals(object o) => o is Scene s && Equals(s);
@@ -24,12 +24,12 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        internal class SceneData { public int handle, buildIndex; public string name; public bool loaded; }
+        /// <summary>A loaded scene; unloading removes it.</summary>
+        internal class SceneData { public int handle; public string name; }
         const int DontDestroyHandle = -1;
         static readonly List<(string name, Action build)> _registered = new List<(string, Action)>();
         static readonly List<SceneData> _scenes = new List<SceneData>();
         static readonly List<(int index, LoadSceneMode mode, AsyncOperation op)> _pending = new List<(int, LoadSceneMode, AsyncOperation)>();
-        static readonly List<(int handle, AsyncOperation op)> _unloads = new List<(int, AsyncOperation)>();
         static int _nextHandle = 1, _active, _building;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
@@ -38,7 +38,7 @@ namespace UnityEngine.SceneManagement
 
         static SceneManager() => ResetAll();
 
-        /// <summary>HOST: registers a scene; its build index is the order of registration.</summary>
+        /// <summary>HOST: registers a scene; registering a name again replaces its builder.</summary>
         public static void Register(string sceneName, Action build)
         {
             int i = _registered.FindIndex(r => r.name == sceneName);
@@ -47,16 +47,16 @@ namespace UnityEngine.SceneManagement
 
         internal static void ResetAll()
         {
-            _registered.Clear(); _scenes.Clear(); _pending.Clear(); _unloads.Clear();
+            _registered.Clear(); _scenes.Clear(); _pending.Clear();
             sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
-            _scenes.Add(new SceneData { handle = DontDestroyHandle, buildIndex = -1, name = "DontDestroyOnLoad", loaded = true });
+            _scenes.Add(new SceneData { handle = DontDestroyHandle, name = "DontDestroyOnLoad" });
             _nextHandle = 1; _building = 0;
-            _active = NewScene("", -1).handle;
+            _active = NewScene("").handle;
         }
-        static SceneData NewScene(string name, int index) { var s = new SceneData { handle = _nextHandle++, name = name, buildIndex = index, loaded = true }; _scenes.Add(s); return s; }
+        static SceneData NewScene(string name) { var s = new SceneData { handle = _nextHandle++, name = name }; _scenes.Add(s); return s; }
         internal static SceneData Get(int handle) => _scenes.FirstOrDefault(s => s.handle == handle);
         internal static int SceneForNewObjects => _building != 0 ? _building : _active;
-        static IEnumerable<SceneData> Loaded => _scenes.Where(s => s.loaded && s.handle != DontDestroyHandle);
+        static IEnumerable<SceneData> Loaded => _scenes.Where(s => s.handle != DontDestroyHandle);
 
         public static Scene GetActiveScene() => new Scene(_active);
         public static bool SetActiveScene(Scene scene)
@@ -66,7 +66,7 @@ namespace UnityEngine.SceneManagement
             activeSceneChanged?.Invoke(old, scene);
             return true;
         }
-        public static Scene GetSceneByName(string name) => new Scene(Loaded.FirstOrDefault(s => s.name == name || s.name == System.IO.Path.GetFileNameWithoutExtension(name ?? ""))?.handle ?? 0);
+        public static Scene GetSceneByName(string name) => new Scene(Loaded.FirstOrDefault(s => Matches(s.name, name))?.handle ?? 0);
         public static void MoveGameObjectToScene(GameObject go, Scene scene)
         {
             if (go.transform.parent != null) throw new ArgumentException("Gameobject is not a root in a scene");
@@ -81,7 +81,9 @@ namespace UnityEngine.SceneManagement
             go._scene = DontDestroyHandle;
         }
 
-        static int IndexOf(string name) => _registered.FindIndex(r => r.name == name || r.name == System.IO.Path.GetFileNameWithoutExtension(name ?? ""));
+        /// <summary>A scene is asked for by its name or by its path.</summary>
+        static bool Matches(string sceneName, string asked) => sceneName == asked || sceneName == System.IO.Path.GetFileNameWithoutExtension(asked ?? "");
+        static int IndexOf(string name) => _registered.FindIndex(r => Matches(r.name, name));
         static bool Check(int index, string what)
         {
             if (index >= 0 && index < _registered.Count) return true;
@@ -90,21 +92,15 @@ namespace UnityEngine.SceneManagement
         }
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) { int i = IndexOf(sceneName); if (Check(i, sceneName)) _pending.Add((i, mode, null)); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(IndexOf(sceneName), mode, sceneName);
-        static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode, string what)
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            if (!Check(index, what)) return null;
+            int i = IndexOf(sceneName);
+            if (!Check(i, sceneName)) return null;
             var op = new AsyncOperation();
-            _pending.Add((index, mode, op));
+            _pending.Add((i, mode, op));
             return op;
         }
 
-        /// <summary>Start of a frame: async loads (allowed to activate) and unloads asked for earlier complete.</summary>
-        internal static void ProcessAsync()
-        {
-            foreach (var u in _unloads.ToArray()) { _unloads.Remove(u); Unload(Get(u.handle)); u.op.Complete(); }
-            ProcessPending(true);
-        }
         /// <summary>LoadScene happens at the next frame boundary; LoadSceneAsync (once its activation is allowed) at the start of a later frame.</summary>
         internal static void ProcessPending(bool includeAsync = false)
         {
@@ -121,9 +117,8 @@ namespace UnityEngine.SceneManagement
 
         static void Unload(SceneData s)
         {
-            if (s == null || !s.loaded) return;
             foreach (var g in new Scene(s.handle).GetRootGameObjects()) Engine.DestroyNow(g);
-            s.loaded = false; _scenes.Remove(s);
+            _scenes.Remove(s);
             sceneUnloaded?.Invoke(new Scene(s.handle));
         }
 
@@ -131,7 +126,7 @@ namespace UnityEngine.SceneManagement
         {
             var (name, build) = _registered[index];
             if (mode == LoadSceneMode.Single) foreach (var s in Loaded.ToArray()) Unload(s);
-            var scene = NewScene(name, index);
+            var scene = NewScene(name);
             if (mode == LoadSceneMode.Single || Get(_active) == null) { var old = new Scene(_active); _active = scene.handle; activeSceneChanged?.Invoke(old, new Scene(_active)); }
             Engine.Suspend();
             int prev = _building; _building = scene.handle;

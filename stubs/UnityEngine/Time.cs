@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get => _timeScale; set => _timeScale = value < 0f ? 0f : value; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get; internal set; }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
@@ -27,7 +26,7 @@ namespace UnityEngine
         }
         internal static void ResetAll()
         {
-            time = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = fixedTime = _deltaTime = 0f;
+            time = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = _deltaTime = 0f;
             _timeScale = 1f; fixedDeltaTime = 0.02f; maximumDeltaTime = 0.3333333f; frameCount = 0; inFixedTimeStep = false;
         }
     }

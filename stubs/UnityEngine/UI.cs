@@ -2,8 +2,6 @@
 // fill, colour, values) so it can be read back, and hold their listeners. Toggle.isOn, Slider.value and
 // InputField.text raise onValueChanged when they change.
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -57,54 +55,34 @@ namespace UnityEngine.UI
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
-        [SerializeField] ToggleGroup m_Group;
         [SerializeField] bool m_IsOn;
 
-        public bool isOn { get => m_IsOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
-
-        void Set(bool value, bool notify)
+        public bool isOn
         {
-            if (m_IsOn == value) return;
-            if (m_Group != null && !value && !m_Group.allowSwitchOff && m_Group.ActiveToggles().All(t => t == this) && IsActive()) return;
-            m_IsOn = value;
-            if (m_Group != null && value) m_Group.NotifyToggleOn(this, notify);
-            if (graphic != null) graphic.canvasRenderer.SetAlpha(m_IsOn ? 1f : 0f);
-            if (notify) onValueChanged.Invoke(m_IsOn);
+            get => m_IsOn;
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                if (graphic != null) graphic.canvasRenderer.SetAlpha(m_IsOn ? 1f : 0f);
+                onValueChanged.Invoke(m_IsOn);
+            }
         }
-
-        protected virtual void OnEnable() { if (m_Group != null) m_Group.RegisterToggle(this); }
-        protected virtual void OnDisable() { if (m_Group != null) m_Group.UnregisterToggle(this); }
-    }
-
-    public class ToggleGroup : UIBehaviour
-    {
-        public bool allowSwitchOff;
-        readonly List<Toggle> _toggles = new List<Toggle>();
-        public void RegisterToggle(Toggle toggle) { if (!_toggles.Contains(toggle)) _toggles.Add(toggle); }
-        public void UnregisterToggle(Toggle toggle) => _toggles.Remove(toggle);
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
-        {
-            foreach (var t in _toggles.ToArray()) if (t != toggle) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
-        }
-        public IEnumerable<Toggle> ActiveToggles() => _toggles.Where(t => t.isOn);
     }
 
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         [SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
-        [SerializeField] bool m_WholeNumbers;
         public SliderEvent onValueChanged = new SliderEvent();
 
         public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
-        public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
+        public virtual float value { get => m_Value; set => Set(value, true); }
 
         protected virtual void Set(float input, bool sendCallback)
         {
             float v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-            if (m_WholeNumbers) v = Mathf.Round(v);
             if (m_Value == v) return;
             m_Value = v;
             if (sendCallback) onValueChanged.Invoke(v);
@@ -122,16 +100,16 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         [SerializeField] protected string m_Text = string.Empty;
 
-        public string text { get => m_Text; set => SetText(value, true); }
+        public string text { get => m_Text; set => SetText(value); }
 
-        void SetText(string value, bool notify)
+        void SetText(string value)
         {
             value = value ?? string.Empty;
             if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
             if (m_Text == value) return;
             m_Text = value;
             if (textComponent != null) textComponent.text = contentType == ContentType.Password || contentType == ContentType.Pin ? new string('*', value.Length) : value;
-            if (notify) onValueChanged.Invoke(m_Text);
+            onValueChanged.Invoke(m_Text);
         }
     }
 }
