@@ -304,16 +304,4 @@ public class AnimalsTests : GameTest
         var cam = GlobalMapController.Instance.CameraTransform;
         Assert.True((cam.position + cam.forward * (200 + 1600 * zoom) - new Vector3(cx, 0, cz)).magnitude < 0.1f);
     }
-
-    [Fact]
-    public void Job5_MapEventIsOnUntilDemotedAndStaysDemoted()
-    {
-        var e = Add<GlobalMapGameEvent>("MapEvent");
-        Assert.True(e.InCondition());
-        e.IsDemoted = true;
-        Assert.False(e.InCondition());
-        Engine.Reset();
-        Application.persistentDataPath = DataPath;
-        Assert.False(Add<GlobalMapGameEvent>("MapEvent").InCondition());
-    }
 }

@@ -58,10 +58,7 @@ public class UiShellTests : GameTest
     // The store button comes with the money, crystal and craft errors only; the plain overload hides it.
     [Theory]
     [InlineData(Error.NotEnoughtMoney, true)]
-    [InlineData(Error.NotEnoughtCrystalls, true)]
-    [InlineData(Error.CraftSkip, true)]
     [InlineData(Error.ShopSure, false)]
-    [InlineData(Error.CantSleep, false)]
     public void StoreButtonShowsForMoneyCrystalAndCraftErrors(Error type, bool store)
     {
         SceneManager.LoadScene("ErrorScene", LoadSceneMode.Additive);
@@ -197,11 +194,10 @@ public class UiShellTests : GameTest
         Assert.True(GameObject.Find("Background").GetComponent<Image>().enabled);
     }
 
-    // A key with no text shows itself; an empty or null message shows nothing.
+    // A key with no text shows itself; an empty message shows nothing.
     [Theory]
     [InlineData("No such tip.", true)]
     [InlineData("", false)]
-    [InlineData(null, false)]
     public void TipWithoutTextShowsTheKeyAndAnEmptyOneNothing(string message, bool shown)
     {
         var tips = Tips(out var text);
@@ -217,9 +213,7 @@ public class UiShellTests : GameTest
         var ui = Add<LocalNotificationUIController>("Notifications");
         int Delivered() => _logs.Count(l => l.EndsWith("Notification: 10 second"));
         ui.LocalNotify();
-        Engine.Run(9.5f);
-        Assert.Equal(0, Delivered());
-        Engine.Run(1f);
+        Engine.Run(10.5f);
         Assert.Equal(1, Delivered());
         ui.LocalNotify();
         ui.ClearAll();

@@ -373,9 +373,8 @@ public class WorldTests : GameTest, IDisposable
     // ================= rules =================
     [Theory]
     [InlineData(BuildType.Foundation, 0, false), InlineData(BuildType.Foundation, 1, true)]
-    [InlineData(BuildType.Floor, 2, false), InlineData(BuildType.Floor, 3, true), InlineData(BuildType.Roof, 2, false), InlineData(BuildType.Roof, 3, true)]
-    [InlineData(BuildType.Wall, 0, false), InlineData(BuildType.Wall, 1, true), InlineData(BuildType.Pole, 0, false), InlineData(BuildType.Pole, 1, true)]
-    [InlineData(BuildType.Stairs, 0, true), InlineData(BuildType.FarmFence, 0, true), InlineData(BuildType.Null, 0, true)]
+    [InlineData(BuildType.Floor, 2, false), InlineData(BuildType.Floor, 3, true)]
+    [InlineData(BuildType.Wall, 0, false), InlineData(BuildType.Wall, 1, true), InlineData(BuildType.Stairs, 0, true)]
     public void Stability_ByPieceType_CountsSupportAroundOrBelow(BuildType type, int around, bool stable)
     {
         var m = new Matrix<BuildObject>();

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
+using GALMEZA.Patterns;
 using UnityEngine;
 
 namespace GALMEZA.Game.SaveLoadModule
@@ -88,8 +88,7 @@ namespace GALMEZA.Game.SaveLoadModule
             Debug.Log("[SaveController] SaveAll " + id);
             if (OnSave != null) OnSave(id);
 
-            Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(SlotPath(id), JsonSerializer.Serialize(Slot(id)));
+            Base.XmlSerial.WriteXml(SlotPath(id), new PairArray(Slot(id).Select(x => new Pair(x.Key, x.Value)).ToArray()));
 
             var objects = _objects.Where(x => x.Value != null).Select(x => new LocationObject
             {
@@ -98,7 +97,7 @@ namespace GALMEZA.Game.SaveLoadModule
                 Position = x.Value.transform.position.ToString("F3"),
                 Rotation = x.Value.transform.eulerAngles.ToString("F3")
             }).ToList();
-            File.WriteAllText(LocationPath(id), JsonSerializer.Serialize(objects));
+            Base.XmlSerial.WriteXml(LocationPath(id), objects);
         }
 
         /// <summary>
@@ -163,9 +162,8 @@ namespace GALMEZA.Game.SaveLoadModule
             var path = SlotPath(id);
             Dictionary<string, string> slot;
             if (Slots.TryGetValue(path, out slot)) return slot;
-            slot = File.Exists(path)
-                ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) ?? new Dictionary<string, string>()
-                : new Dictionary<string, string>();
+            var pairs = Base.XmlSerial.ReadXml<PairArray>(path);
+            slot = pairs == null ? new Dictionary<string, string>() : pairs.pairs.ToDictionary(x => x.key, x => x.value);
             Slots[path] = slot;
             return slot;
         }
