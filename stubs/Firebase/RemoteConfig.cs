@@ -17,7 +17,6 @@ namespace Firebase.RemoteConfig
         public LastFetchStatus LastFetchStatus { get; internal set; } = LastFetchStatus.Success;
         public FetchFailureReason LastFetchFailureReason { get; internal set; } = FetchFailureReason.Invalid;
         public DateTime ThrottledEndTime { get; internal set; }
-        public DateTime FetchTime { get; internal set; }
     }
 
     public struct ConfigValue
@@ -84,7 +83,7 @@ namespace Firebase.RemoteConfig
                     if (line.Length == 0 || line.StartsWith("#") || eq <= 0) continue;
                     values[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
                 }
-                lock (Gate) { _fetched = values; Info.LastFetchStatus = LastFetchStatus.Success; Info.FetchTime = DateTime.UtcNow; }
+                lock (Gate) { _fetched = values; Info.LastFetchStatus = LastFetchStatus.Success; }
             });
         }
 

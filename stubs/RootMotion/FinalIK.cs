@@ -25,9 +25,8 @@ namespace RootMotion.FinalIK
     public class IKSolver
     {
         [Range(0f, 1f)] public float IKPositionWeight = 1f;
-        /// <summary>How many times the solver was updated (the stand-in does not move bones).</summary>
-        public int updateCount { get; private set; }
-        public void Update() { updateCount++; }
+        /// <summary>The stand-in does not move bones.</summary>
+        public void Update() { }
 
         [System.Serializable]
         public class Point { public Transform transform; }

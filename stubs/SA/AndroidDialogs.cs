@@ -13,13 +13,13 @@ public class AndroidDialog : MonoBehaviour
     /// <summary>HOST: dialogs shown and not yet answered.</summary>
     public static readonly List<AndroidDialog> Open = new List<AndroidDialog>();
 
-    public string title, message, yes, no;
+    public string message;
     public event Action<AndroidDialogResult> ActionComplete = delegate { };
 
     public static AndroidDialog Create(string title, string message, string yes = "Yes", string no = "No")
     {
         var dialog = new GameObject("AndroidPopUp").AddComponent<AndroidDialog>();
-        dialog.title = title; dialog.message = message; dialog.yes = yes; dialog.no = no;
+        dialog.message = message;
         Open.Add(dialog);
         Debug.Log("[AndroidDialog] " + title + ": " + message + " [" + yes + "/" + no + "]");
         return dialog;
@@ -40,8 +40,7 @@ public class AndroidNotificationManager : Singleton<AndroidNotificationManager>
     readonly List<Scheduled> _scheduled = new List<Scheduled>();
     int _lastId;
 
-    public void ShowToastNotification(string text) { ShowToastNotification(text, 0); }
-    public void ShowToastNotification(string text, int duration) { Debug.Log("[Toast] " + text); }
+    public void ShowToastNotification(string text) { Debug.Log("[Toast] " + text); }
 
     public int ScheduleLocalNotification(string title, string message, int seconds)
     {

@@ -27,9 +27,6 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
     public static bool? SignInSucceeds;
 
     public static event Action<GooglePlayConnectionResult> ActionConnectionResultReceived = delegate { };
-    public static event Action<GPConnectionState> ActionConnectionStateChanged = delegate { };
-    public static event Action ActionPlayerConnected = delegate { };
-    public static event Action ActionPlayerDisconnected = delegate { };
 
     GPConnectionState _state = GPConnectionState.STATE_DISCONNECTED;
     /// <summary>Kept by the live instance, so a fresh engine (Engine.Reset) starts signed out.</summary>
@@ -54,7 +51,6 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
             var manager = Singleton<GooglePlayManager>.Instance;
             manager.SetPlayer(accountName ?? manager.deviceGoogleAccountList.LastOrDefault() ?? "Player");
             SetState(GPConnectionState.STATE_CONNECTED);
-            ActionPlayerConnected();
             ActionConnectionResultReceived(new GooglePlayConnectionResult(GP_ConnectionResultCode.SUCCESS));
         }
         else
@@ -68,19 +64,18 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
     {
         if (_state == GPConnectionState.STATE_DISCONNECTED) return;
         SetState(GPConnectionState.STATE_DISCONNECTED);
-        ActionPlayerDisconnected();
     }
 
-    void SetState(GPConnectionState s) { _state = s; ActionConnectionStateChanged(s); }
+    void SetState(GPConnectionState s) { _state = s; }
 }
 
 /// <summary>The signed-in player; its icon arrives one frame after sign-in as a blank texture (no art here).</summary>
 public class GooglePlayerTemplate
 {
-    public string playerId, name;
+    public string name;
     public Texture2D icon;
     public event Action<Texture2D> SmallPhotoLoaded = delegate { };
-    public GooglePlayerTemplate(string id, string name) { playerId = id; this.name = name; }
+    public GooglePlayerTemplate(string name) { this.name = name; }
     internal void LoadPhotos()
     {
         icon = new Texture2D(96, 96); SmallPhotoLoaded(icon);
@@ -107,7 +102,7 @@ public class GooglePlayManager : Singleton<GooglePlayManager>
 
     internal void SetPlayer(string account)
     {
-        player = new GooglePlayerTemplate(account, account.Split('@')[0]);
+        player = new GooglePlayerTemplate(account.Split('@')[0]);
         OnPlayerDataRecived(player);
         StartCoroutine(LoadPhotos(player));
     }

@@ -19,8 +19,7 @@ public class GooglePlayResult
 
 public class GP_SnapshotMeta
 {
-    public string Title = string.Empty, Description = string.Empty;
-    public long LastModifiedTimestamp, TotalPlayedTime;
+    public string Title = string.Empty;
 }
 
 public class GP_Snapshot
@@ -63,7 +62,7 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
         {
             Directory.CreateDirectory(Folder);
             File.WriteAllBytes(PathOf(name), spanshotData ?? new byte[0]);
-            result = new GP_SpanshotLoadResult(true, "Snapshot saved", Read(name, description, PlayedTime));
+            result = new GP_SpanshotLoadResult(true, "Snapshot saved", Read(name));
         }
         Later(() => ActionGameSaveResult(result));
     }
@@ -73,7 +72,7 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
         GP_SpanshotLoadResult result;
         if (!Connected) result = new GP_SpanshotLoadResult(false, "Not connected to Google Play");
         else if (!File.Exists(PathOf(name))) result = new GP_SpanshotLoadResult(false, "Snapshot not found: " + name);
-        else result = new GP_SpanshotLoadResult(true, "Snapshot loaded", Read(name, "", 0));
+        else result = new GP_SpanshotLoadResult(true, "Snapshot loaded", Read(name));
         Later(() => ActionGameSaveLoaded(result));
     }
 
@@ -84,17 +83,13 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
         Debug.Log("[SavedGamesUI] " + title + ": " + string.Join(", ", names));
     }
 
-    static GP_Snapshot Read(string name, string description, long playedTime)
+    static GP_Snapshot Read(string name)
     {
         var path = PathOf(name);
         return new GP_Snapshot
         {
             bytes = File.ReadAllBytes(path),
-            meta = new GP_SnapshotMeta
-            {
-                Title = name, Description = description ?? "", TotalPlayedTime = playedTime,
-                LastModifiedTimestamp = new DateTimeOffset(File.GetLastWriteTimeUtc(path)).ToUnixTimeMilliseconds()
-            }
+            meta = new GP_SnapshotMeta { Title = name }
         };
     }
 }

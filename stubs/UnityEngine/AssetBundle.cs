@@ -66,7 +66,6 @@ namespace UnityEngine
     public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
-        public Object[] allAssets { get; internal set; } = new Object[0];
     }
 
     public class AssetBundle : Object
@@ -131,7 +130,7 @@ namespace UnityEngine
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
             var a = LoadAsset(name, type);
-            var r = new AssetBundleRequest { asset = a, allAssets = a != null ? new[] { a } : new Object[0] };
+            var r = new AssetBundleRequest { asset = a };
             r.Complete();
             return r;
         }

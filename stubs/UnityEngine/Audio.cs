@@ -20,7 +20,7 @@ namespace UnityEngine
         float _volume = 1f, _pitch = 1f;
         public float volume { get => _volume; set => _volume = Mathf.Clamp01(value); }
         public float pitch { get => _pitch; set => _pitch = value; }
-        public bool loop, playOnAwake = true;
+        public bool loop;
 
         float _start = -1f;
         static float Now => Time.unscaledTime;
@@ -38,7 +38,7 @@ namespace UnityEngine
         public void Stop() { _start = -1f; }
 
         /// <summary>Called by the frame loop: Play On Awake starts the clip when the source becomes enabled.</summary>
-        void OnEnable() { if (playOnAwake && clip != null) Play(); }
+        void OnEnable() { if (clip != null) Play(); }
         void OnDisable() { Stop(); }
     }
 

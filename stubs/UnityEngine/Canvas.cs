@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine API (UnityEngine): RectTransform, Canvas and CanvasRenderer. Layout is not
+// Stand-in for the Unity engine API (UnityEngine): RectTransform and Canvas. Layout is not
 // computed; the values the game writes are kept and read back.
 namespace UnityEngine
 {
@@ -11,11 +11,5 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public int sortingOrder;
-    }
-
-    public class CanvasRenderer : Component
-    {
-        Color _color = Color.white;
-        public void SetAlpha(float alpha) => _color.a = alpha;
     }
 }

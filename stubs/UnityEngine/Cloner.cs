@@ -25,7 +25,6 @@ namespace UnityEngine
         internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth = 0)
         {
             if (src is Behaviour sb && dst is Behaviour db) db._enabled = sb._enabled;
-            if (src is Object so && dst is Object dob && !(src is Component) && !(src is GameObject)) dob.hideFlags = so.hideFlags;
             for (var t = src.GetType(); t != null && !Skip.Contains(t) && t != typeof(object); t = t.BaseType)
             {
                 if (t == typeof(Behaviour)) continue;

@@ -258,7 +258,7 @@ namespace UnityEngine
         }
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(src.name) { tag = src.tag, layer = src.layer, isStatic = src.isStatic };
+            var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
             go._activeSelf = src._activeSelf;
             map[src] = go;
             if (src._transform.GetType() != typeof(Transform)) go.AddComponent(src._transform.GetType());

@@ -82,10 +82,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UploadHandler : IDisposable
-    {
-        public virtual void Dispose() { }
-    }
+    public class UploadHandler { }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
@@ -109,18 +106,13 @@ namespace UnityEngine.Networking
         public string url { get; set; }
         public string method { get; set; } = kHttpVerbGET;
         public DownloadHandler downloadHandler { get; set; }
-        public UploadHandler uploadHandler { get; set; }
-        public int timeout { get; set; }
-        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-        public bool disposeUploadHandlerOnDispose { get; set; } = true;
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public Result result { get; private set; }
         public bool isDone { get { Pump(); return _done; } }
         public float downloadProgress => _done ? 1f : downloadHandler != null ? downloadHandler.Progress : 0f;
 
-        public UnityWebRequest() { }
-        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) { this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler; }
+        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) { this.url = url; this.method = method; this.downloadHandler = downloadHandler; }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
 
@@ -132,7 +124,7 @@ namespace UnityEngine.Networking
             _op = new UnityWebRequestAsyncOperation { webRequest = this };
             _pumpHook = () => Pump(30);
             Engine.AfterUpdate += _pumpHook;
-            _cts = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
+            _cts = new CancellationTokenSource();
             var target = HostMap.Apply(url);
             Task.Run(() => Transfer(target, _cts.Token));
             return _op;
@@ -148,8 +140,7 @@ namespace UnityEngine.Networking
         public void Dispose()
         {
             Abort();
-            if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
-            if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
+            downloadHandler?.Dispose();
         }
 
         async Task Transfer(string target, CancellationToken ct)
@@ -255,8 +246,7 @@ namespace UnityEngine
             else { _request = new UnityWebRequest(url, UnityWebRequest.kHttpVerbGET, new DownloadHandlerBuffer(), null); _request.SendWebRequest(); }
         }
 
-        public static WWW LoadFromCacheOrDownload(string url, int version) => LoadFromCacheOrDownload(url, version, 0);
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) => new WWW(url, Caching.PathFor(url, "v" + version));
+        public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url, Caching.PathFor(url, "v" + version));
 
         public bool isDone
         {

@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    [Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int _nextId;
@@ -17,7 +15,6 @@ namespace UnityEngine
         public string name { get => GetName(); set => SetName(value); }
         internal virtual string GetName() => _name;
         internal virtual void SetName(string value) => _name = value ?? "";
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => _id != 0 ? _id : (_id = ++_nextId);
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o._destroyed;

@@ -32,7 +32,6 @@ namespace UnityEngine
         readonly Dictionary<string, Vector2> _scales = new Dictionary<string, Vector2>();
 
         public Shader shader;
-        public int renderQueue = 2000;
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : "Material"; }
         public Material(Material source) { name = source.name; CopyPropertiesFromMaterial(source); }
 
@@ -46,7 +45,7 @@ namespace UnityEngine
         public Vector2 GetTextureScale(string name) => _scales.TryGetValue(name, out var v) ? v : Vector2.one;
         public void CopyPropertiesFromMaterial(Material mat)
         {
-            shader = mat.shader; renderQueue = mat.renderQueue;
+            shader = mat.shader;
             foreach (var kv in mat._floats) _floats[kv.Key] = kv.Value;
             foreach (var kv in mat._vectors) _vectors[kv.Key] = kv.Value;
             foreach (var kv in mat._scales) _scales[kv.Key] = kv.Value;
@@ -75,18 +74,14 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public Vector4 border { get; private set; }
 
         /// <summary>pivot is normalised (0..1) as in Unity; the sprite keeps it in pixels.</summary>
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude = 0, SpriteMeshType meshType = SpriteMeshType.Tight, Vector4 border = default)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             if (texture == null) throw new ArgumentNullException(nameof(texture));
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, border = border, name = texture.name };
+            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture.name };
         }
     }
-    public enum SpriteMeshType { FullRect, Tight }
 
     public class MeshFilter : Component
     {

@@ -7,12 +7,11 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    [RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] protected Color m_Color = Color.white;
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -53,7 +52,6 @@ namespace UnityEngine.UI
     public class Toggle : Selectable
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] bool m_IsOn;
 
@@ -64,7 +62,6 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
-                if (graphic != null) graphic.canvasRenderer.SetAlpha(m_IsOn ? 1f : 0f);
                 onValueChanged.Invoke(m_IsOn);
             }
         }
@@ -91,12 +88,8 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
-        public Text textComponent;
-        public ContentType contentType;
-        public int characterLimit;
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         [SerializeField] protected string m_Text = string.Empty;
 
@@ -105,10 +98,8 @@ namespace UnityEngine.UI
         void SetText(string value)
         {
             value = value ?? string.Empty;
-            if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
             if (m_Text == value) return;
             m_Text = value;
-            if (textComponent != null) textComponent.text = contentType == ContentType.Password || contentType == ContentType.Pin ? new string('*', value.Length) : value;
             onValueChanged.Invoke(m_Text);
         }
     }
