@@ -88,6 +88,7 @@ public class CharacterMove : SingletonMonoBehaviour<CharacterMove>, ISaveObject
         if (position != Vector3.zero)
             PlayerStats.Instance.transform.position = position;
         PlayerStats.Instance.transform.eulerAngles = SaveController.GetKey<string>("PlayerRotation", id).ToVector(default);
+        _targetManager._targetRotarion = PlayerStats.Instance.transform.eulerAngles;
     }
 
     void OnRunRecieved(bool state)

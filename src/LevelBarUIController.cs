@@ -13,8 +13,7 @@ public class LevelBarUIController : MonoBehaviour
     public const string LEVEL_FORMAT = "{0} " + LEVEL_LOCALIZATION_KEY;
     public void UpdateValue(float value)
     {
-        // "0." rounds, so 3.7 shows as "4 level" while the bar fills to 0.7.
-        _levelText.text = string.Format(LEVEL_FORMAT, value.ToString("0."));
+        _levelText.text = string.Format(LEVEL_FORMAT, (int)value);
         _fillImage.fillAmount = value % 1;
     }
 

@@ -1,10 +1,12 @@
 using System;
 using UnityEngine;
 using CnControls;
+using GALMEZA.Game.UI;
 
 /// <summary>
 /// Turns the player's touches into game events: a press on the touch pad is a click at the
-/// pointer position, and the run toggle is passed on to the movement.
+/// pointer position, the run toggle is passed on to the movement, and a press of the Use button
+/// is passed on as onUse.
 /// </summary>
 public class UserControl : AutoSingletonMonoBehaviour<UserControl>
 {
@@ -16,6 +18,10 @@ public class UserControl : AutoSingletonMonoBehaviour<UserControl>
     {
         onSetRun?.Invoke(state);
     }
+
+    void OnEnable() => PlayerControllsUIController.OnUse += OnUsePressed;
+    void OnDisable() => PlayerControllsUIController.OnUse -= OnUsePressed;
+    void OnUsePressed() => onUse?.Invoke();
 
     void Update()
     {

@@ -55,6 +55,7 @@ public class HelperTests : GameTest
         move._swiming = new Swiming { WaterLevel = Vector3.down * 0.5f };
         (move.flying, move._jumping, move.aimIk) = (new Flying(), new Jumping(), ik);
         Set(Set(move, "_sliding", new Sliding()), "_bodyLookIK", go.AddComponent<LookAtIK>());
+        go.AddComponent<PlayerStats>().staminaManager = go.AddComponent<PlayerStaminaManager>();
     }
 
     static void Scenes()
@@ -87,9 +88,8 @@ public class HelperTests : GameTest
             Add<InteractionController>("Interaction");
             Add<InteractionTrigger>("Trigger");
             Set(Add<PlayerSpawn>("Spawn"), "_playerPrefab", prefab);
-            var player = Obj("Player");
-            Player(player);
-            player.AddComponent<PlayerStats>().staminaManager = player.AddComponent<PlayerStaminaManager>();
+            Add<UserControl>("UserControl");
+            Player(Obj("Player"));
         });
         SceneManager.Register("HelperInterface", () =>
         {
@@ -112,7 +112,9 @@ public class HelperTests : GameTest
             var actor = Add<Player_Scr>("Actor", c.transform);
             actor.anim = player._animator;
             Set(Set(Set(c, "_cutscenePlayer", actor), "_chestPlayerPos", Obj("ChestSpot", null, true, 0, 4).transform), "_lookTarget", Obj("Look").transform);
-            Set(Set(Set(c, "_fakeChestWithLoot", Add<DropBase>("Chest")), "_fakeCanvas", Obj("Fake", c.transform, false)), "_background", Add<Image>("Background", c.transform));
+            var chest = Add<DropBase>("Chest");
+            chest.Initialize(null, false, new[] { new InventoryRecord { Id = 14000001, Count = 3 } }, new SourceDrop[0]);
+            Set(Set(Set(c, "_fakeChestWithLoot", chest), "_fakeCanvas", Obj("Fake", c.transform, false)), "_background", Add<Image>("Background", c.transform));
         });
     }
 
@@ -148,6 +150,8 @@ public class HelperTests : GameTest
         Assert.Null(Shown);
         Assert.True(Helper.IsTutorialComplete() && NewGameCutscene.IsDone && Helper.EventListener.IsRecieved(E.TutorialPhase4));
         Assert.True(first == null && CharacterMove.Instance != null);
+        _controls.Use(); // the chest gave its loot once; the stats in play are the new player's
+        Assert.Equal((3, CharacterMove.Instance.GetComponent<PlayerStats>()), (DataBaseManager.GameDataBase.GetRecord<InventoryRecord>(x => x.Id == 14000001).Count, PlayerStats.Instance));
     }
 
     [Fact]

@@ -106,6 +106,8 @@ public class PlayerTests : GameTest
         SaveController.Instance.LoadAll(0);
         Assert.Equal((300f, 700f, 1000f, 62f), (HP, Stats.Hunger.CurrentValue, Stats.Thirst.CurrentValue, Stats.Energy.CurrentValue));
         Assert.Equal("(5.00, 0.00, 7.00)(0.00, 90.00, 0.00)", go.transform.position.ToString() + go.transform.eulerAngles);
+        Run(.5f); // the body keeps the loaded facing as it turns to the look
+        Assert.Equal(90, go.transform.eulerAngles.y, 1);
     }
 
     [Fact]
@@ -136,9 +138,9 @@ public class PlayerTests : GameTest
         Set(Set(bar.AddComponent<LevelBarUIController>(), "_fillImage", fill), "_levelText", text); bar.SetActive(true);
         var ups = new List<int>(); Action<int> up = ups.Add;
         PlayerLevelManager.OnPlayerLevelUp += up;
-        DataBaseManager.Instance.AddInventoryRecords(Enumerable.Range(0, 10).Select(i => new InventoryRecord { Id = 14000001, Count = 1 }).ToList());
+        DataBaseManager.Instance.AddInventoryRecords(Enumerable.Range(0, 13).Select(i => new InventoryRecord { Id = 14000001, Count = 1 }).ToList());
         PlayerLevelManager.OnPlayerLevelUp -= up;
-        Assert.Equal((2, "2 level", .256f), (ups.Single(), text.text, MathF.Round(fill.fillAmount, 3)));
+        Assert.Equal((2, "2 level", .593f), (ups.Single(), text.text, MathF.Round(fill.fillAmount, 3)));
     }
 
     [Theory]

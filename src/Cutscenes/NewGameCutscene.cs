@@ -212,6 +212,7 @@ namespace Cutscenes
             yield return  PutHandOnChest();
 
             _fakeChestWithLoot.IsPickupAble = true;
+            UserControl.onUse += UserControl_onUse;
             gameCanvas.UserControlls.TouchPad.SetActive(false);
             gameCanvas.UserControlls.Joystick.gameObject.SetActive(false);
             gameCanvas.UserControlls.UseButton.SetActive(true);
@@ -372,9 +373,9 @@ namespace Cutscenes
         }
 
         /// <summary>
-        /// The pose and look rotation are read before the character is destroyed. Instance is
-        /// cleared so the spawn can register a new CharacterMove, and the look rotation is then
-        /// copied onto it.
+        /// The pose and look rotation are read before the character is destroyed. Both Instances are
+        /// cleared so the spawn registers the new CharacterMove and PlayerStats, and the look
+        /// rotation is then copied onto it.
         /// </summary>
         protected override void Complete() {
             IsDone = true;
@@ -383,6 +384,7 @@ namespace Cutscenes
             var cutsceneRotation = characterMove.transform.rotation;
             Destroy(character);
             CharacterMove.Instance = null;
+            PlayerStats.Instance = null;
             var newPlayerTransform = PlayerSpawn.Instance.Spawn(cutscenePosition, cutsceneRotation);
             CharacterMove.Instance._targetManager._targetRotarion = tagetRotation;
             SetFakeCanvasState(false);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Game.DataBase;
+using GALMEZA.Game.Interact;
 using GALMEZA.Patterns;
 using UnityEngine;
 
@@ -9,9 +10,9 @@ namespace GameItems
     /// <summary>
     /// Loot lying in the world. GetDrop puts its items into the inventory: the given records, and each of the
     /// source's drops (given, or the balance SourceDrop rows of SourceName) by its chance. What does not fit stays
-    /// here; once empty the drop is no longer pickable and goes away unless DontDestroyOnUse.
+    /// here; once empty the drop is no longer pickable and goes away unless DontDestroyOnUse. Using it picks it up.
     /// </summary>
-    public class DropBase : MonoBehaviour
+    public class DropBase : MonoBehaviour, IInteractable
     {
         public bool IsPickupAble = true;
         public float PickupTime;
@@ -32,6 +33,8 @@ namespace GameItems
             _drops = drops;
             _rolled = false;
         }
+
+        public void Use() => GetDrop(transform.position);
 
         public void GetDrop(Vector3 position)
         {
