@@ -105,8 +105,9 @@ public class CloudSavesLoader : AutoSingletonMonoBehaviour<CloudSavesLoader>
     private void WriteData(GP_SpanshotLoadResult result)
     {
         // The target path is built from the snapshot title, which matches the key only when the
-        // key equals the local file name.
-        File.WriteAllBytes(Application.persistentDataPath + "/" + result.Snapshot.meta.Title, result.Snapshot.bytes);
+        // key equals the local file name. A slot that saved games don't hold is skipped.
+        if (result.isSuccess)
+            File.WriteAllBytes(Application.persistentDataPath + "/" + result.Snapshot.meta.Title, result.Snapshot.bytes);
         Debug.Log("[ServerSavesLoader] Fetching data complete.");
         if (uiController)
             uiController.SetActive(false);

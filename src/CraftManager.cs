@@ -445,11 +445,13 @@ public class CraftManager : Singleton<CraftManager>
 
     #region Save/Load
     /// <summary>
-    /// Only the global craft is written here; workbench data is saved elsewhere.
+    /// The global craft is written under its key, each workbench's craft under its key with the bench's HandlerId.
     /// </summary>
     void OnSaveHandler(int id)
     {
         SaveData(SAVE_DATA_KEY, _craftingData);
+        foreach (var workbench in FindObjectsOfType<GameWorkbench>(true))
+            SaveData(SAVE_DATA_KEY + workbench.InstanceSave.HandlerId, workbench.WorkbenchData);
     }
 
     void SaveData(string key, CraftingData data)
@@ -469,6 +471,8 @@ public class CraftManager : Singleton<CraftManager>
     void OnLoadHandler(int id)
     {
         _craftingData = LoadData(SAVE_DATA_KEY);
+        foreach (var workbench in FindObjectsOfType<GameWorkbench>(true))
+            workbench.OnSetHandler();
     }
 
     /// <summary>

@@ -94,6 +94,7 @@ public class ErrorDialog : MonoBehaviour
     {
         var operation = SceneManager.LoadSceneAsync("ErrorScene", LoadSceneMode.Additive);
         yield return operation;
+        _enumerator = null;
         if(onComplete!=null) onComplete();
     }
 
@@ -110,8 +111,8 @@ public class ErrorDialog : MonoBehaviour
             if (_instance == null)
             {
                 Debug.Log("Error Dialog Not Found Loading Scene");
-                // LoadScene in additive mode does not finish within this frame, so the
-                // FindObjectOfType right after it may still return null.
+                // Not reached once CreateInstance, called at the game's start, has loaded the
+                // scene: LoadScene does not finish within this frame, so this search finds nothing.
                 SceneManager.LoadScene("ErrorScene", LoadSceneMode.Additive);
                 _instance = FindObjectOfType<ErrorDialog>();
             }

@@ -58,6 +58,8 @@ public class GameUIManager : UIControllerParent
     private void Start()
     {
         SetActiveController(ControllerNames.GameCanvasUIController);
+        // The error dialog's scene loads now, so the game's first error finds it.
+        ErrorDialog.CreateInstance(this);
     }
 
     public void OnEnable()

@@ -28,14 +28,14 @@ public abstract class GameTest : IDisposable
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
     }
 
-    // A new run of the program: the game's static events and its static references to objects start empty.
+    // A new run of the program: the game's static events, running coroutines and references to objects start empty.
     static void ResetGameStatics()
     {
         foreach (var type in typeof(GameUIManager).Assembly.GetTypes())
         {
             if (type.ContainsGenericParameters) continue;
             foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!field.IsInitOnly && (typeof(Delegate).IsAssignableFrom(field.FieldType) || typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType)))
+                if (!field.IsInitOnly && (typeof(Delegate).IsAssignableFrom(field.FieldType) || typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(System.Collections.IEnumerator)))
                     field.SetValue(null, null);
         }
     }

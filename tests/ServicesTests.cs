@@ -161,16 +161,22 @@ public class ServicesTests : GameTest, IDisposable
         Assert.Equal(version, BundlesLoader.Instance.BundlesConfigVersion);
     }
 
+    // The retry dialog is the game's first error: the error scene has loaded at the game's start.
     [Fact]
     public void SceneFromBundleWithRetryDialog()
     {
         File.WriteAllText(Local("BundlesConfig.txt"), File.ReadAllText(Path.Combine(_dir, "BundlesConfig.txt")));
-        var dialog = Make<ErrorDialog>();
-        var text = Make<Text>(); var panel = new GameObject("panel"); panel.SetActive(false); var retry = Make<Button>();
-        Set(dialog, "_titleText", Make<Text>()); Set(dialog, "_messageText", text); Set(dialog, "panel", panel);
-        Set(dialog, "ActionButton", retry.gameObject); Set(dialog, "CloseButton", Make<Button>().gameObject);
+        Text text = null; GameObject panel = null; Button retry = null;
+        UnityEngine.SceneManagement.SceneManager.Register("ErrorScene", () =>
+        {
+            var dialog = Make<ErrorDialog>();
+            text = Make<Text>(); panel = new GameObject("panel"); panel.SetActive(false); retry = Make<Button>();
+            Set(dialog, "_titleText", Make<Text>()); Set(dialog, "_messageText", text); Set(dialog, "panel", panel);
+            Set(dialog, "ActionButton", retry.gameObject); Set(dialog, "CloseButton", Make<Button>().gameObject);
+        });
+        Make<GameUIManager>();
         var loader = Loader();
-        Engine.Frame();
+        Engine.Run(0.1f);
         loader.StartCoroutine(loader.LoadSceneAnync("Level", "Island", UnityEngine.SceneManagement.LoadSceneMode.Additive));
         Assert.True(Engine.RunUntil(() => panel.activeSelf, 30));
         Assert.Contains("retry", text.text);
@@ -178,6 +184,11 @@ public class ServicesTests : GameTest, IDisposable
         retry.onClick.Invoke();
         Assert.True(Engine.RunUntil(() => GameObject.Find("IslandRoot") != null, 30));
         Assert.False(panel.activeSelf);
+        UnityEngine.Object.Destroy(GameObject.Find("ErrorDialog")); // the game ends; the next one loads it again
+        Engine.Frame();
+        Make<GameUIManager>();
+        Engine.Run(0.1f);
+        Assert.NotNull(GameObject.Find("ErrorDialog"));
     }
 
     void LoadFromServer(string bundle)
@@ -240,6 +251,19 @@ public class ServicesTests : GameTest, IDisposable
         CloudSavesLoader.Instance.Save(0);
         Engine.Frame();
         Assert.Equal("{\"WALLETSOFT\":\"5\"}", File.ReadAllText(Cloud("SaveSlot0")));
+    }
+
+    [Fact]
+    public void NewPlayerSignInRestoresNothingAndHidesTheLoadingPanel()
+    {
+        var services = SignInObjects(out _, out _);
+        var panel = Make<CloudLoaderUIController>();
+        Set(Make<CloudSavesLoader>(), "uiController", panel);
+        Engine.Frame();
+        services.Connect();
+        Engine.Run(0.5f);
+        Assert.Equal((false, false), (panel.gameObject.activeSelf, File.Exists(Local("SaveSlot0"))));
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

@@ -176,6 +176,26 @@ public class WorldTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void Workbench_CraftComesBackAfterLoad()
+    {
+        GameWorkbench Bench() { var b = Add<GameWorkbench>("Bench"); b.WbStates = new[] { new WorkbenchState(1, Workbench.Wood) }; return b; }
+        var bench = Bench();
+        var u = Scene();
+        Give(Wood, 1); Give(Fiber, 1);
+        bench.Use();
+        u.Start(3);
+        SaveController.Instance.SaveAll(0);
+        Restart();
+        bench = Bench();
+        u = Scene();
+        bench.Use();
+        Assert.Equal(S.Progress, u.Panel.State);
+        Engine.Run(3.2f);
+        Craft.TakeCrafted();
+        Assert.Equal(5, Inv(15000001).Count); // arrows
+    }
+
+    [Fact]
     public void Craft_TakesResources_RunsItsTime_ResumesAfterLoad_TakeGivesResults_LevelUpBadge()
     {
         var u = Scene();
