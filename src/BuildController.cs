@@ -1,4 +1,5 @@
 using System;
+using Game.DataBase;
 using GALMEZA.Patterns;
 using UnityEngine;
 
@@ -54,8 +55,9 @@ public class BuildController : Singleton<BuildController>
         Vector3 dotPoint = point;
         RaycastHit[] hits = Physics.SphereCastAll(ray, 0.05f, _distance, ~0, QueryTriggerInteraction.Ignore);
         Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
-        // The active piece itself is looked through.
-        int index = Array.FindIndex(hits, h => h.collider.GetComponentInParent<BuildObject>() != _activeBuildObject);
+        // The active piece itself and the player whose camera aims are looked through.
+        Transform player = Camera.main.transform.root;
+        int index = Array.FindIndex(hits, h => h.transform.root != player && h.collider.GetComponentInParent<BuildObject>() != _activeBuildObject);
         if (index >= 0)
         {
             RaycastHit hit = hits[index];
@@ -96,7 +98,7 @@ public class BuildController : Singleton<BuildController>
 
     /// <summary>
     /// The piece joins the grid of the root at the snapped dot (a root piece off any dot starts its own
-    /// grid) and is placed. A piece that joins no grid stays active.
+    /// grid) and is placed, using up an item of its name. A piece that joins no grid stays active.
     /// </summary>
     public void AcceptPlaceItem()
     {
@@ -107,6 +109,9 @@ public class BuildController : Singleton<BuildController>
         if (piece.MatrixId == 0)
             return;
         piece.Place(null);
+        int id = DataBaseManager.NameToId(piece.name);
+        var item = DataBaseManager.GameDataBase.GetRecord<InventoryRecord>(x => x.Id == id);
+        if (item != null) item.Count--;
         ActiveBuildObject = null;
     }
 

@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The actions of the item selected in the inventory: eat a food, equip a weapon or armour, take
-/// a supply. Each action is announced to the system that carries it out (PlayerStats, EquipSystem),
-/// then OnUseFinished lets the inventory rebuild.
+/// a supply, build a building. Each action is announced to the system that carries it out (PlayerStats, EquipSystem;
+/// a building's piece is handed to the BuildController), then OnUseFinished lets the inventory rebuild.
 /// </summary>
 public class ContextMenuUIController : Singleton<ContextMenuUIController>
 {
@@ -35,6 +35,9 @@ public class ContextMenuUIController : Singleton<ContextMenuUIController>
             case ItemTypes.Supply:
                 SpawnActionSlot("Take", record, root, TakeSupply);
                 break;
+            case ItemTypes.Building:
+                SpawnActionSlot("Build", record, root, Build);
+                break;
         }
     }
 
@@ -61,6 +64,17 @@ public class ContextMenuUIController : Singleton<ContextMenuUIController>
     public void TakeSupply(InventoryRecord record)
     {
         OnTakeSupply?.Invoke(record);
+        OnUseFinished?.Invoke(record);
+    }
+
+    /// <summary>
+    /// Makes the item's piece (Resources BuildPrimitives/, as a grid loads its pieces) and hands it to the
+    /// BuildController; placing it uses up the item.
+    /// </summary>
+    public void Build(InventoryRecord record)
+    {
+        var piece = Instantiate(Resources.Load("BuildPrimitives/" + DataBaseManager.GetResourcesPath(record.Name))) as GameObject;
+        Singleton<BuildController>.Instance.ActiveBuildObject = piece.GetComponent<BuildObject>();
         OnUseFinished?.Invoke(record);
     }
 }

@@ -96,18 +96,19 @@ public class Matrix<T> : UnityEngine.Object where T : MonoBehaviour
                 go.transform.position = sm[i].parsedPosition;
                 go.transform.rotation = Quaternion.Euler(sm[i].eulerRotation);
                 BuildObject cube = go.GetComponent<BuildObject>();
-                // Colliders are enabled directly rather than through Place, so nothing is
-                // re-registered for saving here.
-                cube.ActivateColliders();
+                // Placed without registering for saving again (add false).
+                cube.Place(null, false);
                 if (cube.InstanceSave)
                 {
                     cube.InstanceSave.HandlerId = sm[i].InstanceId;
                 }
                 UnityEngine.Debug.Log(sm[i].ParsedMatrixPosition.ToString("G") + "   " + pivot.MatrixSize.ToString("G"));
-                Elements[
-                    (int)sm[i].ParsedMatrixPosition.x][
-                    (int)sm[i].ParsedMatrixPosition.z][
-                    (int)sm[i].ParsedMatrixPosition.y] = cube as T;
+                // A tall piece is saved from its bottom cell and fills one cell per unit of height.
+                for (int h = 0; h < cube.Size.y; h++)
+                    Elements[
+                        (int)sm[i].ParsedMatrixPosition.x][
+                        (int)sm[i].ParsedMatrixPosition.z][
+                        (int)sm[i].ParsedMatrixPosition.y + h] = cube as T;
                 
                 // Called while cells are still being filled, so only neighbours loaded so far are
                 // checked; the full pass below covers the rest.

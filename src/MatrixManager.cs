@@ -581,7 +581,8 @@ public class MatrixManager : Singleton<MatrixManager>
                     {
                         var obj = matrix.Elements[j][k][s];
 
-                        if (obj == null)
+                        // A tall piece is written once, from its bottom cell.
+                        if (obj == null || s > 0 && matrix.Elements[j][k][s - 1] == obj)
                             continue;
                         
                         modelList.Add(new SaveLoadMatrix.MatrixData(

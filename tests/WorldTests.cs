@@ -21,7 +21,7 @@ using S = CraftPanelUIController.CraftStates;
 // Issue 8 (world): one test a job, from its handler, in scenes joined as the game scene joins them; then the rules.
 public class WorldTests : GameTest, IDisposable
 {
-    const int Wood = 11000001, Stone = 11000002, Fiber = 11000003, Axe = 12100001, Apple = 14000001, Seeds = 17000001, ChestItem = 18000001;
+    const int Wood = 11000001, Stone = 11000002, Fiber = 11000003, Axe = 12100001, Apple = 14000001, Seeds = 17000001, ChestItem = 18000001, FoundationItem = 18000002;
 
     void IDisposable.Dispose() { var thrown = Engine.Exceptions.ToList(); Dispose(); Assert.Empty(thrown); }
     static GameObject Obj(string name, Component parent = null, bool active = true)
@@ -41,7 +41,7 @@ public class WorldTests : GameTest, IDisposable
 
     // Building pieces under Resources/BuildPrimitives, each with a west and an east join face.
     static CarcassDot Dot(BuildType t, float x, float y) => new CarcassDot { BuildType = t, MatrixLocalDelta = new Vector3(x, y, 0), LocalPosition = new Vector3(x, y, 0) };
-    static void Pieces()
+    static void Pieces(int wallHeight = 1)
     {
         var carcass = ScriptableObject.CreateInstance<CarcassAsset>();
         carcass.Dots = new[] { Dot(BuildType.Foundation, -1, 0), Dot(BuildType.Wall, 0, 1) };
@@ -54,6 +54,7 @@ public class WorldTests : GameTest, IDisposable
                 var b = type == BuildType.Foundation ? go.AddComponent<BuildData>() : go.AddComponent<BuildObject>();
                 if (b is BuildData d) d.CarcassAsset = carcass;
                 b.BuildType = type;
+                if (type == BuildType.Wall) b.Size = new Vector3(0, wallHeight, 0);
                 Set(Set(b, "_colliders", new List<Collider> { box }), "_activateBehaviours", new MonoBehaviour[0]);
                 b.combineDeactivate = new[] { -0.5f, 0.5f }.Select(x => new Extensions.GameObjectVector3Pair { first = Obj(x < 0 ? "W" : "E", go.transform), second = new Vector3(x, 0, 0) }).ToArray();
             }));
@@ -67,16 +68,20 @@ public class WorldTests : GameTest, IDisposable
         BuildController.Instance.AcceptPlaceItem();
         return piece;
     }
-    // Root foundation A, foundation B snapped west of it (the grid grows backwards), wall W on B.
-    static (BuildObject a, BuildObject b, BuildObject w) House()
+    static void Builder()
     {
-        Pieces();
-        Add<SaveController>("SaveController");
         Add<MatrixManager>("MatrixManager");
         var around = ScriptableObject.CreateInstance<CarcassAsset>();
         around.Dots = new[] { Dot(0, 1, 0), Dot(0, -1, 0), Dot(0, 0, 1), Dot(0, -1, 1) };
         Add<BuildController>("BuildController").CarcassData = around;
         Add<Camera>("Cam").tag = "MainCamera";
+    }
+    // Root foundation A, foundation B snapped west of it (the grid grows backwards), wall W on B.
+    static (BuildObject a, BuildObject b, BuildObject w) House(int wallHeight = 1)
+    {
+        Pieces(wallHeight);
+        Add<SaveController>("SaveController");
+        Builder();
         return (Place(BuildType.Foundation, 0, -8.3f), Place(BuildType.Foundation, 0), Place(BuildType.Wall, -1)); // the ray starts at the near plane
     }
     static BuildObject[][][] Grid => MatrixManager.Instance.MatrixList.Single().Elements;
@@ -160,19 +165,44 @@ public class WorldTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void Build_SavedGridComesBackInSameCellsAndPlaces()
+    public void Build_SavedGridComesBackInSameCellsPlaced_TallPieceOnce_TakesNewPieces()
     {
-        House();
+        House(2);
         SaveController.Instance.SaveAll(0);
         Restart();
-        Pieces();
+        Pieces(2);
         Add<SaveController>("SaveController");
-        Add<MatrixManager>("MatrixManager");
+        Builder();
         Engine.Frame();
         var cells = new[] { Grid[0][0][0], Grid[1][0][0], Grid[0][0][1] };
-        Assert.Equal((2, 1, 2), Sizes(Grid));
+        Assert.Equal((2, 1, 3), Sizes(Grid));
         Assert.Equal("Foundation(-1.00, 0.00, 0.00) Foundation(0.00, 0.00, 0.00) Wall(-1.00, 1.00, 0.00)", string.Join(" ", cells.Select(x => DataBaseManager.ClearName(x.name) + x.transform.position)));
+        Assert.Same(cells[2], Grid[0][0][2]); // the tall wall is made once
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<BuildObject>(), x => x.BuildType == BuildType.Wall);
         Assert.False(cells[1].transform.Find("W").gameObject.activeSelf);
+        var c = Place(BuildType.Foundation, -1); // aimed at a loaded foundation: joins its grid west of it
+        Assert.Equal((true, (3, 1, 3)), (c.IsPlaced, Sizes(Grid)));
+        Assert.Same(c, Grid[0][0][0]);
+    }
+
+    [Fact]
+    public void BuildingItem_BuildActionMakesItsPiece_AcceptPlacesItAndUsesTheItem()
+    {
+        var u = Scene();
+        Pieces();
+        Builder();
+        Camera.main.transform.SetParent(Add<BoxCollider>("Player").transform); // the player who aims is looked through
+        Give(FoundationItem, 2);
+        u.Open(u.Items.transform.parent);
+        u.Click(FoundationItem);
+        var build = u.Items.GetComponentInChildren<DesciptedUISlot>().transform.GetChild(6).GetComponentInChildren<SimpleUISlot>();
+        Assert.Equal("Build", build.CountText.text);
+        build.Button.onClick.Invoke();
+        Engine.Frame();
+        var piece = BuildController.Instance.ActiveBuildObject;
+        Assert.Equal(("Foundation(Clone)", 8.3f), (piece.name, piece.transform.position.z));
+        BuildController.Instance.AcceptPlaceItem();
+        Assert.Equal((true, 1), (piece.IsPlaced, Inv(FoundationItem).Count));
     }
 
     [Fact]
@@ -201,7 +231,7 @@ public class WorldTests : GameTest, IDisposable
         var u = Scene();
         Give(Wood, 3); Give(Stone, 2);
         u.Open(u.CraftTab); // the menu's craft tab: by hand
-        Assert.Equal(3, u.Slots(u.Recipes).Length); // hand recipes 1, 2, 5
+        Assert.Equal(5, u.Slots(u.Recipes).Length); // hand recipes 1, 2, 5, 11, 12
         u.Start(1);
         Assert.Equal((0, 0, S.Progress), (Inv(Wood).Count, Inv(Stone).Count, u.Panel.State));
         SaveController.Instance.SaveAll(0);
@@ -227,7 +257,7 @@ public class WorldTests : GameTest, IDisposable
         foreach (var b in benches) b.WbStates = new[] { new WorkbenchState(1, Workbench.Wood) };
         benches[0].Use();
         Assert.True(u.CraftTab.gameObject.activeInHierarchy);
-        Assert.Equal(5, u.Slots(u.Recipes).Length); // and the wood bench's 3, 4
+        Assert.Equal(7, u.Slots(u.Recipes).Length); // and the wood bench's 3, 4
         u.Start(3);
         benches[1].Use();
         Assert.Equal(S.None, u.Panel.State);

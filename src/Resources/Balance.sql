@@ -87,3 +87,8 @@ CREATE TABLE AnimalBalance (Name varchar, MaxHealth integer, HealthRegeneration 
 INSERT INTO AnimalBalance VALUES
  ('Boar', 100, 1, 6, 2, 4, 1.5, 10, 2, 10, 15, 30, 20, 120),
  ('Wolf', 80, 1, 8, 2.5, 6, 1, 15, 2, 20, 25, 40, 30, 180);
+
+-- Building pieces (BuildPrimitives/<Name>), made by hand.
+INSERT INTO UltimateData (Id, Name) VALUES (18000002, 'Foundation'), (18000003, 'Wall');
+INSERT INTO CraftPivot VALUES (11, 18000002, 1, 3, 1, 0), (12, 18000003, 1, 3, 1, 0);
+INSERT INTO CraftRecord VALUES (11, 11000001, 1), (12, 11000001, 1);
