@@ -3,9 +3,13 @@
 //   ObjectName.Method [argument]   sent to the named object as a wired UI button would ("MainMenu.Play",
 //                                  "RecipeSlots/0.OnClick": child 0 of RecipeSlots, "PlayerCanvas.SetActive Inventory")
 //   wait N                         runs N seconds of frames (half a second runs after every other line but show)
-//   show ObjectName                prints what that part of the screen shows (texts, bars, slots)
+//   show ObjectName                prints what that part of the screen shows (texts, bars, slots); a solid object:
+//                                  where it stands
 //   tap ObjectName                 a tap on the screen where the object is seen
 //   axis Name value                a finger on the joystick or touch pad ("axis Vertical 1", "axis Vertical 0")
+//   aim ObjectName                 a finger on the touch pad turns the player's look to the object ("aim Boar(Clone)")
+//   click ObjectName               a tap on that UI button (its onClick)
+//   press ButtonName               a tap on a control button ("press Jump")
 //   quit (or end of input)         ends; it saves nothing by itself
 using System;
 using System.Collections;
@@ -53,6 +57,16 @@ static class Program
                         foreach (var a in Axes) CnInputManager.SetAxis(a.Key, a.Value);
                         Input.SetMouseButton(0, Axes.Values.Any(v => v != 0));
                         break;
+                    case "aim": Aim(arg); break;
+                    case "click":
+                        var button = Find(arg).GetComponent<Button>();
+                        if (!button) throw new Exception(arg + " is no button");
+                        if (button.interactable) button.onClick.Invoke();
+                        else Console.WriteLine("  (" + arg + " is not interactable)");
+                        break;
+                    case "press":
+                        foreach (var down in new[] { true, false }) { CnInputManager.SetButton(arg, down); Engine.Frame(); }
+                        break;
                     default: Send(parts[0], arg); break;
                 }
             }
@@ -78,6 +92,18 @@ static class Program
             CnInputManager.SetButton(button, down, pos);
             Engine.Frame();
         }
+    }
+
+    /// <summary>The player's look turned to the middle of the object, through the game's look target (as the
+    /// tutorial turns it); the body and the camera follow it over the next frames.</summary>
+    static void Aim(string path)
+    {
+        var go = Find(path);
+        var collider = go.GetComponentInChildren<Collider>();
+        var at = collider ? collider.bounds.center : go.transform.position;
+        var look = CharacterMove.Instance._targetManager;
+        look.LookAt(at, 1);
+        Console.WriteLine("  " + go.name + " at " + at + ", " + Vector3.Distance(look._targetRoot.position, at).ToString("0.0", Inv) + " m away");
     }
 
     /// <summary>Finds an object by name, shown ones first; "A/B/0" goes down from A by child name or index.</summary>
@@ -150,6 +176,7 @@ static class Program
     {
         var root = Find(path);
         if (!root.activeInHierarchy) return;
+        if (root.GetComponent<Collider>()) Console.WriteLine("  " + root.name + " at " + root.transform.position);
         Show(root.transform, "  ");
     }
 

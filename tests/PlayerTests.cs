@@ -176,13 +176,15 @@ public class PlayerTests : GameTest
         Assert.Equal(shown == name, File.Exists(Path.Combine(GooglePlaySavedGamesManager.Folder, PlayerNameManager.NAME_KEY)));
     }
 
-    // A touch on the pad aimed at a target 1.5 m ahead, then the attack animation's progress curve.
+    // A touch on the pad aimed at a target 1.5 m ahead; the attack clip plays as the example's player has it.
     T Swing<T>(string target) where T : Component
     {
         var c = Add<BoxCollider>(target, null, 1.7f, 1.5f); c.isTrigger = typeof(T) == typeof(DropBase);
         var t = c.gameObject.AddComponent<T>(); Add<CrossHairUIController>("CrossHair");
+        Anim.runtimeAnimatorController = new RuntimeAnimatorController { condition = "IsAttack", curve = "AttackProgress",
+            keys = new[] { new Vector2(0, 0), new Vector2(.3f, 1), new Vector2(.6f, 1), new Vector2(.9f, 0) } };
         CnInputManager.SetButton("Screen Touch", true); Engine.Frame(.25f); CnInputManager.SetButton("Screen Touch", false);
-        foreach (var p in new[] { .5f, 1, .5f, 0, 0 }) { Anim.SetFloat("AttackProgress", p); Engine.Frame(.25f); }
+        Run(1.25f);
         return t;
     }
 

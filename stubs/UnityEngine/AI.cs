@@ -1,6 +1,9 @@
-// Stand-in for the Unity engine API (UnityEngine.AI): there is no baked navigation mesh; every point is on it.
-// A NavMeshAgent moves straight toward its destination at its speed each frame (turning at angularSpeed),
-// its path's corners are its position and the destination, and NavMesh.SamplePosition returns the point given.
+// Stand-in for the Unity engine API (UnityEngine.AI): the navigation mesh is the top of the static colliders, where
+// there are any, and every point elsewhere. A NavMeshAgent moves straight toward its destination at its speed
+// each frame (turning at angularSpeed), its path's corners are its position and the destination, and
+// NavMesh.SamplePosition answers the nearest point on that mesh.
+using System.Linq;
+
 namespace UnityEngine.AI
 {
     public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
@@ -25,9 +28,15 @@ namespace UnityEngine.AI
     {
         public const int AllAreas = -1;
 
+        /// <summary>The mesh is baked on the static solid colliders: the point goes to the top of the one nearest it in its
+        /// column within maxDistance; with none there (open water, a scene without ground) it stays where it is.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = areaMask, hit = true };
+            var position = sourcePosition;
+            var ground = Physics.SphereCastAll(sourcePosition + Vector3.up * maxDistance, 0f, Vector3.down, maxDistance * 2f, Physics.AllLayers, QueryTriggerInteraction.Ignore)
+                .Where(h => h.collider.gameObject.isStatic).OrderBy(h => Mathf.Abs(h.point.y - sourcePosition.y)).ToArray();
+            if (ground.Length > 0) position = ground[0].point;
+            hit = new NavMeshHit { position = position, normal = Vector3.up, distance = (position - sourcePosition).magnitude, mask = areaMask, hit = true };
             return true;
         }
     }

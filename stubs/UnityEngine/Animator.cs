@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine API (UnityEngine): Animator keeps its parameters (float/int/bool/trigger, by
-// name or hash), layer weights and speed; there is no controller or motion.
+// name or hash), layer weights and speed; its controller plays one clip whose curve drives a float parameter,
+// no other motion.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,6 +13,8 @@ namespace UnityEngine
         readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
 
         public float speed = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController;
+        float _clipTime = -1f;
 
         public static int StringToHash(string name) { unchecked { int h = (int)2166136261; foreach (char c in name ?? "") h = (h ^ c) * 16777619; return h; } }
         int Key(string name) => StringToHash(name);
@@ -27,5 +30,29 @@ namespace UnityEngine
         public void SetTrigger(string name) => _bools[Key(name)] = true;
 
         public void SetLayerWeight(int layerIndex, float weight) => _layerWeights[layerIndex] = weight;
+
+        /// <summary>Called by the frame loop: the controller's clip enters while its bool is on and plays to its end
+        /// (again while the bool stays on), its curve setting the float (linear between keys).</summary>
+        void Update()
+        {
+            var c = runtimeAnimatorController;
+            if (c == null || _clipTime < 0f && !GetBool(c.condition)) return;
+            var keys = c.keys;
+            float end = keys[keys.Length - 1].x;
+            _clipTime = Mathf.Min(Mathf.Max(_clipTime, 0f) + Time.deltaTime * speed, end);
+            int i = 1;
+            while (i < keys.Length - 1 && keys[i].x < _clipTime) i++;
+            SetFloat(c.curve, Mathf.Lerp(keys[i - 1].y, keys[i].y, Mathf.InverseLerp(keys[i - 1].x, keys[i].x, _clipTime)));
+            if (_clipTime >= end) _clipTime = -1f;
+        }
+    }
+
+    /// <summary>The animator controller asset, as the stand-in plays it: one state, entered while the bool parameter
+    /// `condition` is on, whose clip has one curve, (time, value) keys, driving the float parameter `curve` (as a
+    /// clip's curve drives the parameter of its name).</summary>
+    public class RuntimeAnimatorController : Object
+    {
+        public string condition, curve;
+        public Vector2[] keys;
     }
 }
