@@ -28,6 +28,7 @@ namespace UnityEngine
 
         public Transform transform => _transform;
         public int layer { get; set; }
+        public bool isStatic { get; set; }
         public string tag { get => _tag; set => _tag = value ?? "Untagged"; }
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && !_destroyed && (_transform._parent == null || _transform._parent._go.activeInHierarchy);
