@@ -6,22 +6,15 @@ using System.Linq;
 
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
-
     public struct NavMeshHit
     {
         public Vector3 position { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public int mask { get; set; }
-        public bool hit { get; set; }
     }
 
     public sealed class NavMeshPath
     {
         internal Vector3[] _corners = new Vector3[0];
         public Vector3[] corners => (Vector3[])_corners.Clone();
-        public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
     }
 
     public static class NavMesh
@@ -36,7 +29,7 @@ namespace UnityEngine.AI
             var ground = Physics.SphereCastAll(sourcePosition + Vector3.up * maxDistance, 0f, Vector3.down, maxDistance * 2f, Physics.AllLayers, QueryTriggerInteraction.Ignore)
                 .Where(h => h.collider.gameObject.isStatic).OrderBy(h => Mathf.Abs(h.point.y - sourcePosition.y)).ToArray();
             if (ground.Length > 0) position = ground[0].point;
-            hit = new NavMeshHit { position = position, normal = Vector3.up, distance = (position - sourcePosition).magnitude, mask = areaMask, hit = true };
+            hit = new NavMeshHit { position = position };
             return true;
         }
     }
@@ -44,7 +37,6 @@ namespace UnityEngine.AI
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f, angularSpeed = 120f, stoppingDistance, radius = 0.5f, height = 2f;
-        public bool updatePosition = true, updateRotation = true;
         public bool isStopped { get; set; }
         public bool hasPath { get; private set; }
         public bool isOnNavMesh => isActiveAndEnabled;
@@ -64,7 +56,7 @@ namespace UnityEngine.AI
 
         public NavMeshPath path
         {
-            get { var p = new NavMeshPath(); if (hasPath) { p._corners = new[] { transform.position, _destination }; p.status = NavMeshPathStatus.PathComplete; } return p; }
+            get { var p = new NavMeshPath(); if (hasPath) p._corners = new[] { transform.position, _destination }; return p; }
         }
 
         public bool SetDestination(Vector3 target)
@@ -87,9 +79,9 @@ namespace UnityEngine.AI
             float step = Mathf.Min(speed * Time.deltaTime, dist - stoppingDistance);
             var move = to / dist * step;
             velocity = move / Time.deltaTime;
-            if (updatePosition) transform.position = pos + move;
+            transform.position = pos + move;
             var flat = new Vector3(to.x, 0f, to.z);
-            if (updateRotation && flat.sqrMagnitude > 1e-8f)
+            if (flat.sqrMagnitude > 1e-8f)
                 transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * Time.deltaTime);
         }
     }

@@ -248,10 +248,8 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f, height = 2f;
         public float skinWidth = 0.08f;
-        public bool detectCollisions = true;
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
 
         internal override Bounds LocalBox() => Capsule.LocalBox(center, radius, height, 1);
         internal override bool Cast(Vector3 origin, Vector3 dir, float r, float maxDistance, out float distance, out Vector3 normal)
@@ -279,7 +277,6 @@ namespace UnityEngine
                 }
                 transform.position += dir * len;
             }
-            collisionFlags = flags;
             isGrounded = (flags & CollisionFlags.Below) != 0;
             velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
             return flags;
@@ -289,7 +286,6 @@ namespace UnityEngine
         bool Sweep(Vector3 dir, float dist, out float hitDistance)
         {
             hitDistance = float.MaxValue;
-            if (!detectCollisions) return false;
             Capsule.Segment(this, center, radius, height, 1, out var a, out var b, out var r);
             foreach (var c in Physics.Colliders())
             {
@@ -305,7 +301,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-        public static bool queriesHitTriggers = true;
 
         /// <summary>Enabled colliders on active objects (FindObjectsOfType leaves out inactive ones).</summary>
         internal static IEnumerable<Collider> Colliders() =>
@@ -313,7 +308,7 @@ namespace UnityEngine
 
         static IEnumerable<Collider> Query(int layerMask, QueryTriggerInteraction q)
         {
-            bool triggers = q == QueryTriggerInteraction.Collide || q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers;
+            bool triggers = q != QueryTriggerInteraction.Ignore;
             return Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && (triggers || !c.isTrigger));
         }
 
