@@ -1,9 +1,12 @@
 // The start: does what Unity does for the game's scripts (the scenes and prefabs of Scenes.cs, the frame loop)
 // and reads typed lines:
 //   ObjectName.Method [argument]   sent to the named object as a wired UI button would ("MainMenu.Play",
-//                                  "RecipeSlots/0.OnClick": child 0 of RecipeSlots, "PlayerCanvas.SetActive Inventory")
-//   wait N                         runs N seconds of frames (half a second runs after every other line but show)
-//   show ObjectName                prints what that part of the screen shows (texts, bars, slots)
+//                                  "RecipeSlots/0.OnClick": child 0 of RecipeSlots, "PlayerCanvas.SetActive Inventory";
+//                                  a method of several parameters takes one word each)
+//   wait N                         runs N seconds of frames (half a second runs after every other line but show;
+//                                  a long wait runs longer frames)
+//   show ObjectName                prints what that part of the screen shows (texts, bars, slots, toggles,
+//                                  sliders, where its camera is, the sounds it plays)
 //   tap ObjectName                 a tap on the screen where the object is seen
 //   axis Name value                a finger on the joystick or touch pad ("axis Vertical 1", "axis Vertical 0")
 //   quit (or end of input)         ends; it saves nothing by itself
@@ -43,7 +46,11 @@ static class Program
             {
                 switch (parts[0])
                 {
-                    case "wait": Engine.Run(float.Parse(arg, Inv)); continue;
+                    case "wait":
+                        // 30 frames a second; a long wait (an hour, a day) in at most 36000 frames of up to a second.
+                        float seconds = float.Parse(arg, Inv);
+                        Engine.Run(seconds, Math.Min(1f, Math.Max(1f / 30, seconds / 36000)));
+                        continue;
                     case "show": Show(arg); continue;
                     case "tap": Tap(arg); break;
                     case "axis":
@@ -100,22 +107,31 @@ static class Program
     }
 
     /// <summary>Calls the method on the object's components, the argument read as its parameter's type (left
-    /// out: the parameter's default); a coroutine is started on its component.</summary>
+    /// out: the parameter's default; a method of several parameters takes one word each); a coroutine is started
+    /// on its component.</summary>
     static void Send(string target, string arg)
     {
         int dot = target.LastIndexOf('.');
         if (dot < 0) throw new Exception("type ObjectName.Method [argument]");
         var go = Find(target.Substring(0, dot));
         var method = target.Substring(dot + 1);
+        var words = arg?.Split(' ') ?? new string[0];
         var calls = go.GetComponents<MonoBehaviour>().SelectMany(c => c.GetType()
                 .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .Where(m => m.Name == method && m.GetParameters().Length <= 1).Select(m => (c, m)))
+                .Where(m => m.Name == method && (m.GetParameters().Length <= 1 || words.Length > 1 && words.Length <= m.GetParameters().Length
+                    && m.GetParameters().Count(p => !p.IsOptional) <= words.Length)).Select(m => (c, m)))
             .OrderBy(x => (arg == null) == (x.m.GetParameters().Length == 0) ? 0 : 1)
             .ThenBy(x => x.m.GetParameters().Length == 0 ? 0 : Rank(x.m.GetParameters()[0].ParameterType));
         foreach (var (c, m) in calls)
         {
             object[] args = null;
-            if (m.GetParameters().Length == 1)
+            if (m.GetParameters().Length > 1)
+            {
+                // One word an argument, the ones left out their defaults.
+                try { args = m.GetParameters().Select((p, i) => i < words.Length ? Parse(words[i], p.ParameterType) : p.DefaultValue).ToArray(); }
+                catch { continue; }
+            }
+            else if (m.GetParameters().Length == 1)
             {
                 var type = m.GetParameters()[0].ParameterType;
                 try { args = new[] { arg == null ? (type.IsValueType ? Activator.CreateInstance(type) : null) : Parse(arg, type) }; }
@@ -167,6 +183,12 @@ static class Program
         }
         else if (text && text.enabled && text.text.Length > 0) what = "\"" + text.text + "\"";
         else if (image && image.enabled && image.type == Image.Type.Filled) what = "fill " + image.fillAmount.ToString("0.000", Inv);
+        else if (t.GetComponent<Toggle>() is Toggle toggle) what = toggle.isOn ? "on" : "off";
+        else if (t.GetComponent<Slider>() is Slider slider) what = slider.value.ToString("0.##", Inv);
+        // Where the camera that is on looks from, and the sounds that play.
+        else if (t.GetComponent<Camera>() is Camera c && c.enabled) what = "camera at " + t.position;
+        else if (t.GetComponents<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name).ToList() is var sounds && sounds.Count > 0)
+            what = "plays " + string.Join(", ", sounds);
         if (what != null) Console.WriteLine(indent + t.name + ": " + what);
         foreach (Transform child in t)
             if (child.gameObject.activeSelf && !(slot && child.GetComponent<Graphic>()))

@@ -55,6 +55,9 @@ public class DatabaseTests : GameTest
         Assert.Contains(recipes, x => x.WorkbenchType == 0);
         Assert.Contains(recipes, x => x.WorkbenchType != 0 && x.PlayerLevel > 1);
         Assert.All(recipes, p => Assert.NotEmpty(balance.GetRecords<CraftRecord, CraftRecord>(r => r.CraftId == p.CraftId)));
+        // What the bow, the pistol, taming, the farm and the armour slots take can be had: a drop or a recipe gives it.
+        var sources = balance.GetCachedTableOrCreate<SourceDrop>().Select(x => x.ItemId).Concat(recipes.Select(x => x.ResultId));
+        Assert.All(new[] { "Fiber", "Bullet", "AnimalFeed", "Seeds", "LeatherHelmet", "LeatherJacket" }, n => Assert.Contains(DataBaseManager.NameToId(n), sources));
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -181,7 +181,7 @@ public class WorldTests : GameTest, IDisposable
         var u = Scene();
         Give(Wood, 3); Give(Stone, 2);
         u.Open(u.CraftTab); // the menu's craft tab: by hand
-        Assert.Equal(3, u.Slots(u.Recipes).Length); // hand recipes 1, 2, 5
+        Assert.Equal(4, u.Slots(u.Recipes).Length); // hand recipes 1, 2, 5, 7
         u.Start(1);
         Assert.Equal((0, 0, S.Progress), (Inv(Wood).Count, Inv(Stone).Count, u.Panel.State));
         SaveController.Instance.SaveAll(0);
@@ -207,7 +207,7 @@ public class WorldTests : GameTest, IDisposable
         foreach (var b in benches) b.WbStates = new[] { new WorkbenchState(1, Workbench.Wood) };
         benches[0].Use();
         Assert.True(u.CraftTab.gameObject.activeInHierarchy);
-        Assert.Equal(5, u.Slots(u.Recipes).Length); // and the wood bench's 3, 4
+        Assert.Equal(6, u.Slots(u.Recipes).Length); // and the wood bench's 3, 4
         u.Start(3);
         benches[1].Use();
         Assert.Equal(S.None, u.Panel.State);

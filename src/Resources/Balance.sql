@@ -53,7 +53,8 @@ INSERT INTO CraftPivot VALUES
  (3, 15000001, 5, 3, 1, 1),
  (4, 12000002, 1, 10, 2, 1),
  (5, 12000004, 1, 8, 3, 0),
- (6, 12000001, 1, 30, 5, 2);
+ (6, 12000001, 1, 30, 5, 2),
+ (7, 16000001, 1, 3, 1, 0);
 
 CREATE TABLE CraftRecord (CraftId integer, ResourceId integer, ResourceCount integer);
 INSERT INTO CraftRecord VALUES
@@ -62,7 +63,8 @@ INSERT INTO CraftRecord VALUES
  (3, 11000001, 1), (3, 11000003, 1),
  (4, 11000001, 3), (4, 11000003, 2),
  (5, 11000001, 2), (5, 11000002, 1),
- (6, 11000004, 5);
+ (6, 11000004, 5),
+ (7, 14000001, 2);
 
 -- What each source drops: Count of ItemId with Chance (0..1).
 CREATE TABLE SourceDrop (SourceName varchar, ItemId integer, Count integer, Chance float);
@@ -72,14 +74,18 @@ INSERT INTO SourceDrop VALUES
  ('Boar', 14000002, 2, 1),
  ('Wolf', 14000002, 1, 1),
  ('Farm', 14000001, 3, 1), ('Farm', 17000001, 1, 1),
- ('XMassTree', 14000001, 5, 1);
+ ('XMassTree', 14000001, 5, 1),
+ ('Bush', 11000003, 4, 1), ('Bush', 17000001, 2, 1),
+ ('SupplyCrate', 15000002, 20, 1), ('SupplyCrate', 13000001, 1, 1), ('SupplyCrate', 13000002, 1, 1);
 
 -- One row per resource of the island; IslandInfo reads the rows with its object name.
 CREATE TABLE IslandData (Name varchar, DisplayName varchar, Danger integer, PvpEnabled integer, Resources integer);
 INSERT INTO IslandData VALUES
  ('HomeIsland', 'Home Island', 0, 0, 11000001),
  ('HomeIsland', 'Home Island', 0, 0, 11000002),
- ('WolfIsland', 'Wolf Island', 2, 1, 11000004);
+ ('WolfIsland', 'Wolf Island', 2, 1, 11000004),
+ ('NorthWreck', 'Shipwreck', 1, 0, 11000001),
+ ('EastWreck', 'Shipwreck', 1, 0, 11000001);
 
 CREATE TABLE AnimalBalance (Name varchar, MaxHealth integer, HealthRegeneration integer, RunSpeed float, WalkSpeed float,
  SpeedAcceleration float, AttackRate float, DamageScores integer, AttackDistance float, ReactionRadius float,
