@@ -261,16 +261,21 @@ namespace UnityEngine
             var start = transform.position;
             var flags = CollisionFlags.None;
             var horizontal = new Vector3(motion.x, 0f, motion.z);
-            if (horizontal.sqrMagnitude > 0f)
+            // Up to the side it hits, then the rest along that side.
+            for (int i = 0; i < 2 && horizontal.sqrMagnitude > 1e-8f; i++)
             {
                 float len = horizontal.magnitude; var dir = horizontal / len;
-                if (Sweep(dir, len, out var d)) { flags |= CollisionFlags.Sides; len = Mathf.Max(0f, d - skinWidth); }
-                transform.position += dir * len;
+                if (!Sweep(dir, len, out var d, out var side)) { transform.position += horizontal; break; }
+                flags |= CollisionFlags.Sides;
+                transform.position += dir * Mathf.Max(0f, d - skinWidth);
+                side.y = 0f;
+                horizontal = dir * (len - d);
+                if (side.sqrMagnitude > 1e-8f) horizontal -= side.normalized * Vector3.Dot(horizontal, side.normalized);
             }
             if (motion.y != 0f)
             {
                 float len = Mathf.Abs(motion.y); var dir = motion.y > 0f ? Vector3.up : Vector3.down;
-                if (Sweep(dir, len + skinWidth, out var d))
+                if (Sweep(dir, len + skinWidth, out var d, out _))
                 {
                     flags |= motion.y > 0f ? CollisionFlags.Above : CollisionFlags.Below;
                     len = Mathf.Max(0f, d - skinWidth);
@@ -283,15 +288,15 @@ namespace UnityEngine
         }
 
         /// <summary>Sweeps the capsule: nearest non-trigger collider (other than this object's) along dir within dist.</summary>
-        bool Sweep(Vector3 dir, float dist, out float hitDistance)
+        bool Sweep(Vector3 dir, float dist, out float hitDistance, out Vector3 hitNormal)
         {
-            hitDistance = float.MaxValue;
+            hitDistance = float.MaxValue; hitNormal = Vector3.zero;
             Capsule.Segment(this, center, radius, height, 1, out var a, out var b, out var r);
             foreach (var c in Physics.Colliders())
             {
                 if (c == this || c.isTrigger || c.transform.IsChildOf(transform) || transform.IsChildOf(c.transform)) continue;
                 foreach (var o in new[] { a, b, (a + b) * 0.5f })
-                    if (c.Cast(o, dir, r, dist, out var d, out _) && d > 0f && d < hitDistance) hitDistance = d;
+                    if (c.Cast(o, dir, r, dist, out var d, out var n) && d > 0f && d < hitDistance) (hitDistance, hitNormal) = (d, n);
             }
             return hitDistance <= dist;
         }
