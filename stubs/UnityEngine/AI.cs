@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine API (UnityEngine.AI): the navigation mesh is the top of the static colliders, where
 // there are any, and every point elsewhere. A NavMeshAgent moves straight toward its destination at its speed
-// each frame (turning at angularSpeed), its path's corners are its position and the destination, and
+// each frame (turning 120 degrees a second), its path's corners are its position and the destination, and
 // NavMesh.SamplePosition answers the nearest point on that mesh.
 using System.Linq;
 
@@ -36,11 +36,9 @@ namespace UnityEngine.AI
 
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f, angularSpeed = 120f, stoppingDistance, radius = 0.5f, height = 2f;
-        public bool isStopped { get; set; }
+        public float speed = 3.5f, stoppingDistance, radius = 0.5f, height = 2f;
         public bool hasPath { get; private set; }
         public bool isOnNavMesh => isActiveAndEnabled;
-        public Vector3 velocity { get; set; }
         Vector3 _destination;
 
         public float remainingDistance => hasPath ? (_destination - transform.position).magnitude : 0f;
@@ -48,7 +46,7 @@ namespace UnityEngine.AI
         {
             get
             {
-                if (!hasPath || isStopped) return Vector3.zero;
+                if (!hasPath) return Vector3.zero;
                 var d = _destination - transform.position;
                 return d.magnitude <= Mathf.Max(stoppingDistance, 1e-4f) ? Vector3.zero : d.normalized * speed;
             }
@@ -65,24 +63,22 @@ namespace UnityEngine.AI
             _destination = target; hasPath = true;
             return true;
         }
-        public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
+        public void ResetPath() { hasPath = false; }
         public void Move(Vector3 offset) { transform.position += offset; }
 
         /// <summary>Called by the frame loop: one straight step toward the destination.</summary>
         void Update()
         {
-            if (!hasPath || isStopped || Time.deltaTime <= 0f) { velocity = Vector3.zero; return; }
+            if (!hasPath || Time.deltaTime <= 0f) return;
             var pos = transform.position;
             var to = _destination - pos;
             float dist = to.magnitude;
-            if (dist <= Mathf.Max(stoppingDistance, 1e-4f)) { velocity = Vector3.zero; return; }
+            if (dist <= Mathf.Max(stoppingDistance, 1e-4f)) return;
             float step = Mathf.Min(speed * Time.deltaTime, dist - stoppingDistance);
-            var move = to / dist * step;
-            velocity = move / Time.deltaTime;
-            transform.position = pos + move;
+            transform.position = pos + to / dist * step;
             var flat = new Vector3(to.x, 0f, to.z);
             if (flat.sqrMagnitude > 1e-8f)
-                transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * Time.deltaTime);
+                transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), 120f * Time.deltaTime);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine API (UnityEngine): AssetBundle, AssetBundleManifest, Hash128, Caching.
+// Stand-in for the Unity engine API (UnityEngine): AssetBundle, AssetBundleManifest, Caching.
 // THE STAND-IN'S BUNDLE FORM: a bundle is a ZIP archive; each entry is one asset, found by its entry path or
 // by its file name without extension (case-insensitive, as Unity finds assets):
 //   *.unity           a scene (its name must be a scene registered with SceneManager.Register)
@@ -17,36 +17,20 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public struct Hash128 : IEquatable<Hash128>, IComparable<Hash128>
-    {
-        readonly ulong _a, _b;
-        public Hash128(ulong u64_0, ulong u64_1) { _a = u64_0; _b = u64_1; }
-        public static Hash128 Parse(string hashString)
-        {
-            var s = (hashString ?? "").Trim().PadRight(32, '0');
-            return ulong.TryParse(s.Substring(0, 16), System.Globalization.NumberStyles.HexNumber, null, out var a) && ulong.TryParse(s.Substring(16, 16), System.Globalization.NumberStyles.HexNumber, null, out var b) ? new Hash128(a, b) : default;
-        }
-        public override string ToString() => _a.ToString("x16") + _b.ToString("x16");
-        public bool Equals(Hash128 other) => _a == other._a && _b == other._b;
-        public override bool Equals(object obj) => obj is Hash128 h && Equals(h);
-        public override int GetHashCode() => (_a ^ _b).GetHashCode();
-        public int CompareTo(Hash128 other) => _a != other._a ? _a.CompareTo(other._a) : _b.CompareTo(other._b);
-    }
-
     public class AssetBundleManifest : Object
     {
-        internal readonly Dictionary<string, (Hash128 hash, string[] deps)> _bundles = new Dictionary<string, (Hash128, string[])>(StringComparer.OrdinalIgnoreCase);
+        internal readonly Dictionary<string, string[]> _bundles = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         internal static AssetBundleManifest Parse(string text)
         {
             var m = new AssetBundleManifest { name = "AssetBundleManifest" };
             foreach (var line in text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
             {
                 var parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-                m._bundles[parts[0]] = (parts.Length > 1 ? Hash128.Parse(parts[1]) : default, parts.Skip(2).ToArray());
+                m._bundles[parts[0]] = parts.Skip(2).ToArray();
             }
             return m;
         }
-        public string[] GetDirectDependencies(string assetBundleName) => _bundles.TryGetValue(assetBundleName, out var b) ? (string[])b.deps.Clone() : new string[0];
+        public string[] GetDirectDependencies(string assetBundleName) => _bundles.TryGetValue(assetBundleName, out var b) ? (string[])b.Clone() : new string[0];
         /// <summary>Dependencies of dependencies too, each once.</summary>
         public string[] GetAllDependencies(string assetBundleName)
         {

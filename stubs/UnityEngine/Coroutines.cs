@@ -6,9 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour _owner;
         internal IEnumerator _routine;
@@ -20,7 +18,7 @@ namespace UnityEngine
         internal Coroutine() { }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float _seconds;
         public WaitForSeconds(float seconds) { _seconds = seconds; }
@@ -57,16 +55,14 @@ namespace UnityEngine
         public override void Reset() => _until = -1f;
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         bool _done;
         public virtual bool isDone => _done;
-        public virtual float progress { get; protected internal set; }
-        public bool allowSceneActivation { get; set; } = true;
         /// <summary>Marks the operation done.</summary>
         protected internal void Complete()
         {
-            _done = true; progress = 1f;
+            _done = true;
         }
     }
 

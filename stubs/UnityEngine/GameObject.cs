@@ -15,7 +15,6 @@ namespace UnityEngine
         internal int _scene;
         string _tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, null) { }
         public GameObject(string name, params Type[] components)
         {
@@ -47,8 +46,6 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (_destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
-            if (type.IsDefined(typeof(DisallowMultipleComponent), true) && _components.Any(c => c.GetType() == type))
-            { Debug.LogWarning("Can't add component '" + type.Name + "' to " + name + " because such a component is already added."); return null; }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null && !rc.m_Type0.IsAbstract) AddComponent(rc.m_Type0);
             var comp = (Component)Activator.CreateInstance(type, true);
@@ -98,7 +95,6 @@ namespace UnityEngine
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var g = new GameObject(type.ToString());
-            g.AddComponent<MeshFilter>();
             g.AddComponent<MeshRenderer>();
             if (type == PrimitiveType.Sphere) g.AddComponent<SphereCollider>();
             else if (type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder) g.AddComponent<CapsuleCollider>();

@@ -40,7 +40,6 @@ namespace UnityEngine.Networking
         internal ulong _expected, _received;
         public byte[] data => GetData();
         public string text => GetText();
-        public string error { get; internal set; }
         protected virtual byte[] GetData() => null;
         protected virtual string GetText() { var d = GetData(); return d == null ? null : Encoding.UTF8.GetString(d); }
         protected virtual float GetProgress() => _expected > 0 ? Mathf.Clamp01((float)_received / _expected) : 0f;
@@ -88,7 +87,6 @@ namespace UnityEngine.Networking
     {
         public UnityWebRequest webRequest { get; internal set; }
         public override bool isDone { get { webRequest.Pump(); return base.isDone; } }
-        public override float progress { get => webRequest.downloadProgress; protected internal set { } }
     }
 
     public class UnityWebRequest : IDisposable
@@ -106,9 +104,7 @@ namespace UnityEngine.Networking
         public string url { get; set; }
         public string method { get; set; } = kHttpVerbGET;
         public DownloadHandler downloadHandler { get; set; }
-        public long responseCode { get; private set; }
         public string error { get; private set; }
-        public Result result { get; private set; }
         public bool isDone { get { Pump(); return _done; } }
         public float downloadProgress => _done ? 1f : downloadHandler != null ? downloadHandler.Progress : 0f;
 
@@ -120,7 +116,6 @@ namespace UnityEngine.Networking
         {
             if (_sent) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
             _sent = true;
-            result = Result.InProgress;
             _op = new UnityWebRequestAsyncOperation { webRequest = this };
             _pumpHook = () => Pump(30);
             Engine.AfterUpdate += _pumpHook;
@@ -149,11 +144,11 @@ namespace UnityEngine.Networking
             {
                 if (Uri.TryCreate(target, UriKind.Absolute, out var u) && u.IsFile)
                 {
-                    if (!File.Exists(u.LocalPath)) { Enqueue(() => Finish(0, Result.ConnectionError, "Cannot connect to destination host")); return; }
+                    if (!File.Exists(u.LocalPath)) { Enqueue(() => Finish(Result.ConnectionError, "Cannot connect to destination host")); return; }
                     var bytes = File.ReadAllBytes(u.LocalPath);
                     Enqueue(() => downloadHandler?.OnLength((ulong)bytes.Length));
                     if (bytes.Length > 0) Enqueue(() => Deliver(bytes, bytes.Length));
-                    Enqueue(() => Finish(200, Result.Success, null));
+                    Enqueue(() => Finish(Result.Success, null));
                     return;
                 }
                 using (var msg = new HttpRequestMessage(new HttpMethod(method), target))
@@ -161,7 +156,6 @@ namespace UnityEngine.Networking
                     using (var resp = await Client.SendAsync(msg, HttpCompletionOption.ResponseHeadersRead, ct))
                     {
                         long code = (long)resp.StatusCode;
-                        Enqueue(() => { responseCode = code; });
                         if (resp.Content.Headers.ContentLength is long len) Enqueue(() => downloadHandler?.OnLength((ulong)len));
                         using (var stream = await resp.Content.ReadAsStreamAsync(ct))
                         {
@@ -173,18 +167,18 @@ namespace UnityEngine.Networking
                                 Enqueue(() => Deliver(chunk, chunk.Length));
                             }
                         }
-                        Enqueue(() => Finish(code, code >= 400 ? Result.ProtocolError : Result.Success, code >= 400 ? "HTTP/1.1 " + code + " " + resp.ReasonPhrase : null));
+                        Enqueue(() => Finish(code >= 400 ? Result.ProtocolError : Result.Success, code >= 400 ? "HTTP/1.1 " + code + " " + resp.ReasonPhrase : null));
                     }
                 }
             }
             catch (OperationCanceledException)
             {
-                Enqueue(() => Finish(responseCode, Result.ConnectionError, _aborted ? "Request aborted" : "Request timeout"));
+                Enqueue(() => Finish(Result.ConnectionError, _aborted ? "Request aborted" : "Request timeout"));
             }
             catch (Exception e)
             {
                 var message = e is HttpRequestException ? "Cannot connect to destination host" : e.Message;
-                Enqueue(() => Finish(0, Result.ConnectionError, message));
+                Enqueue(() => Finish(Result.ConnectionError, message));
             }
         }
 
@@ -197,15 +191,15 @@ namespace UnityEngine.Networking
             if (!downloadHandler.OnData(chunk, length))
             {
                 _cts.Cancel();
-                Finish(responseCode, Result.DataProcessingError, "Download handler returned false: the download was aborted");
+                Finish(Result.DataProcessingError, "Download handler returned false: the download was aborted");
             }
         }
 
-        void Finish(long code, Result r, string err)
+        void Finish(Result r, string err)
         {
             if (_done) return;
-            responseCode = code; result = r; error = err;
-            if (downloadHandler != null) { downloadHandler.error = err; if (r == Result.Success || r == Result.ProtocolError) downloadHandler.OnComplete(); }
+            error = err;
+            if (downloadHandler != null && (r == Result.Success || r == Result.ProtocolError)) downloadHandler.OnComplete();
             _done = true;
             if (_pumpHook != null) Engine.AfterUpdate -= _pumpHook;
             _op?.Complete();
@@ -218,7 +212,7 @@ namespace UnityEngine.Networking
             if (!_done && _mainThread.IsEmpty && waitMs > 0) _signal.Wait(waitMs);
             while (!_done && _mainThread.TryDequeue(out var a))
             {
-                try { a(); } catch (Exception e) { Debug.LogException(e); Finish(responseCode, Result.DataProcessingError, e.Message); }
+                try { a(); } catch (Exception e) { Debug.LogException(e); Finish(Result.DataProcessingError, e.Message); }
             }
         }
     }
@@ -238,10 +232,9 @@ namespace UnityEngine
         AssetBundle _bundle;
         bool _bundleLoaded;
 
-        public string url { get; }
         WWW(string url, string cacheFile)
         {
-            this.url = url; _cacheFile = cacheFile;
+            _cacheFile = cacheFile;
             if (File.Exists(cacheFile)) _cached = File.ReadAllBytes(cacheFile);
             else { _request = new UnityWebRequest(url, UnityWebRequest.kHttpVerbGET, new DownloadHandlerBuffer(), null); _request.SendWebRequest(); }
         }

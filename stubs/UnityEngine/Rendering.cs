@@ -1,13 +1,12 @@
 // Stand-in for the Unity engine API (UnityEngine): rendering types. Nothing is drawn; renderers, materials,
-// textures, sprites and lights keep what the game sets. Camera projects for real (perspective or
-// orthographic over Screen.width x Screen.height); Camera.main is the first enabled camera tagged MainCamera.
+// textures, sprites and lights keep what the game sets. Camera projects for real (perspective, a 60 degree field
+// of view over Screen.width x Screen.height, near plane at 0.3); Camera.main is the first enabled camera tagged MainCamera.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
     public enum LightType { Spot, Directional, Point, Area }
 
     public class Shader : Object
@@ -31,8 +30,7 @@ namespace UnityEngine
         readonly Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
         readonly Dictionary<string, Vector2> _scales = new Dictionary<string, Vector2>();
 
-        public Shader shader;
-        public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : "Material"; }
+        public Material(Shader shader) { name = shader != null ? shader.name : "Material"; }
         public Material(Material source) { name = source.name; CopyPropertiesFromMaterial(source); }
 
         public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
@@ -45,46 +43,27 @@ namespace UnityEngine
         public Vector2 GetTextureScale(string name) => _scales.TryGetValue(name, out var v) ? v : Vector2.one;
         public void CopyPropertiesFromMaterial(Material mat)
         {
-            shader = mat.shader;
             foreach (var kv in mat._floats) _floats[kv.Key] = kv.Value;
             foreach (var kv in mat._vectors) _vectors[kv.Key] = kv.Value;
             foreach (var kv in mat._scales) _scales[kv.Key] = kv.Value;
         }
     }
 
-    public class Texture : Object
+    public class Texture2D : Object
     {
-        protected int m_Width, m_Height;
-        public virtual int width { get => m_Width; set => m_Width = value; }
-        public virtual int height { get => m_Height; set => m_Height = value; }
-    }
-
-    public class Texture2D : Texture
-    {
-        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
-        {
-            m_Width = width; m_Height = height; format = textureFormat;
-        }
+        public int width { get; }
+        public int height { get; }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        /// <summary>pivot is normalised (0..1) as in Unity; the sprite keeps it in pixels.</summary>
+        /// <summary>The sprite keeps only its texture's name.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             if (texture == null) throw new ArgumentNullException(nameof(texture));
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture.name };
+            return new Sprite { name = texture.name };
         }
-    }
-
-    public class MeshFilter : Component
-    {
     }
 
     public class Renderer : Component
@@ -127,14 +106,13 @@ namespace UnityEngine
         public static bool fog;
     }
 
-    /// <summary>Quality levels as in a default Unity project; the level starts at 2 (Medium).</summary>
+    /// <summary>Quality levels as in a default Unity project (0 Very Low .. 5 Ultra); the level starts at 2 (Medium).</summary>
     public static class QualitySettings
     {
-        public static string[] names { get; set; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
         static int _level = 2;
         public static int GetQualityLevel() => _level;
         public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => _level = Mathf.Clamp(index, 0, names.Length - 1);
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => _level = Mathf.Clamp(index, 0, 5);
     }
 
     /// <summary>HOST: deviceName and systemMemorySize come from env vars UNITY_DEVICE_NAME and UNITY_SYSTEM_MEMORY_MB
@@ -155,82 +133,50 @@ namespace UnityEngine
         }
     }
 
-    public enum GradientMode { Blend, Fixed }
-    [Serializable] public struct GradientColorKey { public Color color; public float time; public GradientColorKey(Color col, float time) { color = col; this.time = time; } }
-    [Serializable] public struct GradientAlphaKey { public float alpha, time; public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; } }
-
-    /// <summary>Evaluates its keys as Unity does (blend between neighbours, or step with Fixed).</summary>
+    /// <summary>A gradient as the game makes it (its default keys: white, opaque): the same colour at every time.</summary>
     [Serializable]
     public class Gradient
     {
-        public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
-        public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-        public GradientMode mode;
-
-        public Color Evaluate(float time)
-        {
-            var c = Sample(colorKeys.OrderBy(k => k.time).Select(k => (k.time, new Vector4(k.color.r, k.color.g, k.color.b, 0f))).ToArray(), time);
-            var a = Sample(alphaKeys.OrderBy(k => k.time).Select(k => (k.time, new Vector4(k.alpha, 0f, 0f, 0f))).ToArray(), time);
-            return new Color(c.x, c.y, c.z, alphaKeys.Length == 0 ? 1f : a.x);
-        }
-
-        Vector4 Sample((float t, Vector4 v)[] keys, float time)
-        {
-            if (keys.Length == 0) return Vector4.one;
-            time = Mathf.Clamp01(time);
-            if (time <= keys[0].t) return keys[0].v;
-            for (int i = 1; i < keys.Length; i++)
-                if (time <= keys[i].t)
-                {
-                    if (mode == GradientMode.Fixed) return keys[i].v;
-                    float span = keys[i].t - keys[i - 1].t;
-                    return Vector4.Lerp(keys[i - 1].v, keys[i].v, span <= 0f ? 1f : (time - keys[i - 1].t) / span);
-                }
-            return keys[keys.Length - 1].v;
-        }
+        public Color Evaluate(float time) => Color.white;
     }
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, orthographicSize = 5f;
-        public bool orthographic;
-        public Rect rect = new Rect(0f, 0f, 1f, 1f);
-        public int pixelWidth => Math.Max(1, (int)(Screen.width * rect.width));
-        public int pixelHeight => Math.Max(1, (int)(Screen.height * rect.height));
-        public float aspect { get => _aspect ?? (float)pixelWidth / pixelHeight; set => _aspect = value; }
-        float? _aspect;
+        public int pixelWidth => Math.Max(1, Screen.width);
+        public int pixelHeight => Math.Max(1, Screen.height);
+        public float aspect => (float)pixelWidth / pixelHeight;
 
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 
         // camera space: x right, y up, z forward (depth); rotation only, as Unity's view (no scale)
         Vector3 ToCamera(Vector3 world) => Quaternion.Inverse(transform.rotation) * (world - transform.position);
         Vector3 ToWorld(Vector3 cam) => transform.position + transform.rotation * cam;
-        float HalfH(float depth) => orthographic ? orthographicSize : depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+        static float HalfH(float depth) => depth * Mathf.Tan(30f * Mathf.Deg2Rad);
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             var c = ToCamera(position);
-            float hh = HalfH(orthographic ? 1f : c.z), hw = hh * aspect;
-            if (!orthographic && Mathf.Abs(c.z) < 1e-6f) return new Vector3(0.5f, 0.5f, c.z);
+            float hh = HalfH(c.z), hw = hh * aspect;
+            if (Mathf.Abs(c.z) < 1e-6f) return new Vector3(0.5f, 0.5f, c.z);
             return new Vector3(c.x / hw * 0.5f + 0.5f, c.y / hh * 0.5f + 0.5f, c.z);
         }
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
-            float z = position.z, hh = HalfH(orthographic ? 1f : z), hw = hh * aspect;
+            float z = position.z, hh = HalfH(z), hw = hh * aspect;
             return ToWorld(new Vector3((position.x - 0.5f) * 2f * hw, (position.y - 0.5f) * 2f * hh, z));
         }
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             var v = WorldToViewportPoint(position);
-            return new Vector3(rect.x * Screen.width + v.x * pixelWidth, rect.y * Screen.height + v.y * pixelHeight, v.z);
+            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
-        public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3((position.x - rect.x * Screen.width) / pixelWidth, (position.y - rect.y * Screen.height) / pixelHeight, position.z);
+        public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
 
         /// <summary>A ray from the near plane through the viewport point.</summary>
         public Ray ViewportPointToRay(Vector3 position)
         {
-            var near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            return new Ray(near, orthographic ? transform.forward : (near - transform.position).normalized);
+            var near = ViewportToWorldPoint(new Vector3(position.x, position.y, 0.3f));
+            return new Ray(near, (near - transform.position).normalized);
         }
         public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
     }

@@ -32,10 +32,6 @@ namespace UnityEngine.SceneManagement
         static readonly List<(int index, LoadSceneMode mode, AsyncOperation op)> _pending = new List<(int, LoadSceneMode, AsyncOperation)>();
         static int _nextHandle = 1, _active, _building;
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
-
         static SceneManager() => ResetAll();
 
         /// <summary>HOST: registers a scene; registering a name again replaces its builder.</summary>
@@ -48,7 +44,6 @@ namespace UnityEngine.SceneManagement
         internal static void ResetAll()
         {
             _registered.Clear(); _scenes.Clear(); _pending.Clear();
-            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
             _scenes.Add(new SceneData { handle = DontDestroyHandle, name = "DontDestroyOnLoad" });
             _nextHandle = 1; _building = 0;
             _active = NewScene("").handle;
@@ -62,8 +57,7 @@ namespace UnityEngine.SceneManagement
         public static bool SetActiveScene(Scene scene)
         {
             if (!scene.isLoaded || scene.handle == DontDestroyHandle) return false;
-            var old = GetActiveScene(); _active = scene.handle;
-            activeSceneChanged?.Invoke(old, scene);
+            _active = scene.handle;
             return true;
         }
         public static Scene GetSceneByName(string name) => new Scene(Loaded.FirstOrDefault(s => Matches(s.name, name))?.handle ?? 0);
@@ -101,25 +95,23 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        /// <summary>LoadScene happens at the next frame boundary; LoadSceneAsync (once its activation is allowed) at the start of a later frame.</summary>
+        /// <summary>LoadScene happens at the next frame boundary; LoadSceneAsync at the start of a later frame.</summary>
         internal static void ProcessPending(bool includeAsync = false)
         {
             while (true)
             {
-                int i = _pending.FindIndex(p => p.op == null || includeAsync && p.op.allowSceneActivation);
+                int i = _pending.FindIndex(p => p.op == null || includeAsync);
                 if (i < 0) break;
                 var p = _pending[i]; _pending.RemoveAt(i);
                 Load(p.index, p.mode);
                 p.op?.Complete();
             }
-            foreach (var p in _pending) if (p.op != null) p.op.progress = 0.9f;
         }
 
         static void Unload(SceneData s)
         {
             foreach (var g in new Scene(s.handle).GetRootGameObjects()) Engine.DestroyNow(g);
             _scenes.Remove(s);
-            sceneUnloaded?.Invoke(new Scene(s.handle));
         }
 
         static void Load(int index, LoadSceneMode mode)
@@ -127,13 +119,12 @@ namespace UnityEngine.SceneManagement
             var (name, build) = _registered[index];
             if (mode == LoadSceneMode.Single) foreach (var s in Loaded.ToArray()) Unload(s);
             var scene = NewScene(name);
-            if (mode == LoadSceneMode.Single || Get(_active) == null) { var old = new Scene(_active); _active = scene.handle; activeSceneChanged?.Invoke(old, new Scene(_active)); }
+            if (mode == LoadSceneMode.Single || Get(_active) == null) _active = scene.handle;
             Engine.Suspend();
             int prev = _building; _building = scene.handle;
             try { build?.Invoke(); }
             catch (Exception e) { Messages.Report(e); }
             finally { _building = prev; Engine.Resume(); }
-            sceneLoaded?.Invoke(new Scene(scene.handle), mode);
         }
     }
 }

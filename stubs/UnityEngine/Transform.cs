@@ -23,10 +23,9 @@ namespace UnityEngine
             old._destroyed = true;
         }
 
-        public bool hasChanged { get; set; }
-        public Vector3 localPosition { get => _localPosition; set { _localPosition = value; hasChanged = true; } }
-        public Quaternion localRotation { get => _localRotation; set { _localRotation = value.normalized; hasChanged = true; } }
-        public Vector3 localScale { get => _localScale; set { _localScale = value; hasChanged = true; } }
+        public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
+        public Quaternion localRotation { get => _localRotation; set => _localRotation = value.normalized; }
+        public Vector3 localScale { get => _localScale; set => _localScale = value; }
 
         public Vector3 position
         {
@@ -89,7 +88,6 @@ namespace UnityEngine
                 var ps = p == null ? Vector3.one : p.lossyScale;
                 localScale = Div(ws, ps);
             }
-            hasChanged = true;
             Engine.RefreshTree(_go);
         }
         public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
