@@ -1,6 +1,6 @@
 // Stand-in for CnControls (a touch-joystick asset): CnInputManager reads the virtual axes and buttons that the
 // on-screen controls would feed; here the host sets them (CnInputManager.SetAxis/SetButton). A name the host
-// never set falls back to UnityEngine.Input, as the asset does when no virtual control is registered.
+// never set is at rest (0, not pressed).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -33,11 +33,11 @@ namespace CnControls
         /// <summary>HOST: forgets every virtual axis and button.</summary>
         public static void Reset() { Axes.Clear(); Buttons.Clear(); }
 
-        public static float GetAxis(string axisName) { Check(); float v; return Axes.TryGetValue(axisName, out v) ? v : Input.GetAxis(axisName); }
+        public static float GetAxis(string axisName) { Check(); float v; return Axes.TryGetValue(axisName, out v) ? v : 0f; }
 
-        public static bool GetButton(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) ? b.down : Input.GetButton(buttonName); }
-        public static bool GetButtonDown(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) ? b.down && b.changedFrame == Time.frameCount : Input.GetButtonDown(buttonName); }
-        public static bool GetButtonUp(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) ? !b.down && b.changedFrame == Time.frameCount : Input.GetButtonUp(buttonName); }
+        public static bool GetButton(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) && b.down; }
+        public static bool GetButtonDown(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) && b.down && b.changedFrame == Time.frameCount; }
+        public static bool GetButtonUp(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) && !b.down && b.changedFrame == Time.frameCount; }
 
         /// <summary>Screen position where the button was last pressed or released.</summary>
         public static Vector2 GetButtonPossition(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) ? b.position : (Vector2)Input.mousePosition; }

@@ -17,7 +17,7 @@ namespace RootMotion.FinalIK
         protected override IKSolver GetSolver() { return GetIKSolver(); }
     }
 
-    public class LookAtIK : IK { public IKSolverLookAt solver = new IKSolverLookAt(); public override IKSolver GetIKSolver() { return solver; } }
+    public class LookAtIK : IK { readonly IKSolver solver = new IKSolver(); public override IKSolver GetIKSolver() { return solver; } }
     public class AimIK : IK { public IKSolverAim solver = new IKSolverAim(); public override IKSolver GetIKSolver() { return solver; } }
     public class LimbIK : IK { public IKSolverLimb solver = new IKSolverLimb(); public override IKSolver GetIKSolver() { return solver; } }
 
@@ -34,7 +34,6 @@ namespace RootMotion.FinalIK
         [System.Serializable]
         public class Bone : Point
         {
-            public Bone() { }
             public Bone(Transform transform) { this.transform = transform; }
         }
     }
@@ -50,11 +49,6 @@ namespace RootMotion.FinalIK
     public class IKSolverAim : IKSolverHeuristic
     {
         public Transform transform;
-    }
-
-    [System.Serializable]
-    public class IKSolverLookAt : IKSolver
-    {
     }
 
     [System.Serializable]

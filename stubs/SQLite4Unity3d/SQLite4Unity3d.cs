@@ -1,7 +1,7 @@
 // Stand-in for SQLite4Unity3d (a Unity port of sqlite-net): hands on to the NuGet package sqlite-net-pcl.
 // sqlite-net honours derived Table/Ignore/Indexed/Unique/MaxLength attributes, but it compares the exact
-// attribute type for PrimaryKey/AutoIncrement/NotNull/Column, so a connection opened here copies those
-// marks from this namespace's attributes onto sqlite-net's cached table mappings.
+// attribute type for PrimaryKey, so a connection opened here copies that mark from this namespace's
+// attribute onto sqlite-net's cached table mappings.
 // SQLite4Unity3d (older sqlite-net) also maps properties whose setter is not public; CreateTable adds those columns.
 using System;
 using System.Linq;
@@ -13,10 +13,9 @@ namespace SQLite4Unity3d
     {
         public SQLiteConnection(string databasePath, bool storeDateTimeAsTicks = false) : base(databasePath, storeDateTimeAsTicks) { MapAttributes(); }
 
-        static readonly Type[] Marks = { typeof(PrimaryKeyAttribute), typeof(AutoIncrementAttribute), typeof(NotNullAttribute), typeof(ColumnAttribute) };
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
-        /// <summary>Applies this namespace's column attributes to sqlite-net's mapping of every loaded type that uses them.</summary>
+        /// <summary>Applies this namespace's PrimaryKey attribute to sqlite-net's mapping of every loaded type that uses it.</summary>
         void MapAttributes()
         {
             var own = typeof(SQLiteConnection).Assembly;
@@ -26,7 +25,7 @@ namespace SQLite4Unity3d
                 Type[] types;
                 try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
                 foreach (var t in types)
-                    if (!t.IsGenericTypeDefinition && t.GetProperties(BindingFlags.Instance | BindingFlags.Public).Any(p => Marks.Any(m => p.IsDefined(m, true))))
+                    if (!t.IsGenericTypeDefinition && t.GetProperties(BindingFlags.Instance | BindingFlags.Public).Any(p => p.IsDefined(typeof(PrimaryKeyAttribute), true)))
                         Patch(GetMapping(t));
             }
         }
@@ -53,11 +52,7 @@ namespace SQLite4Unity3d
             {
                 var p = col.PropertyInfo;
                 if (p == null) continue;
-                var name = p.GetCustomAttribute<ColumnAttribute>(true);
-                if (name != null) Set(col, "<Name>k__BackingField", name.Name);
                 if (p.IsDefined(typeof(PrimaryKeyAttribute), true)) { Set(col, "<IsPK>k__BackingField", true); Set(col, "<IsNullable>k__BackingField", false); }
-                if (p.IsDefined(typeof(AutoIncrementAttribute), true) && col.ColumnType != typeof(Guid)) Set(col, "<IsAutoInc>k__BackingField", true);
-                if (p.IsDefined(typeof(NotNullAttribute), true)) Set(col, "<IsNullable>k__BackingField", false);
             }
             var pk = map.Columns.FirstOrDefault(c => c.IsPK);
             Set(map, "<PK>k__BackingField", pk);
@@ -96,8 +91,5 @@ namespace SQLite4Unity3d
     }
 
     [AttributeUsage(AttributeTargets.Class)] public class TableAttribute : SQLite.TableAttribute { public TableAttribute(string name) : base(name) { } }
-    [AttributeUsage(AttributeTargets.Property)] public class ColumnAttribute : Attribute { public string Name { get; set; } }
     [AttributeUsage(AttributeTargets.Property)] public class PrimaryKeyAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Property)] public class AutoIncrementAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Property)] public class NotNullAttribute : Attribute { }
 }

@@ -47,17 +47,14 @@ namespace UnityEngine
                 Time.BeginFrame(dt);
                 SceneManager.ProcessPending(includeAsync: true);
                 foreach (var c in Behaviours()) EnsureStarted(c);
-                if (Time.timeScale > 0f)
+                _fixedAccumulator += Time.deltaTime;
+                int steps = 0;
+                while (_fixedAccumulator >= Time.fixedDeltaTime - 1e-6f && steps++ < 10)
                 {
-                    _fixedAccumulator += Time.deltaTime;
-                    int steps = 0;
-                    while (_fixedAccumulator >= Time.fixedDeltaTime - 1e-6f && steps++ < 10)
-                    {
-                        _fixedAccumulator -= Time.fixedDeltaTime;
-                        Time.inFixedTimeStep = true;
-                        foreach (var c in Behaviours()) if (Runs(c)) { EnsureStarted(c); Messages.Call(c, "FixedUpdate"); }
-                        Time.inFixedTimeStep = false;
-                    }
+                    _fixedAccumulator -= Time.fixedDeltaTime;
+                    Time.inFixedTimeStep = true;
+                    foreach (var c in Behaviours()) if (Runs(c)) { EnsureStarted(c); Messages.Call(c, "FixedUpdate"); }
+                    Time.inFixedTimeStep = false;
                 }
                 foreach (var c in Behaviours()) if (Runs(c)) { EnsureStarted(c); if (Runs(c)) Messages.Call(c, "Update"); }
                 try { AfterUpdate?.Invoke(); } catch (Exception e) { Debug.LogException(e); }

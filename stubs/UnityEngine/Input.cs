@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine API (UnityEngine): Input, fed by the host.
 // HOST API (not Unity): Input.SetMouseButton; mousePosition is settable. The host feeds axes and buttons through
-// CnControls.CnInputManager, so Input's own axes and buttons stay at rest, and there are no touches.
+// CnControls.CnInputManager (Input keeps none of its own), and there are no touches.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,10 +19,6 @@ namespace UnityEngine
             mousePosition = Vector3.zero;
         }
 
-        public static float GetAxis(string axisName) => 0f;
-        public static bool GetButton(string buttonName) => false;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
         public static bool GetMouseButton(int button) => _mouseDown.Contains(button);
     }
 }

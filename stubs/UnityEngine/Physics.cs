@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine API (UnityEngine): colliders with world bounds from their size and transform
-// (box, sphere, capsule, character controller as a capsule), Physics queries tested
+// (box, sphere and capsule of their default size, character controller as a capsule), Physics queries tested
 // against them with layer masks and trigger flags, Rigidbody moving by its velocity each fixed step, and a
 // CharacterController whose Move slides it along the colliders it meets. No collision response or messages.
 using System;
@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-    [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
     [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
     public struct RaycastHit
@@ -138,13 +137,12 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Unity's default sphere: centred on its object, radius 0.5.</summary>
     public class SphereCollider : Collider
     {
-        public Vector3 center;
-        public float radius = 0.5f;
-        internal Vector3 WorldCenter => transform.TransformPoint(center);
-        internal float WorldRadius => radius * MaxScale;
-        internal override Bounds LocalBox() => new Bounds(center, Vector3.one * radius * 2f);
+        internal Vector3 WorldCenter => transform.position;
+        internal float WorldRadius => 0.5f * MaxScale;
+        internal override Bounds LocalBox() => new Bounds(Vector3.zero, Vector3.one);
         internal override bool Cast(Vector3 origin, Vector3 dir, float r, float maxDistance, out float distance, out Vector3 normal)
         {
             normal = -dir;
@@ -159,68 +157,60 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Unity's default capsule: centred on its object, radius 0.5, height 2, along Y.</summary>
     public class CapsuleCollider : Collider
     {
-        public Vector3 center;
-        public float radius = 0.5f, height = 2f;
-        /// <summary>0 = X, 1 = Y, 2 = Z.</summary>
-        public int direction = 1;
-        internal override Bounds LocalBox() => Capsule.LocalBox(center, radius, height, direction);
+        internal override Bounds LocalBox() => Capsule.LocalBox(Vector3.zero, 0.5f, 2f);
         internal override bool Cast(Vector3 origin, Vector3 dir, float r, float maxDistance, out float distance, out Vector3 normal)
-            => Capsule.Cast(this, center, radius, height, direction, origin, dir, r, maxDistance, out distance, out normal);
-        public override Vector3 ClosestPoint(Vector3 position) => Capsule.ClosestPoint(this, center, radius, height, direction, position);
+            => Capsule.Cast(this, Vector3.zero, 0.5f, 2f, origin, dir, r, maxDistance, out distance, out normal);
+        public override Vector3 ClosestPoint(Vector3 position) => Capsule.ClosestPoint(this, Vector3.zero, 0.5f, 2f, position);
     }
 
-    /// <summary>Capsule shape tests shared by CapsuleCollider and CharacterController.</summary>
+    /// <summary>Capsule shape tests shared by CapsuleCollider and CharacterController (a capsule standing on Y).</summary>
     internal static class Capsule
     {
-        static float Comp(Vector3 v, int i) => i == 0 ? v.x : i == 2 ? v.z : v.y;
-        internal static Bounds LocalBox(Vector3 center, float radius, float height, int direction)
+        internal static Bounds LocalBox(Vector3 center, float radius, float height)
         {
             float d = radius * 2f, h = Mathf.Max(height, d);
-            return new Bounds(center, direction == 0 ? new Vector3(h, d, d) : direction == 2 ? new Vector3(d, d, h) : new Vector3(d, h, d));
+            return new Bounds(center, new Vector3(d, h, d));
         }
-        internal static void Segment(Component c, Vector3 center, float radius, float height, int direction, out Vector3 a, out Vector3 b, out float r)
+        internal static void Segment(Component c, Vector3 center, float radius, float height, out Vector3 a, out Vector3 b, out float r)
         {
             var s = c.transform.lossyScale;
-            float along = Mathf.Abs(Comp(s, direction));
-            float across = direction == 0 ? Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)) : direction == 1 ? Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.z)) : Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
+            float along = Mathf.Abs(s.y);
+            float across = Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.z));
             r = radius * across;
             float half = Mathf.Max(0f, height * along * 0.5f - r);
-            var axis = direction == 0 ? Vector3.right : direction == 2 ? Vector3.forward : Vector3.up;
-            var mid = c.transform.TransformPoint(center); var ax = c.transform.TransformDirection(axis).normalized;
+            var mid = c.transform.TransformPoint(center); var ax = c.transform.TransformDirection(Vector3.up).normalized;
             a = mid - ax * half; b = mid + ax * half;
         }
-        internal static bool Cast(Component c, Vector3 center, float radius, float height, int direction, Vector3 origin, Vector3 dir, float grow, float maxDistance, out float distance, out Vector3 normal)
+        internal static bool Cast(Component c, Vector3 center, float radius, float height, Vector3 origin, Vector3 dir, float grow, float maxDistance, out float distance, out Vector3 normal)
         {
-            Segment(c, center, radius, height, direction, out var a, out var b, out var r);
+            Segment(c, center, radius, height, out var a, out var b, out var r);
             return Collider.RayCapsule(origin, dir, a, b, r + grow, out distance, out normal) && distance <= maxDistance;
         }
-        internal static Vector3 ClosestPoint(Component c, Vector3 center, float radius, float height, int direction, Vector3 position)
+        internal static Vector3 ClosestPoint(Component c, Vector3 center, float radius, float height, Vector3 position)
         {
-            Segment(c, center, radius, height, direction, out var a, out var b, out var r);
+            Segment(c, center, radius, height, out var a, out var b, out var r);
             var p = Collider.ClosestOnSegment(position, a, b); var d = position - p;
             return d.magnitude <= r ? position : p + d.normalized * r;
         }
     }
 
+    /// <summary>A body of mass 1 (Unity's default) that does not turn.</summary>
     public class Rigidbody : Component
     {
-        public Vector3 velocity, angularVelocity;
-        public float mass = 1f, drag;
-        public bool useGravity = true, isKinematic, freezeRotation;
-        public RigidbodyConstraints constraints;
+        public Vector3 velocity;
+        public float drag;
+        public bool useGravity = true;
 
         public void MovePosition(Vector3 position) => transform.position = position;
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (isKinematic) return;
-            float m = Mathf.Max(mass, 1e-6f);
             switch (mode)
             {
-                case ForceMode.Force: velocity += force / m * Time.fixedDeltaTime; break;
+                case ForceMode.Force:
                 case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / m; break;
                 default: velocity += force; break;
             }
         }
@@ -228,17 +218,10 @@ namespace UnityEngine
         /// <summary>Called by the frame loop each fixed step: gravity, drag, then the move (no collisions).</summary>
         void FixedUpdate()
         {
-            if (isKinematic) return;
             float dt = Time.fixedDeltaTime;
             if (useGravity) velocity += Physics.gravity * dt;
             velocity *= Mathf.Clamp01(1f - drag * dt);
-            var v = velocity;
-            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
-            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
-            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
-            if (v != Vector3.zero) transform.position += v * dt;
-            if (!freezeRotation && (constraints & RigidbodyConstraints.FreezeRotation) == 0 && angularVelocity != Vector3.zero)
-                transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt * Mathf.Rad2Deg, angularVelocity.normalized) * transform.rotation;
+            if (velocity != Vector3.zero) transform.position += velocity * dt;
         }
     }
 
@@ -249,16 +232,14 @@ namespace UnityEngine
         public float radius = 0.5f, height = 2f;
         public float skinWidth = 0.08f;
         public bool isGrounded { get; private set; }
-        public Vector3 velocity { get; private set; }
 
-        internal override Bounds LocalBox() => Capsule.LocalBox(center, radius, height, 1);
+        internal override Bounds LocalBox() => Capsule.LocalBox(center, radius, height);
         internal override bool Cast(Vector3 origin, Vector3 dir, float r, float maxDistance, out float distance, out Vector3 normal)
-            => Capsule.Cast(this, center, radius, height, 1, origin, dir, r, maxDistance, out distance, out normal);
-        public override Vector3 ClosestPoint(Vector3 position) => Capsule.ClosestPoint(this, center, radius, height, 1, position);
+            => Capsule.Cast(this, center, radius, height, origin, dir, r, maxDistance, out distance, out normal);
+        public override Vector3 ClosestPoint(Vector3 position) => Capsule.ClosestPoint(this, center, radius, height, position);
 
         public CollisionFlags Move(Vector3 motion)
         {
-            var start = transform.position;
             var flags = CollisionFlags.None;
             var horizontal = new Vector3(motion.x, 0f, motion.z);
             // Up to the side it hits, then the rest along that side.
@@ -283,7 +264,6 @@ namespace UnityEngine
                 transform.position += dir * len;
             }
             isGrounded = (flags & CollisionFlags.Below) != 0;
-            velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
             return flags;
         }
 
@@ -291,7 +271,7 @@ namespace UnityEngine
         bool Sweep(Vector3 dir, float dist, out float hitDistance, out Vector3 hitNormal)
         {
             hitDistance = float.MaxValue; hitNormal = Vector3.zero;
-            Capsule.Segment(this, center, radius, height, 1, out var a, out var b, out var r);
+            Capsule.Segment(this, center, radius, height, out var a, out var b, out var r);
             foreach (var c in Physics.Colliders())
             {
                 if (c == this || c.isTrigger || c.transform.IsChildOf(transform) || transform.IsChildOf(c.transform)) continue;

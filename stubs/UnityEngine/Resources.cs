@@ -11,8 +11,7 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] _bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { _bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+        public TextAsset() { _bytes = new byte[0]; }
         internal TextAsset(byte[] bytes) { _bytes = bytes; }
         public string text => Encoding.UTF8.GetString(_bytes).TrimStart('\uFEFF');
         public byte[] bytes => _bytes;

@@ -3,14 +3,12 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static float _deltaTime, _timeScale = 1f;
+        static float _deltaTime;
         public static float time { get; private set; }
         public static float deltaTime => inFixedTimeStep ? fixedDeltaTime : _deltaTime;
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float timeScale { get => _timeScale; set => _timeScale = value < 0f ? 0f : value; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        public static float fixedDeltaTime => 0.02f;
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static bool inFixedTimeStep { get; internal set; }
@@ -21,13 +19,13 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             unscaledTime += dt;
             realtimeSinceStartup += dt;
-            _deltaTime = System.Math.Min(dt, maximumDeltaTime) * _timeScale;
+            _deltaTime = System.Math.Min(dt, 0.3333333f);
             time += _deltaTime;
         }
         internal static void ResetAll()
         {
             time = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = _deltaTime = 0f;
-            _timeScale = 1f; fixedDeltaTime = 0.02f; maximumDeltaTime = 0.3333333f; frameCount = 0; inFixedTimeStep = false;
+            frameCount = 0; inFixedTimeStep = false;
         }
     }
 }

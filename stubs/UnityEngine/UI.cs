@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine API (UnityEngine.UI): uGUI widgets keep what the game writes (text, sprite,
-// fill, colour, values) so it can be read back, and hold their listeners. Toggle.isOn, Slider.value and
-// InputField.text raise onValueChanged when they change.
+// fill, colour, values) so it can be read back, and hold their listeners. Toggle.isOn and Slider.value
+// raise onValueChanged when they change.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -14,11 +14,7 @@ namespace UnityEngine.UI
         public virtual Color color { get => m_Color; set => m_Color = value; }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
 
@@ -29,7 +25,7 @@ namespace UnityEngine.UI
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] protected string m_Text = string.Empty;
         public virtual string text { get => m_Text; set => m_Text = value ?? string.Empty; }
@@ -88,19 +84,8 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
         [SerializeField] protected string m_Text = string.Empty;
 
-        public string text { get => m_Text; set => SetText(value); }
-
-        void SetText(string value)
-        {
-            value = value ?? string.Empty;
-            if (m_Text == value) return;
-            m_Text = value;
-            onValueChanged.Invoke(m_Text);
-        }
+        public string text { get => m_Text; set => m_Text = value ?? string.Empty; }
     }
 }
