@@ -139,6 +139,7 @@ public class HelperTests : GameTest
         var first = ToWalkStep();
         CnInputManager.SetAxis("Vertical", 1);
         Assert.True(Run(() => !_controls.Joystick.gameObject.activeSelf));  // at the chest the joystick hides
+        Engine.Run(1);  // and a hidden joystick moves nothing
         CnInputManager.SetAxis("Vertical", 0);
         Assert.True((first.transform.position - new Vector3(0, 0, 4)).sqrMagnitude < 0.1f && Helper.IsComplete(M.TutorialPhase1));
         Assert.True(Run(() => Shown == "TutorialPhase3"));

@@ -1,7 +1,8 @@
 // Stand-in for CnControls (a touch-joystick asset): CnInputManager reads the virtual axes and buttons that the
 // on-screen controls would feed; here the host sets them (CnInputManager.SetAxis/SetButton). A name the host
-// never set is at rest (0, not pressed).
+// never set is at rest (0, not pressed); an axis whose placed controls are all hidden reads 0.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace CnControls
@@ -33,7 +34,13 @@ namespace CnControls
         /// <summary>HOST: forgets every virtual axis and button.</summary>
         public static void Reset() { Axes.Clear(); Buttons.Clear(); }
 
-        public static float GetAxis(string axisName) { Check(); float v; return Axes.TryGetValue(axisName, out v) ? v : 0f; }
+        public static float GetAxis(string axisName)
+        {
+            Check(); float v;
+            var feeders = Object.FindObjectsOfType<Touchpad>(true).Where(c => c.HorizontalAxisName == axisName || c.VerticalAxisName == axisName).ToList();
+            if (feeders.Count > 0 && !feeders.Any(c => c.isActiveAndEnabled)) return 0f;
+            return Axes.TryGetValue(axisName, out v) ? v : 0f;
+        }
 
         public static bool GetButton(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) && b.down; }
         public static bool GetButtonDown(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) && b.down && b.changedFrame == Time.frameCount; }
@@ -43,8 +50,14 @@ namespace CnControls
         public static Vector2 GetButtonPossition(string buttonName) { Check(); Button b; return Buttons.TryGetValue(buttonName, out b) ? b.position : (Vector2)Input.mousePosition; }
     }
 
+    /// <summary>An on-screen touch area that feeds two axes; while hidden it feeds nothing.</summary>
+    public class Touchpad : MonoBehaviour
+    {
+        public string HorizontalAxisName = "Horizontal", VerticalAxisName = "Vertical";
+    }
+
     /// <summary>The on-screen joystick; HideOnRelease hides its graphics while it is not touched.</summary>
-    public class SimpleJoystick : MonoBehaviour
+    public class SimpleJoystick : Touchpad
     {
         public bool HideOnRelease;
     }

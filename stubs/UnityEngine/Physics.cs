@@ -267,16 +267,17 @@ namespace UnityEngine
             return flags;
         }
 
-        /// <summary>Sweeps the capsule: nearest non-trigger collider (other than this object's) along dir within dist.</summary>
+        /// <summary>Sweeps the capsule: nearest non-trigger collider (other than this object's and its children's) along dir within dist.</summary>
         bool Sweep(Vector3 dir, float dist, out float hitDistance, out Vector3 hitNormal)
         {
             hitDistance = float.MaxValue; hitNormal = Vector3.zero;
             Capsule.Segment(this, center, radius, height, out var a, out var b, out var r);
             foreach (var c in Physics.Colliders())
             {
-                if (c == this || c.isTrigger || c.transform.IsChildOf(transform) || transform.IsChildOf(c.transform)) continue;
+                if (c == this || c.isTrigger || c.transform.IsChildOf(transform)) continue;
+                // A contact (distance about 0) stops only a move into the collider: it stands on what it starts touching.
                 foreach (var o in new[] { a, b, (a + b) * 0.5f })
-                    if (c.Cast(o, dir, r, dist, out var d, out var n) && d > 0f && d < hitDistance) (hitDistance, hitNormal) = (d, n);
+                    if (c.Cast(o, dir, r, dist, out var d, out var n) && (d > 1e-4f || Vector3.Dot(o - c.ClosestPoint(o), dir) < -1e-3f) && d < hitDistance) (hitDistance, hitNormal) = (d, n);
             }
             return hitDistance <= dist;
         }
