@@ -204,6 +204,9 @@ public class WreckManager : MonoBehaviour
         GlobalMapController.OnGlobalMapSetActive += ListenSetActive;
         PlayerStats.OnPlayerStart += Initialize;
         GALMEZA.Game.SaveLoadModule.SaveController.OnSave += Save;
+        // The map loads at its first opening, after the player's start: it initializes on loading.
+        if (PlayerStats.Instance != null && PlayerStats.Instance.IsStatsTick)
+            Initialize();
     }
 
     private void OnDisable()

@@ -14,8 +14,10 @@ using GALMEZA.Game.Interact;
 using GALMEZA.Game.SaveLoadModule;
 using GALMEZA.Reusable.Scriptable;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 using S = CraftPanelUIController.CraftStates;
 
 // Issue 8 (world): one test a job, from its handler, in scenes joined as the game scene joins them; then the rules.
@@ -390,24 +392,39 @@ public class WorldTests : GameTest, IDisposable
         Assert.Equal("Plant", Icon().sharedMaterial.name);
     }
 
+    // The GlobalMap scene with its wrecks (each an island with a pointer and its title) and their events, loaded
+    // beside the game as the map's opening loads it.
+    static WreckManager MapScene(params string[] wrecks)
+    {
+        SceneManager.Register("GlobalMap", () =>
+        {
+            var map = Add<GlobalMapController>("GlobalMap");
+            map.camera = Add<Camera>("MapCamera");
+            (map.CameraTransform, map.infoPanel) = (map.camera.transform, Add<InfoPanelUIController>("InfoPanel"));
+            var manager = Add<WreckManager>("Wrecks");
+            manager.Awalible = wrecks.Select(name =>
+            {
+                var island = Add<ShipWreckGenerator>(name).gameObject.AddComponent<IslandInfo>();
+                island.pointer = Add<PointerUIController>("Pointer", island);
+                island.pointer.pointerImage = island.pointer.gameObject.AddComponent<Image>();
+                Set(island.pointer, "_title", Add<Text>("Title", island.pointer));
+                (island.collider, island.IslandDatas) = (Obj(name + "Collider"), new IslandInfo.IslandData[0]);
+                return island.GetComponent<ShipWreckGenerator>();
+            }).ToArray();
+            manager.AllEvents = new GameTimeEvent[] { manager.gameObject.AddComponent<FirstWreckEvent>(), manager.gameObject.AddComponent<OfflineWreckEvent>() };
+        });
+        SceneManager.LoadScene("GlobalMap", LoadSceneMode.Additive);
+        Engine.Frame();
+        return Object.FindObjectOfType<WreckManager>();
+    }
+
     [Fact]
     public void Wrecks_ShownWhileTheirEventRuns_LeaveWhenItEnds_CompletedQuestsListed()
     {
         Add<SaveController>("SaveController");
-        var map = Add<GlobalMapController>("GlobalMap");
-        map.camera = Add<Camera>("MapCamera");
-        (map.CameraTransform, map.infoPanel) = (map.camera.transform, Add<InfoPanelUIController>("InfoPanel"));
-        var wreck = Add<ShipWreckGenerator>("Wreck");
-        var island = wreck.gameObject.AddComponent<IslandInfo>();
-        island.pointer = Add<PointerUIController>("Pointer", wreck);
-        island.pointer.pointerImage = island.pointer.gameObject.AddComponent<Image>();
-        var title = Add<Text>("Title", island.pointer);
-        Set(island.pointer, "_title", title);
-        (island.collider, island.IslandDatas) = (Obj("WreckCollider"), new IslandInfo.IslandData[0]);
-        var wrecks = Add<WreckManager>("Wrecks");
-        wrecks.Awalible = new[] { wreck };
-        wrecks.AllEvents = new GameTimeEvent[] { wrecks.gameObject.AddComponent<FirstWreckEvent>(), wrecks.gameObject.AddComponent<OfflineWreckEvent>() };
-        Engine.Frame();
+        var wrecks = MapScene("Wreck");
+        var (map, island) = (GlobalMapController.Instance, wrecks.Awalible[0].GetComponent<IslandInfo>());
+        var title = island.pointer.GetComponentInChildren<Text>(true);
         wrecks.Initialize(); // on the player's start
         Engine.Frame();
         Assert.True(island.pointer.gameObject.activeSelf);
@@ -418,6 +435,22 @@ public class WorldTests : GameTest, IDisposable
         Assert.Empty(wrecks.Active);
         var tracker = new QuestTracker { Quests = { new QuestUnit { Id = 1 }, new QuestUnit { Id = 2 } }, CompletedQuests = { 2 } };
         Assert.Equal(new[] { 2 }, new CompletedQuestCollection(tracker).GetCollection().Select(q => q.Id));
+    }
+
+    [Fact]
+    public void Wrecks_MapFirstOpenedAfterThePlayersStart_StartsItsEventAndHidesTheIdleWreck()
+    {
+        Add<SaveController>("SaveController");
+        var player = Obj("Player", null, false);
+        var move = player.AddComponent<CharacterMove>();
+        (move.enabled, move._swiming) = (false, new Swiming());
+        move._firstPersonCamera = new FirstPersonCamera { _cameraTransform = Add<Camera>("Head", player.transform).transform };
+        player.AddComponent<PlayerStats>().staminaManager = player.AddComponent<PlayerStaminaManager>();
+        player.SetActive(true);
+        Engine.Run(0.5f);
+        var wrecks = MapScene("NorthWreck", "EastWreck");
+        Assert.True(wrecks.Active.ContainsKey("FIRST_WRECK"));
+        Assert.Single(wrecks.Awalible, w => w.info.pointer.gameObject.activeSelf);
     }
 
     // ================= rules =================
