@@ -123,6 +123,17 @@ public class AnimalsTests : GameTest
         (SmartAITame.CurrentTame, InventoryUIController.InventoryRecord) = (null, null); // statics outlive the scene
     }
 
+    [Fact]
+    public void TameableAnimalDoesNotEvade_StaysWithinUseReach()
+    {
+        var (player, boar) = (Player(new Vector3(5, 0, 0)), Lone("Boar", 0));
+        Engine.Run(0.5f);
+        boar.GetDamage(95, 0, player.transform);
+        Engine.Run(6);
+        Assert.True(boar.SmartAiTame.TameEnabled && StateOf(boar) != States.Evade);
+        Assert.InRange(Vector3.Distance(boar.transform.position, player.transform.position), 0, 3);
+    }
+
     [Theory] // another kind outside the group is an enemy; its own kind, a group mate or the dead are not
     [InlineData("Wolf", false, 100, true)]
     [InlineData("Boar", false, 100, false)]

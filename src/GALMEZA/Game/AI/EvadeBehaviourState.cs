@@ -5,7 +5,7 @@ namespace GALMEZA.Game.AI
 {
     /// <summary>
     /// A wounded fighter (under 20% health) runs from where its target is heading while the target is inside
-    /// its reaction radius.
+    /// its reaction radius; one weak enough to be tamed stays, so the player can reach it.
     /// </summary>
     [Serializable]
     public class EvadeBehaviourState : EscapeBehaviourState
@@ -15,7 +15,7 @@ namespace GALMEZA.Game.AI
         public override States StateID => States.Evade;
 
         public override bool IsActive() =>
-            IsFighter && Entity.Health.Percents < EVADE_HEALTH_PERCENT && TargetInReaction;
+            IsFighter && Entity.Health.Percents < EVADE_HEALTH_PERCENT && !Entity.SmartAiTame.TameEnabled && TargetInReaction;
 
         protected override Vector3 Threat()
         {
