@@ -7,6 +7,7 @@ using GALMEZA.Game.Events;
 using GALMEZA.Game.Farm.UI;
 using GALMEZA.Game.GlobalMap;
 using GALMEZA.Game.Interact;
+using GALMEZA.Game.SaveLoadModule;
 using Game.DataBase;
 using UnityEngine;
 using UnityEngine.AI;
@@ -42,6 +43,17 @@ public class AnimalsTests : GameTest
         p.AddComponent<SmartAI>()._Behaviour = p.AddComponent<SmartAIBehaviour>();
     });
 
+    static void TameCanvas() => Resources.Register("TameCanvas", Engine.Prefab("TameCanvas", g =>
+        Set(Set(g.AddComponent<SmartAITameUIController>(), "_health", Add<Image>("H", g.transform)), "_hunger", Add<Image>("F", g.transform))));
+
+    static SmartAIGroup Boars(GameObject go)
+    {
+        go.transform.position = new Vector3(30, 0, 30);
+        var group = go.AddComponent<SmartAIGroup>();
+        group.possibleCreeps = new[] { Prefab("Boar") };
+        return group;
+    }
+
     static SmartAI Lone(string kind, float x) => Object.Instantiate(Prefab(kind), new Vector3(x, 0, 0), Quaternion.identity).GetComponent<SmartAI>();
     static States StateOf(SmartAI ai) => ai._Behaviour.StateMachine.GetCurrentState();
 
@@ -49,9 +61,7 @@ public class AnimalsTests : GameTest
     public void Job1_GroupSpawnsHuntsDiesAndRespawns()
     {
         var (player, go) = (Player(new Vector3(36, 0, 30)), Off("Boars"));
-        go.transform.position = new Vector3(30, 0, 30);
-        var group = go.AddComponent<SmartAIGroup>();
-        group.possibleCreeps = new[] { Prefab("Boar") };
+        var group = Boars(go);
         UnityEngine.Random.InitState(1);
         go.SetActive(true);
         Engine.Run(0.2f);
@@ -92,8 +102,7 @@ public class AnimalsTests : GameTest
         (tab.ButtonIndicator, farm.ActionButton, farm.titleText) = (Add<GameButtonIndicator>("I", tab), Add<Button>("Place", farm), Add<Text>("T", farm));
         Set(Set(farm, "_rootTransform", farm.transform), "_slotPrefab", Engine.Prefab("Slot", g => g.AddComponent<SimpleUISlot>()));
         (manager.UIControllers, canvas.UIControllers, tab.UIControllers) = (new UIController[] { canvas }, new UIController[] { tab }, new UIController[] { farm });
-        Resources.Register("TameCanvas", Engine.Prefab("TameCanvas", g =>
-            Set(Set(g.AddComponent<SmartAITameUIController>(), "_health", Add<Image>("H", g.transform)), "_hunger", Add<Image>("F", g.transform))));
+        TameCanvas();
         root.SetActive(true);
 
         var (player, boar) = (Player(Vector3.zero).gameObject.AddComponent<PlayerAttack>(), Lone("Boar", 5));
@@ -132,6 +141,36 @@ public class AnimalsTests : GameTest
         Engine.Run(6);
         Assert.True(boar.SmartAiTame.TameEnabled && StateOf(boar) != States.Evade);
         Assert.InRange(Vector3.Distance(boar.transform.position, player.transform.position), 0, 3);
+    }
+
+    // A game scene as the slot finds it: the slot, the player and the boars (their save id set on the group).
+    static SmartAIGroup SavedGame()
+    {
+        Add<SaveController>("SaveController");
+        Player(Vector3.zero).gameObject.AddComponent<PlayerAttack>();
+        TameCanvas();
+        var go = Off("Boars");
+        var group = Boars(go);
+        Set(group, "_instanceSave", go.AddComponent<InstanceSave>());
+        go.SetActive(true);
+        Engine.Run(0.5f);
+        return group;
+    }
+
+    [Fact]
+    public void TamedAnimalSavedWithTheSlotComesBackTameAndFollows()
+    {
+        var tame = SavedGame().Ai[0].SmartAiTame;
+        tame.Tame();
+        (tame.Health.CurrentValue, tame.Hunger.CurrentValue) = (60, 70);
+        SaveController.Instance.SaveAll(SaveController.GlobalSaveId);
+        Application.Quit(); Engine.Reset(); Application.persistentDataPath = DataPath; // a new run loads the slot
+        var back = Assert.Single(SavedGame().Ai, a => a.SmartAiTame.IsTamed);
+        Assert.Equal((60, 70), ((int)back.Health.CurrentValue, (int)Math.Round(back.SmartAiTame.Hunger.CurrentValue)));
+        Engine.Run(10);
+        Assert.Equal(States.Tame, StateOf(back));
+        Assert.InRange(Vector3.Distance(back.transform.position, PlayerStats.Instance.transform.position), 2, 4);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Theory] // another kind outside the group is an enemy; its own kind, a group mate or the dead are not

@@ -5,6 +5,7 @@ using SQLite4Unity3d;
 using UnityEngine;
 using GALMEZA.Game.SaveLoadModule;
 using GALMEZA.Reusable;
+using GALMEZA.Patterns;
 
 namespace GALMEZA.Game.AI
 {
@@ -70,11 +71,13 @@ namespace GALMEZA.Game.AI
         void OnEnable()
         {
             SaveController.OnSave += OnSaveHandler;
+            SaveController.OnLoad += OnLoadHandler;
         }
 
         void OnDisable()
         {
             SaveController.OnSave -= OnSaveHandler;
+            SaveController.OnLoad -= OnLoadHandler;
         }
 
         /// <summary>
@@ -148,9 +151,24 @@ namespace GALMEZA.Game.AI
             }
         }
 
+        /// <summary>
+        /// Writes the members with the slot: the wild ones under the group's key, the tamed ones under
+        /// SMART_AI_KEY beside it. A group with none writes nothing, so on loading it spawns anew.
+        /// </summary>
         void OnSaveHandler(int saveID)
         {
             var active = Ai != null && Ai.Count > 0;
+            var key = ANIMALS_GROUP_KEY + _instanceSave;
+            SaveController.WriteKey(key, active ? SaveStates(false) : null, saveID);
+            SaveController.WriteKey(SmartAITame.SMART_AI_KEY + key, active ? SaveStates(true) : null, saveID);
+        }
+
+        string SaveStates(bool tamed) => Ai.Where(x => x.SmartAiTame.IsTamed == tamed)
+            .Select(x => new SmartAITame.TamedAnimalState(x.SmartAiTame)).ToArray().GetXML();
+
+        void OnLoadHandler(int saveID)
+        {
+            LoadGroup();
         }
 
         public void LoadGroup()
@@ -164,6 +182,39 @@ namespace GALMEZA.Game.AI
                 Debug.Log("empty str");
                 UpdateDelayRespawn(groupMaxMembers, _spawnTime);
                 return;
+            }
+
+            // The saved members take the place of the ones spawned on Awake.
+            AutoSingletonMonoBehaviour<SmartPool>.Instance.DespawnAll(Ai.Select(x => x.gameObject));
+            Ai.Clear();
+            var tamedJson = SaveController.GetKey<string>(SmartAITame.SMART_AI_KEY + keyToLoad, SaveController.GlobalSaveId);
+            StartCoroutine(Restore(animalsJson.GetObjectFromXML<SmartAITame.TamedAnimalState[]>(),
+                tamedJson.GetObjectFromXML<SmartAITame.TamedAnimalState[]>() ?? new SmartAITame.TamedAnimalState[0]));
+        }
+
+        /// <summary>
+        /// Spawns each saved member of its kind and, once its Start has filled its health, puts its saved state
+        /// back; a tamed one is tamed again first.
+        /// </summary>
+        IEnumerator Restore(SmartAITame.TamedAnimalState[] wild, SmartAITame.TamedAnimalState[] tamed)
+        {
+            var saved = wild.Concat(tamed).ToArray();
+            var animals = saved.Select(x => AutoSingletonMonoBehaviour<SmartPool>.Instance.Spawn(
+                possibleCreeps.FirstOrDefault(p => p.name + "(Clone)" == x.PrefabName) ?? CreepToSpawn,
+                transform.position, Quaternion.identity).GetComponent<SmartAI>()).ToArray();
+            foreach (var ai in animals)
+            {
+                ai.transform.parent = transform;
+                ai.Group = this;
+                Ai.Add(ai);
+            }
+
+            yield return null;
+
+            for (int i = 0; i < saved.Length; i++)
+            {
+                if (i >= wild.Length) animals[i].SmartAiTame.Tame();
+                saved[i].SetSnapshot(animals[i].SmartAiTame);
             }
         }
 
