@@ -174,9 +174,17 @@ public class HelperTests : GameTest
         foreach (var m in new[] { M.TutorialPhase1, M.TutorialPhase2, M.TutorialPhase3 }.Where(_ => tutorialDone))
             PlayerPrefs.SetInt("HELPER_COMPLETE_" + m, 1);
         SceneManager.LoadScene("GameScene");
-        Engine.Frame();
-        SceneManager.LoadScene("HelperInterface", LoadSceneMode.Additive);
         Engine.Run(1);
+    }
+
+    [Fact]
+    public void LoadedGameLoadsTheHelperWithoutTheTutorial()
+    {
+        Continue(false);
+        Assert.True(SceneManager.GetSceneByName("HelperInterface").isLoaded && Helper.UIController);
+        Assert.False(SceneManager.GetSceneByName("NewGameCutscene").isLoaded);
+        Engine.Run(5);
+        Assert.Null(Shown);
     }
 
     [Fact]

@@ -21,10 +21,12 @@ namespace Cutscenes
 
         /// <summary>
         /// Only new games load the tutorial scene, added on top of the current one.
+        /// Other games load the helper scene alone (the tutorial loads it itself), for its hints.
         /// </summary>
         private void OnPlayerStartHandler()
         {
             if (GlobalGameManager.IsNewGame) SceneManager.LoadScene ("NewGameCutscene", LoadSceneMode.Additive);
+            else SceneManager.LoadScene("HelperInterface", LoadSceneMode.Additive);
         }
     }
 }
