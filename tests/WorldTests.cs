@@ -245,7 +245,7 @@ public class WorldTests : GameTest, IDisposable
         Craft.TakeCrafted();
         Assert.Equal((1, S.Recipie), (Inv(Axe).Count, u.Panel.State));
         PlayerLevelManager.Instance.Experience = PlayerLevelManager.ExpToLevel(2);
-        Assert.Equal("1", u.CraftTab.ButtonIndicator.GetComponentInChildren<Text>(true).text); // recipe 4
+        Assert.Equal("2", u.CraftTab.ButtonIndicator.GetComponentInChildren<Text>(true).text); // recipes 4 and 6
     }
 
     [Fact]

@@ -53,7 +53,7 @@ INSERT INTO CraftPivot VALUES
  (3, 15000001, 5, 3, 1, 1),
  (4, 12000002, 1, 10, 2, 1),
  (5, 12000004, 1, 8, 3, 0),
- (6, 12000001, 1, 30, 5, 2),
+ (6, 12000001, 1, 30, 2, 2),
  (7, 16000001, 1, 3, 1, 0);
 
 CREATE TABLE CraftRecord (CraftId integer, ResourceId integer, ResourceCount integer);
@@ -70,7 +70,7 @@ INSERT INTO CraftRecord VALUES
 CREATE TABLE SourceDrop (SourceName varchar, ItemId integer, Count integer, Chance float);
 INSERT INTO SourceDrop VALUES
  ('Tree', 11000001, 3, 1), ('Tree', 14000001, 1, 0.5),
- ('Rock', 11000002, 2, 1), ('Rock', 11000004, 1, 0.3),
+ ('Rock', 11000002, 2, 1), ('Rock', 11000004, 5, 1),
  ('Boar', 14000002, 2, 1),
  ('Wolf', 14000002, 1, 1),
  ('Farm', 14000001, 3, 1), ('Farm', 17000001, 1, 1),
