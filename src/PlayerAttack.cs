@@ -233,6 +233,13 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
                 SingletonMonoBehaviour<TargetInfoUIController>.Instance.SetInto(eo.Health.Percents, eo.DisplayName);
             else Debug.LogWarning("NO TargetInfoUIController");
         }
+        // The bullet loaded before firing is spent by the shot, as the bow spends its arrow.
+        if (arrow)
+        {
+            AutoSingletonMonoBehaviour<SmartPool>.Instance.Despawn(arrow);
+            inventoryRecord.Count--;
+            inventoryRecord.EquipedCount--;
+        }
         SingletonMonoBehaviour<EquipSystem>.Instance.DisdurableWeapon(EquipedWeaponDurability, EquipedWeapon);
     }
 

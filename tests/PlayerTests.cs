@@ -187,7 +187,7 @@ public class PlayerTests : GameTest
     [Theory]
     [InlineData(12100001, 0, 90, 0)] // axe: 10
     [InlineData(12000002, 15000001, 80, 4)] // bow 15 + arrow 5, one arrow used
-    [InlineData(12000001, 15000002, 60, 5)] // pistol 40; the code spends no bullet
+    [InlineData(12000001, 15000002, 60, 4)] // pistol 40, one bullet used
     public void EachWeaponHitsTheTargetAndWears(int weapon, int supply, float health, int ammoLeft)
     {
         var panel = Obj("TargetInfo", null, 0, 0, false);
