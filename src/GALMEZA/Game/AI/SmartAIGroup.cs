@@ -200,7 +200,7 @@ namespace GALMEZA.Game.AI
         {
             var saved = wild.Concat(tamed).ToArray();
             var animals = saved.Select(x => AutoSingletonMonoBehaviour<SmartPool>.Instance.Spawn(
-                possibleCreeps.FirstOrDefault(p => p.name + "(Clone)" == x.PrefabName) ?? CreepToSpawn,
+                possibleCreeps.FirstOrDefault(p => p.name == DataBaseManager.ClearName(x.PrefabName)) ?? CreepToSpawn,
                 transform.position, Quaternion.identity).GetComponent<SmartAI>()).ToArray();
             foreach (var ai in animals)
             {
