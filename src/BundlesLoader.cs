@@ -80,6 +80,7 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
         BalanceLoader.OnBalanceLoaded -= LoadBlaanceLoaded;
         AssetBundleManager.OnAssetBundleUpdate -= OnBundlesUpdate;
         AssetBundleManager.PercentsDownloadingAsset -= _uiController.UpdateProgress;
+        AssetBundleManager.OnDownloadsDone -= OnBundlesDownloaded;
         OnBundleLoaderInitialized -= ListenAssetBundleManager;
     }
 
@@ -91,6 +92,9 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
 
     private void ListenAssetBundleManager(bool state)
     {
+        AssetBundleManager.PercentsDownloadingAsset -= _uiController.UpdateProgress;
+        AssetBundleManager.OnAssetBundleUpdate -= OnBundlesUpdate;
+        AssetBundleManager.OnDownloadsDone -= OnBundlesDownloaded;
         AssetBundleManager.PercentsDownloadingAsset += _uiController.UpdateProgress;
         AssetBundleManager.OnAssetBundleUpdate += OnBundlesUpdate;
         AssetBundleManager.OnDownloadsDone += OnBundlesDownloaded;
@@ -190,11 +194,10 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
 
                 AssetBundleManager.LoadAssetBundle(curBundle, false);
             }
-
-            PlayerPrefs.SetInt(DOWNLOADED_CONFIG_VERSION_KEY, _bundlesConfig.version);
+            // The version is kept once these downloads are done (OnBundlesDownloaded).
         }
 
-        if(!PlayerPrefs.HasKey(DOWNLOADED_CONFIG_VERSION_KEY))
+        if(!PlayerPrefs.HasKey(DOWNLOADED_CONFIG_VERSION_KEY) && !(Connected && IsUpdateRequared))
         {
             _uiController.SetTitle("Critical update failed.");
             _uiController.SetMessage("You should connect to dowload content.");
@@ -217,6 +220,8 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
 
     void OnBundlesDownloaded()
     {
+        if (Connected && _bundlesConfig.BaseBundles.All(b => b == null || AssetBundleManager.GetLoadedAssetBundle(b, out _) != null))
+            PlayerPrefs.SetInt(DOWNLOADED_CONFIG_VERSION_KEY, _bundlesConfig.version);
         _uiController.SetActive(false);
         _uiController.SetStateOffline(false);
     }
@@ -259,6 +264,9 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
         if(_downloadingErrors != null && _downloadingErrors.Count > 0)
         {
             yield return AskForRetryDownloadManifest(bundle,sceneName,mode,cancelAction);
+            // A retry loads the scene again; this load ends here.
+            _uiController.SetActive(false);
+            yield break;
         }
 
         Debug.LogWarning(" AssetBundleManager.AssetBundleManifestObject " + (AssetBundleManager.AssetBundleManifestObject == null));
@@ -280,6 +288,8 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
 
     IEnumerator AskForRetryDownloadManifest(string bundle,string sceneName,LoadSceneMode mode,UnityAction cancelAction)
     {
+        ErrorDialog.CreateInstance(this);
+        yield return new WaitUntil(() => ErrorDialog.HasInstance);
         ErrorDialog.Instance.SetError(string.Empty,"Cannot connect to destination host. Do you want to retry download?",
         ()=>
         {
@@ -312,6 +322,9 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
         {
             SetActivePanel(true,"Cant Load Budnle.");
             _uiController.SetMessage("Cant reach the server. Check your internet connection.");
+            if(!_downloadingErrors.Contains(BUDNLES_CONFIG))
+                _downloadingErrors.Add(BUDNLES_CONFIG);
+            _initManifest = null;
             yield break;
         }
         
@@ -347,6 +360,7 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
         if (assetbundle == null)
         {
             Debug.LogError("[BundlesLoader] -> AssetBundle Not Found!" + fullURL);
+            readCache.Dispose();
             _initManifest = null;
             yield break;
         }

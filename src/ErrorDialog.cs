@@ -49,7 +49,8 @@ public class ErrorDialog : MonoBehaviour
         {ErrorType.CraftSkip, "Are you sure you want to spend 5 GOLD to skip?"},
         {ErrorType.RewardNotReady, "Reward video not yet available."},
         {ErrorType.IslandLoad, "Island was loaded."},
-        {ErrorType.ServicesNotConnected, "Connect with your Google Play Services account to be able to make purchases."}
+        {ErrorType.ServicesNotConnected, "Connect with your Google Play Services account to be able to make purchases."},
+        {ErrorType.NotEnoughtCrystalls, "Not enough crystals!"}
     };
 
 	private List<ErrorType> _showWithStore = new List<ErrorType>{ErrorType.NotEnoughtMoney, ErrorType.CraftFail, ErrorType.CraftSkip, ErrorType.NotEnoughtCrystalls};
@@ -160,8 +161,7 @@ public class ErrorDialog : MonoBehaviour
     public void SetError(ErrorType error, UnityAction action = null, UnityAction canselAction = null)
     {
         string text;
-        // A type with no entry (such as NotEnoughtCrystalls) leaves text null and is only logged,
-        // not blocked.
+        // A type with no entry leaves text null and is only logged, not blocked.
         errorString.TryGetValue(error, out text);
 
 

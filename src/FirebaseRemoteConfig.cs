@@ -73,7 +73,7 @@ public class FirebaseRemoteConfig : Singleton<FirebaseRemoteConfig>
             return;
 
             _fetch = Firebase.RemoteConfig.FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-            _fetch.ContinueWith(FetchComplete);
+            _fetch.ContinueWith(FetchComplete, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     public static string GetString(string key)

@@ -17,6 +17,8 @@ public class GooglePlayUIController : MonoBehaviour
     private void OnDisable()
     {
         GooglePlayManager.OnPlayerDataRecived -= ListenPlayer;
+        if (Singleton<GooglePlayManager>.HasInstance && Singleton<GooglePlayManager>.Instance.player != null)
+            Singleton<GooglePlayManager>.Instance.player.SmallPhotoLoaded -= SetIcon;
     }
 
     private void ListenPlayer(GooglePlayerTemplate googlePlayerTemplate)
@@ -35,6 +37,7 @@ public class GooglePlayUIController : MonoBehaviour
             }
             else
             {
+                googlePlayerTemplate.SmallPhotoLoaded -= SetIcon;
                 googlePlayerTemplate.SmallPhotoLoaded += SetIcon;
             }
     }

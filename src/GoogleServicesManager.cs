@@ -83,11 +83,11 @@ public class GoogleServicesManager : SingletonMonoBehaviour<GoogleServicesManage
     }
 
     /// <summary>
-    /// Choosing YES signs in with the last account in the list; an empty list would throw here.
+    /// Choosing YES signs in with the last account in the list; with no account it does nothing.
     /// </summary>
     void SighDialogComplete(AndroidDialogResult res)
     {
-        if (res == AndroidDialogResult.YES)
+        if (res == AndroidDialogResult.YES && Singleton<GooglePlayManager>.Instance.deviceGoogleAccountList.Count > 0)
         {
             Singleton<GooglePlayConnection>.Instance.Connect(
                 Singleton<GooglePlayManager>.Instance.deviceGoogleAccountList[

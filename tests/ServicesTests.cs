@@ -129,11 +129,24 @@ public class ServicesTests : GameTest, IDisposable
         AssetBundleManager.OnDownloadsDone += () => done = true;
         Assert.True(StartUp());
         Assert.Equal(3, JsonUtility.FromJson<BundlesConfig>(File.ReadAllText(Local("BundlesConfig.txt"))).version);
-        Assert.Equal(3, PlayerPrefs.GetInt("CONFIG_VERSION"));
         Assert.Equal("12.5 MB", _size.text);
         Assert.True(Engine.RunUntil(() => done, 30));
+        Assert.Equal(3, PlayerPrefs.GetInt("CONFIG_VERSION"));
         Assert.NotNull(AssetBundleManager.GetLoadedAssetBundle("base", out _));
         Assert.Equal(1f, _progress.fillAmount);
+    }
+
+    // A base bundle that fails to download leaves no version kept, so the next start fetches it again.
+    [Fact]
+    public void FailedBaseBundleKeepsNoVersion()
+    {
+        File.Delete(Path.Combine(_dir, "base"));
+        Serve();
+        bool done = false;
+        AssetBundleManager.OnDownloadsDone += () => done = true;
+        Assert.True(StartUp());
+        Assert.True(Engine.RunUntil(() => done, 30));
+        Assert.False(PlayerPrefs.HasKey("CONFIG_VERSION"));
     }
 
     [Fact]
@@ -166,14 +179,7 @@ public class ServicesTests : GameTest, IDisposable
     public void SceneFromBundleWithRetryDialog()
     {
         File.WriteAllText(Local("BundlesConfig.txt"), File.ReadAllText(Path.Combine(_dir, "BundlesConfig.txt")));
-        Text text = null; GameObject panel = null; Button retry = null;
-        UnityEngine.SceneManagement.SceneManager.Register("ErrorScene", () =>
-        {
-            var dialog = Make<ErrorDialog>();
-            text = Make<Text>(); panel = new GameObject("panel"); panel.SetActive(false); retry = Make<Button>();
-            Set(dialog, "_titleText", Make<Text>()); Set(dialog, "_messageText", text); Set(dialog, "panel", panel);
-            Set(dialog, "ActionButton", retry.gameObject); Set(dialog, "CloseButton", Make<Button>().gameObject);
-        });
+        ErrorScene();
         Make<GameUIManager>();
         var loader = Loader();
         Engine.Run(0.1f);
@@ -189,6 +195,38 @@ public class ServicesTests : GameTest, IDisposable
         Make<GameUIManager>();
         Engine.Run(0.1f);
         Assert.NotNull(GameObject.Find("ErrorDialog"));
+    }
+
+    Text text; GameObject panel; Button retry;
+    void ErrorScene() => UnityEngine.SceneManagement.SceneManager.Register("ErrorScene", () =>
+    {
+        var dialog = Make<ErrorDialog>();
+        text = Make<Text>(); panel = new GameObject("panel"); panel.SetActive(false); retry = Make<Button>();
+        Set(dialog, "_titleText", Make<Text>()); Set(dialog, "_messageText", text); Set(dialog, "panel", panel);
+        Set(dialog, "ActionButton", retry.gameObject); Set(dialog, "CloseButton", Make<Button>().gameObject);
+    });
+
+    // In the menu, offline, with or without the config of an earlier start: the dialog asks before any
+    // scene load, and its retry loads the scene once.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void OfflineSceneLoadInTheMenuAsksToRetry(bool cachedConfig)
+    {
+        if (cachedConfig) File.WriteAllText(Local("BundlesConfig.txt"), File.ReadAllText(Path.Combine(_dir, "BundlesConfig.txt")));
+        ErrorScene();
+        var logs = new System.Collections.Generic.List<string>();
+        Application.logMessageReceived += (line, stack, type) => logs.Add(line);
+        var loader = Loader();
+        loader.StartCoroutine(loader.LoadSceneAnync("Level", "Island", UnityEngine.SceneManagement.LoadSceneMode.Additive));
+        Assert.True(Engine.RunUntil(() => panel != null && panel.activeSelf, 30));
+        Engine.Run(0.5f);
+        Assert.DoesNotContain(logs, l => l.Contains("LoadSceneAnync"));
+        Serve();
+        retry.onClick.Invoke();
+        Assert.True(Engine.RunUntil(() => GameObject.Find("IslandRoot") != null, 30));
+        Engine.Run(0.5f);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "IslandRoot");
     }
 
     void LoadFromServer(string bundle)
@@ -315,7 +353,7 @@ public class ServicesTests : GameTest, IDisposable
         if (fetched != null) File.WriteAllText(Local("firebase.txt"), fetched);
         var config = Make<FirebaseRemoteConfig>();
         Engine.Frame();
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => config.GetType().GetField("_fetch", BF).GetValue(config) == null, 5000));
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { Engine.Frame(); return config.GetType().GetField("_fetch", BF).GetValue(config) == null; }, 5000));
     }
 
     [Fact]
@@ -326,6 +364,16 @@ public class ServicesTests : GameTest, IDisposable
         Assert.Equal("on", FirebaseRemoteConfig.GetString("feature"));
         var cache = GALMEZA.Patterns.Base.XmlSerial.ReadXml<PairArray>(Local("RemoteConfig"));
         Assert.Contains(cache.pairs, p => p.key == "feature" && p.value == "on");
+    }
+
+    // The fetch is handled on the game's thread, where the engine's paths may be read.
+    [Fact]
+    public void RemoteConfigFetchIsHandledOnTheGameThread()
+    {
+        int thread = 0;
+        Application.logMessageReceived += (line, stack, type) => { if (line.StartsWith("Fetch completed")) thread = Environment.CurrentManagedThreadId; };
+        RemoteConfig("feature=on");
+        Assert.Equal(Environment.CurrentManagedThreadId, thread);
     }
 
     [Fact]

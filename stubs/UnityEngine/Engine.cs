@@ -1,10 +1,12 @@
 // Stand-in for the Unity engine API (UnityEngine): the player loop, object registry, Destroy and Instantiate.
 // HOST API (not Unity): Engine.Reset / Frame / Run / RunUntil / Prefab, Engine.Exceptions.
+// Like Unity's, the frame's thread has a SynchronizationContext: work posted to it runs in a frame, after Update.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -18,6 +20,7 @@ namespace UnityEngine
         static int _suspend, _assetDepth;
         static float _fixedAccumulator;
         static MethodInfo[] _resetters;
+        static readonly MainThreadContext _context = new MainThreadContext();
 
         /// <summary>Exceptions thrown by the game's messages and coroutines (Unity logs them and goes on).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -31,7 +34,7 @@ namespace UnityEngine
             foreach (var so in _scriptables.ToArray()) DestroyNow(so);
             _gameObjects.Clear(); _scriptables.Clear(); _destroys.Clear(); _pending.Clear();
             _suspend = 0; _assetDepth = 0; _fixedAccumulator = 0;
-            Coroutines.Clear(); Invokes.Clear(); Exceptions.Clear();
+            Coroutines.Clear(); Invokes.Clear(); Exceptions.Clear(); _context.Clear();
             AfterUpdate = null;
             // Every stand-in type's static `ResetAll()` (scenes, Resources, Input, Time, PlayerPrefs cache, ...).
             foreach (var m in _resetters ??= typeof(Engine).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
@@ -42,6 +45,8 @@ namespace UnityEngine
 
         public static void Frame(float dt = 1f / 30f)
         {
+            var outer = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(_context);
             try
             {
                 Time.BeginFrame(dt);
@@ -58,13 +63,14 @@ namespace UnityEngine
                 }
                 foreach (var c in Behaviours()) if (Runs(c)) { EnsureStarted(c); if (Runs(c)) Messages.Call(c, "Update"); }
                 try { AfterUpdate?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
+                _context.Run();
                 Invokes.Run();
                 Coroutines.Resume();
                 foreach (var c in Behaviours()) if (Runs(c) && c._started) Messages.Call(c, "LateUpdate");
                 ProcessDestroys();
                 SceneManager.ProcessPending();
             }
-            finally { Time.inFixedTimeStep = false; }
+            finally { Time.inFixedTimeStep = false; SynchronizationContext.SetSynchronizationContext(outer); }
         }
 
         public static void Run(float seconds, float dt = 1f / 30f)
@@ -276,6 +282,22 @@ namespace UnityEngine
                 cg._transform._parent = t; t._children.Add(cg._transform);
             }
             return go;
+        }
+    }
+
+    /// <summary>The main thread's SynchronizationContext (Unity's UnitySynchronizationContext): posts wait for the next frame.</summary>
+    sealed class MainThreadContext : SynchronizationContext
+    {
+        readonly Queue<(SendOrPostCallback, object)> _posted = new Queue<(SendOrPostCallback, object)>();
+        public override void Post(SendOrPostCallback d, object state) { lock (_posted) _posted.Enqueue((d, state)); }
+        public override SynchronizationContext CreateCopy() => this;
+        internal void Clear() { lock (_posted) _posted.Clear(); }
+        internal void Run()
+        {
+            (SendOrPostCallback, object)[] work;
+            lock (_posted) { work = _posted.ToArray(); _posted.Clear(); }
+            foreach (var (d, state) in work)
+                try { d(state); } catch (Exception e) { Messages.Report(e); }
         }
     }
 
