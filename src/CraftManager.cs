@@ -37,7 +37,8 @@ public class CraftManager : Singleton<CraftManager>
             return _activeWorkbench;
         }
         // Setting a workbench resumes its saved craft; clearing it resumes the global craft if one
-        // was started; recipe slots are rebuilt either way.
+        // was started, else stops the cleared workbench's craft here (it stays on the workbench);
+        // recipe slots are rebuilt either way.
         set
         {
             _activeWorkbench = value;
@@ -53,6 +54,7 @@ public class CraftManager : Singleton<CraftManager>
                 PanelUiController.SetCraftInfo(_craftingData.CraftingPivots);
                 StartCraftCoroutine(_craftingData);
             }
+            else if (_activeWorkbenchData != null) StartCraftCoroutine(null);
             RecepiesUiController.CreateSlots();
         }
     }
@@ -230,9 +232,9 @@ public class CraftManager : Singleton<CraftManager>
         StopCoroutine(_crafting);
         if (ActiveWorkbenchData != null)
         {
-            // The refund uses the current _multiplier, not the one stored in the craft data, so
-            // changing the multiplier after starting changes the refund.
-            DiscardResources(ActiveWorkbenchData.Records, true);
+            // The refund uses the multiplier stored in the craft data, the one the resources were
+            // taken with.
+            DiscardResources(ActiveWorkbenchData.Records, true, ActiveWorkbenchData.Multiplier);
             if (_activeWorkbench)
             {
                 _activeWorkbench.WorkbenchData = null;
@@ -283,13 +285,14 @@ public class CraftManager : Singleton<CraftManager>
         return CanCraftResult.Yes;
     }
 
-    public void DiscardResources(CraftRecord[] craftRecords, bool isAdd = false)
+    public void DiscardResources(CraftRecord[] craftRecords, bool isAdd = false, int multiplier = 0)
     {
         foreach (var craftRecord in craftRecords)
         {
             var invenoryRecord = DataBaseManager.GameDataBase.GetRecord<InventoryRecord, InventoryRecord>(rec => rec.Id == craftRecord.ResourceId);
-            // isAdd flips the sign, turning the deduction into a refund of the same amount.
-            if (invenoryRecord != null) invenoryRecord.Count -= craftRecord.ResourceCount * _multiplier * (isAdd ? -1 : 1);
+            // isAdd flips the sign, turning the deduction into a refund of the same amount; a
+            // multiplier of 0 means the current one.
+            if (invenoryRecord != null) invenoryRecord.Count -= craftRecord.ResourceCount * (multiplier > 0 ? multiplier : _multiplier) * (isAdd ? -1 : 1);
         }
     }
 

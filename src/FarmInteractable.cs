@@ -82,7 +82,7 @@ public class FarmInteractable : InteractableBase
                 }
             }
 
-            if (value != null) {
+            if (value != null && value != _activeFarm) {
                 FarmUIController.OnItemMoved += value.InitializeFarm;
             }
 
@@ -102,6 +102,10 @@ public class FarmInteractable : InteractableBase
         Base.SetLayer(gameObject, 29);
     }
 
+    // A plot on its own restores its saved growth here; in a state machine the machine calls Initialize.
+    public void Start() {
+        Initialize();
+    }
     public override void Initialize() {
         base.Initialize();
 
@@ -109,9 +113,10 @@ public class FarmInteractable : InteractableBase
     }
     public override void OnStateEnter() {
         // After harvesting, the drop is no longer pickable, so the saved growth timer is removed
-        // and the plot can be replanted.
+        // and the plot can be replanted; the harvest mark is cleared so a new growth is kept.
         if (DropBase.DontDestroyOnUse && !DropBase.IsPickupAble) {
             GoogleAnalyticsService.SendEvent("Farm", "Pickuped");
+            DropBase.DontDestroyOnUse = false;
             Delete();
         }
     }
@@ -130,7 +135,7 @@ public class FarmInteractable : InteractableBase
     private SimpleWorldCanvas _canvas;
 
     public void CheckSavedData() {
-        if (_instanceSave && IsGrowing) {
+        if (InstanceSave && IsGrowing) {
             InitializePlant();
         }
     }

@@ -288,13 +288,15 @@ public class Matrix<T> : UnityEngine.Object where T : MonoBehaviour
 
         UnityEngine.Debug.Log(string.Format("finalX _ {0}; finalJ _ {1}; finalZ _ {2}", finalX, finalY, finalZ));
 
-        // Only the bottom cell is checked for an existing item before writing the whole height.
-        if (Elements[Mathf.Abs(finalX)][Mathf.Abs(finalZ)][Mathf.Abs(finalY)] != null)
-        {
-            MatrixManager.Instance.PrintMatrix<T>(Elements);
-            UnityEngine.Debug.Log(string.Format("Final Pos [{0} {1} {2}]", Mathf.Abs(finalX), Mathf.Abs(finalY), Mathf.Abs(finalZ)));
-            throw new Exception("Try to change existing");
-        }
+        // Every cell of the item's height (the bottom one at least) is checked for an existing
+        // item before any is written.
+        for (int i = 0; i == 0 || i < itemSize.y; i++)
+            if (Elements[Mathf.Abs(finalX)][Mathf.Abs(finalZ)][Mathf.Abs(finalY) + i] != null)
+            {
+                MatrixManager.Instance.PrintMatrix<T>(Elements);
+                UnityEngine.Debug.Log(string.Format("Final Pos [{0} {1} {2}]", Mathf.Abs(finalX), Mathf.Abs(finalY), Mathf.Abs(finalZ)));
+                throw new Exception("Try to change existing");
+            }
 
         for (int i = 0; i < itemSize.y; i++)
         {

@@ -62,9 +62,8 @@ public class MatrixManager : Singleton<MatrixManager>
                     
                     switch (matrix[i][j][k].BuildType)
                     {
-                        // A Null type leaves obj null, and the position line below then throws on
-                        // it.
-                        case BuildType.Null:                                                        break;
+                        // A Null type gets no primitive either.
+                        case BuildType.Null:                                                        continue;
                         case BuildType.Foundation: obj = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
                         case BuildType.Floor:      obj = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
                         case BuildType.Wall:       obj = GameObject.CreatePrimitive(PrimitiveType.Sphere);break;
@@ -315,7 +314,7 @@ public class MatrixManager : Singleton<MatrixManager>
         return false;
     }
     
-    public void MoveDependencies(BuildObject buildData, Vector3 buildDataMatrixPosition, Matrix<BuildObject> matrix)
+    public void MoveDependencies(BuildObject buildData, Vector3 buildDataMatrixPosition, Matrix<BuildObject> matrix, HashSet<BuildObject> visited = null)
     {
         if (buildData == null)
         {
@@ -326,8 +325,13 @@ public class MatrixManager : Singleton<MatrixManager>
         {
             matrix = FindMatrixById(buildData.MatrixId);
         }
+        // Each piece is handled once per call, so roots that see each other do not recurse forever.
+        visited = visited ?? new HashSet<BuildObject>();
+        if (!visited.Add(buildData)) return;
         
-        DropDownElement(matrix, buildData, buildDataMatrixPosition);
+        // A piece already removed from the grid (the deleted one) is not dropped back into it.
+        if (matrix.Elements.GetElement(buildDataMatrixPosition) == buildData)
+            DropDownElement(matrix, buildData, buildDataMatrixPosition);
         
         // Uses the dot set of BuildController rather than the piece's own carcass, so every piece
         // checks the same neighbour offsets.
@@ -364,9 +368,8 @@ public class MatrixManager : Singleton<MatrixManager>
                 continue;
 
             
-            // Recurses into root neighbours. Nothing here marks visited pieces, so the recursion
-            // ends only when no root neighbour remains at a checked offset.
-            MoveDependencies(rootElement, buildDataMatrixPosition + dot.MatrixLocalDelta, matrix);
+            // Recurses into root neighbours not yet visited.
+            MoveDependencies(rootElement, buildDataMatrixPosition + dot.MatrixLocalDelta, matrix, visited);
 
         }
         

@@ -135,6 +135,7 @@ public void Start() {
     public override void OnStateEnter() {
         if (DropBase.DontDestroyOnUse && !DropBase.IsPickupAble) {
             GoogleAnalyticsService.SendEvent("Farm", "Pickuped");
+            DropBase.DontDestroyOnUse = false;
             Delete();
         }
     }
@@ -154,7 +155,7 @@ public void Start() {
     private SimpleWorldCanvas _canvas;
 
     public void CheckSavedData() {
-        if (_instanceSave && IsGrowing) {
+        if (InstanceSave && IsGrowing) {
             // Restores the overlay toward 10 for a tree that was already growing before loading.
             Lerp(10);
             InitializePlant();

@@ -168,6 +168,16 @@ public class HelperTests : GameTest
         Assert.True(player.transform.position.z < 1);
     }
 
+    [Fact]
+    public void WalkStepWithoutTheCutsceneEndsOnItsTimer()
+    {
+        Continue(false);
+        Helper.EventListener.ReportEvent(E.TutorialPhase1);
+        Assert.True(Run(() => Shown == "TutorialPhase1", 2));
+        Input.SetMouseButton(0, true);
+        Assert.True(Run(() => Helper.IsComplete(M.TutorialPhase1), 10));
+    }
+
     static void Continue(bool tutorialDone = true)
     {
         Scenes();
@@ -214,6 +224,21 @@ public class HelperTests : GameTest
         _block.onClick.Invoke();
         Engine.Run(1);
         Assert.Null(Shown);
+    }
+
+    [Fact]
+    public void UseStepRunAgainWaitsForANewPress()
+    {
+        Continue();
+        var done = 0;
+        var step = new HelperSystem.Actions.ActionTutorialPhase4(_ => done++);
+        step.Execute();
+        _controls.Use();
+        Assert.True(Run(() => done == 1, 2));
+        step.Execute();
+        Assert.False(Run(() => done == 2, 1));
+        _controls.Use();
+        Assert.True(Run(() => done == 2, 2));
     }
 
     [Theory]

@@ -148,6 +148,13 @@ public class WorldTests : GameTest, IDisposable
     }
     static GameObject TimeCanvas => Engine.Prefab("Time", go => Set(Set(go.AddComponent<SimpleWorldCanvas>(), "_text", Add<Text>("T", go.transform)), "_fill", Add<Image>("F", go.transform)));
     static float Fill(Component c) => c.GetComponentInChildren<Image>().fillAmount;
+    static FarmInteractable Farm()
+    {
+        var farm = Add<FarmInteractable>("Farm");
+        farm.worldTimeCanvas = TimeCanvas;
+        Set(farm.DropBase, "_sourceName", "Farm").IsPickupAble = false;
+        return farm;
+    }
 
     // ================= jobs =================
     [Fact]
@@ -272,6 +279,23 @@ public class WorldTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void Workbench_CraftLeftForTheMenusTab_IsTakenOnceAtItsBench()
+    {
+        var u = Scene();
+        Give(Wood, 1); Give(Fiber, 1);
+        var bench = Add<GameWorkbench>("Bench");
+        bench.WbStates = new[] { new WorkbenchState(1, Workbench.Wood) };
+        bench.Use();
+        u.Start(3);
+        u.Open(u.CraftTab); // the menu's tab clears the bench
+        Engine.Run(3.2f);
+        Craft.TakeCrafted();
+        bench.Use();
+        Craft.TakeCrafted();
+        Assert.Equal(5, Inv(15000001).Count); // arrows
+    }
+
+    [Fact]
     public void Inventory_ShowsFreeCountsTiersAndUsedLimit_SelectShowsInfoAndActions_DeleteRemoves()
     {
         var u = Scene();
@@ -318,9 +342,7 @@ public class WorldTests : GameTest, IDisposable
     {
         var u = Scene();
         Give(Seeds, 2);
-        var farm = Add<FarmInteractable>("Farm");
-        farm.worldTimeCanvas = TimeCanvas;
-        Set(farm.DropBase, "_sourceName", "Farm").IsPickupAble = false;
+        var farm = Farm();
         farm.Use();
         Assert.Equal(("Place Seeds here.", false), (u.Farm.titleText.text, u.Farm.ActionButton.interactable));
         u.Click(Seeds);
@@ -335,6 +357,36 @@ public class WorldTests : GameTest, IDisposable
         Assert.True(farm.DropBase.IsPickupAble);
         farm.DropBase.GetDrop(farm.transform.position);
         Assert.Equal(3, Inv(Apple).Count);
+    }
+
+    [Fact]
+    public void Farm_ReplantedAfterHarvest_KeepsGrowingWhenOfferedAgain()
+    {
+        var u = Scene();
+        Give(Seeds, 2);
+        var farm = Farm();
+        void Plant() { farm.Use(); u.Click(Seeds); u.Farm.InitializeFarm(); }
+        Plant();
+        Tick(3601);
+        farm.DropBase.GetDrop(farm.transform.position);
+        farm.OnStateEnter(); // the garden offers the harvested plot: its timer goes
+        Plant();
+        farm.OnStateEnter(); // and again while the new seeds grow
+        Assert.True(farm.IsGrowing);
+    }
+
+    [Fact]
+    public void Farm_GrowingWhenSaved_ShowsItsTimerAfterLoad()
+    {
+        var u = Scene();
+        Give(Seeds, 1);
+        Farm().Use(); u.Click(Seeds); u.Farm.InitializeFarm();
+        SaveController.Instance.SaveAll(0);
+        Restart();
+        Scene();
+        var farm = Farm();
+        Tick(60);
+        Assert.StartsWith("00:58:", farm.GetComponentInChildren<Text>().text);
     }
 
     [Fact]
@@ -355,6 +407,25 @@ public class WorldTests : GameTest, IDisposable
         Assert.InRange(Fill(tree), 0.49f, 0.51f);
         Tick(43201);
         Assert.Equal((false, true), (tree.IsGrowing, tree.DropBase.IsPickupAble));
+    }
+
+    [Fact]
+    public void XmasTree_GrowingWhenSaved_ShowsItsTimerAfterLoad()
+    {
+        XMassInteractable Tree()
+        {
+            Add<SaveController>("SaveController");
+            var t = Obj("XMassTree").AddComponent<InstanceSave>().gameObject.AddComponent<XMassInteractable>(); // its save found, not set
+            (t.worldTimeCanvas, t.MaterialLerp, t.DropBase.IsPickupAble) = (TimeCanvas, new Material(Shader.Find("Standard")), false);
+            Engine.Frame();
+            return t;
+        }
+        Tree().Use();
+        SaveController.Instance.SaveAll(0);
+        Restart();
+        var tree = Tree();
+        Tick(60);
+        Assert.StartsWith("23:", tree.GetComponentInChildren<Text>().text);
     }
 
     [Fact]
@@ -481,6 +552,33 @@ public class WorldTests : GameTest, IDisposable
         Assert.Equal("No delta", Assert.Throws<Exception>(() => m.ExpandMatrixWithElement(0, 0, 0, q, root)).Message);
     }
 
+    [Fact]
+    public void Grid_TallPieceRefusesACellTakenAboveItsBottom()
+    {
+        var root = Add<BuildData>("Root");
+        BuildObject p = Add<BuildObject>("P"), tall = Add<BuildObject>("Tall");
+        tall.Size = new Vector3(0, 2, 0);
+        var m = new Matrix<BuildObject>(1, root, Quaternion.identity);
+        m.ExpandMatrixWithElement(0, 2, 0, p, root);
+        Assert.Equal("Try to change existing", Assert.Throws<Exception>(() => m.ExpandMatrixWithElement(0, 1, 0, tall, root)).Message);
+        Assert.Equal(new[] { root, null, p }, m.Elements[0][0]);
+    }
+
+    [Fact]
+    public void Grid_DeletedRootLeavesTheGrid_RootsBesideEachOtherStay()
+    {
+        Builder();
+        var f = Enumerable.Range(0, 4).Select(i => Add<BuildData>("F" + i)).ToArray();
+        foreach (var r in f) r.BuildType = BuildType.Foundation;
+        var m = new Matrix<BuildObject>();
+        m.Elements = m.CreateMatrix(4, 1, 4);
+        (m.Elements[3][0][3], m.Elements[0][0][0], m.Elements[1][0][0], m.Elements[2][0][0]) = (f[0], f[1], f[2], f[3]);
+        MatrixManager.Instance.DeleteElementWithDependencies(f[0], m); // unsupported, high up
+        Assert.Empty(m.Elements.FindPositions(f[0]));
+        MatrixManager.Instance.DeleteElementWithDependencies(f[3], m); // the end of a row
+        Assert.Equal(new BuildObject[] { f[1], f[2], null, null }, m.Elements.Select(x => x[0][0]));
+    }
+
     [Theory]
     [InlineData(5, 1, CraftManager.CanCraftResult.PlayerLevel)] // needs level 3
     [InlineData(3, 1, CraftManager.CanCraftResult.Workbench)] // needs a wood bench
@@ -515,6 +613,19 @@ public class WorldTests : GameTest, IDisposable
         Engine.Frame();
         Assert.Equal(S.Take, u.Panel.State);
         Assert.InRange(Wallet.GetCurrency("SOFT"), 90, 91);
+    }
+
+    [Fact]
+    public void CraftCancel_RefundsWhatTheCraftTook_AfterTheMultiplierChanged()
+    {
+        var u = Scene();
+        Give(Wood, 20);
+        u.Open(u.CraftTab);
+        Craft.ChangeMultiplier(1);
+        u.Start(2); // two chests: 20 wood
+        Craft.ChangeMultiplier(-1);
+        Craft.CancelCraft();
+        Assert.Equal(20, Inv(Wood).Count);
     }
 
     [Fact]

@@ -42,8 +42,8 @@ namespace HelperSystem.Actions
         {
             _cutscene = Object.FindObjectOfType<NewGameCutscene>();
 
-            // With no cutscene the start position stays at the origin, and the distance check
-            // would then fail on the missing cutscene.
+            // With no cutscene the start position stays at the origin and no distance is
+            // measured, so the step ends on its timer.
             if (_cutscene != null)
                 _initialPos = _cutscene.GetPlayerPosition();
             HelperController.Instance.UIController.SetCanvasOrder(DEFAULT_CANVAS_ORDER);
@@ -81,7 +81,7 @@ namespace HelperSystem.Actions
 
         bool HasInput() => Input.GetMouseButton(0) || Input.touchCount > 0;
 
-        float GetDeltaDistance() => (_cutscene.GetPlayerPosition() - _initialPos).sqrMagnitude;
+        float GetDeltaDistance() => _cutscene != null ? (_cutscene.GetPlayerPosition() - _initialPos).sqrMagnitude : 0;
         void CompleteAction()
         {
             RaiseOnCompleteAction();

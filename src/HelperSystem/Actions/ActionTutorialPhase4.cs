@@ -12,7 +12,7 @@ namespace HelperSystem.Actions
         const int DEFAULT_CANVAS_ORDER = 10;
 
         /// <summary>
-        /// Not reset before waiting, so once set to true a later run completes on the next frame.
+        /// Reset in Execute so a repeat run waits for a new press.
         /// </summary>
         public static bool _isUseClicked;
 
@@ -24,6 +24,7 @@ namespace HelperSystem.Actions
 
         public override void Execute()
         {
+            _isUseClicked = false;
             HelperController.Instance.UIController.SetCanvasOrder(DEFAULT_CANVAS_ORDER);
             HelperController.Instance.StartCoroutine(WaitCoroutine());
         }
