@@ -99,7 +99,7 @@ public class EquipSystemUIController : UIController
         var show = _wearSlots.FirstOrDefault(x => x.Reference == equipable.EquipReference);
 
 
-        if (show == null)
+        if (show == null || !show.Slot)
         {
             Debug.LogError("Cant Show On Interface. Reference Slot Not Found. " + equipable.EquipReference);
             return;
@@ -130,21 +130,21 @@ public class EquipSystemUIController : UIController
     }
 
     /// <summary>
-    /// Looks up every equipped record as Armour to get the maximum durability, whatever kind of
-    /// item sits in the slot.
+    /// Fills each slot by its record's durability over the maximum of the item equipped there.
     /// </summary>
     public void RefreshDurability()
     {
         foreach (var item in _wearSlots)
         {
+            if (!item.Slot) continue;
             var toFind = EquipSystem.Instance.EquipedItems.FirstOrDefault(x => x.Key.EquipReference == item.Reference);
             var record = toFind.Value;
             if (record != null)
             {
-                var armourEquiped = DataBaseManager.BalanceDataBase.GetRecord<Armour, UltimateData>(x => x.Id == record.Id);
+                var equiped = toFind.Key;
 
 
-                var fillAmount = ((float)record.Durability / (float)armourEquiped.Durability);
+                var fillAmount = ((float)record.Durability / (float)equiped.Durability);
                 item.Slot.SetFill(fillAmount, DurabilityGradient.Evaluate(fillAmount));
             }
             else

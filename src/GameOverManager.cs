@@ -33,6 +33,7 @@ public class GameOverManager : SingletonMonoBehaviour<GameOverManager>
     
     private void OnDisable()
     {
+        PlayerStats.OnPlayerStart -= PlayerStart;
         if (PlayerStats.Instance)
             PlayerStats.Instance.Health.OnBecomeMin -= GameOver;
     }

@@ -163,10 +163,7 @@ public class HandsIKManager : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Both methods use the same context menu label.
-    /// </summary>
-    [ContextMenu("Set Transform To Aim")]
+    [ContextMenu("Set Aim Target")]
     private void SetAimTarget()
     {
         foreach (var pairAimIkAttackType in aimIk)

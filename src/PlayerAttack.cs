@@ -67,7 +67,7 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
         // entry with that Id.
         EquipedWeaponDurability = weapon == null ? null : DataBaseManager.GameDataBase.GetRecord<InventoryRecord, InventoryRecord>(x => x.Id == weapon.Id);
         // Any running attack is stopped so it never finishes with a weapon that is no longer
-        // equipped.
+        // equipped; its animation ends and an arrow or bullet it loaded goes back to the pool.
         if (_setAction != null)
         {
             StopCoroutine(_setAction);
@@ -77,6 +77,8 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
         {
             StopCoroutine(_attack);
             _attack = null;
+            Animator.SetBool("IsAttack", false);
+            AutoSingletonMonoBehaviour<SmartPool>.Instance.DespawnAll(ArrowDot);
         }
     }
     void FinishFishing(bool success)
@@ -144,6 +146,8 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
 
         while (Animator.GetFloat("AttackProgress") < 1) yield return null;
         while (CnControls.CnInputManager.GetButton("Screen Touch")) yield return null;
+        // The arrow flies at what is aimed at when it is released.
+        eo = this.GetHitted<EnvironmentObject>(SingletonMonoBehaviour<CrossHairUIController>.Instance.attackRay, out hit, 1f);
 
         if (arrow)
         {
@@ -151,9 +155,10 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
             if (_as)
             {
                 _as.transform.parent = null;
+                var weapon = EquipedWeapon;
                 _as.LaunchTo(eo, (reciver, sender) =>
                 {
-                    reciver.GetDamage(EquipedWeapon.Damage + BaseDamage + supplyKey.Damage, EquipedWeapon.DefensePenetration + supplyKey.DefensePenetration, transform, sender.position, null);
+                    reciver.GetDamage(weapon.Damage + BaseDamage + supplyKey.Damage, weapon.DefensePenetration + supplyKey.DefensePenetration, transform, sender.position, null);
                     SingletonMonoBehaviour<TargetInfoUIController>.Instance.SetInto(reciver.Health.Percents, reciver.DisplayName);
                 });
                 // Ammo is spent only when an arrow was actually spawned and launched; the weapon
@@ -224,7 +229,8 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
         // the wait.
         eo = this.GetHitted<EnvironmentObject>(SingletonMonoBehaviour<CrossHairUIController>.Instance.attackRay, out hit, 1f);
 
-        if (eo)
+        // Only a loaded bullet hits.
+        if (eo && arrow)
         {
             eo.GetDamage(EquipedWeapon.Damage + BaseDamage, EquipedWeapon.DefensePenetration, transform, hit.point, hit.collider);
             eo.Effector.SpawnParticles(hit);

@@ -118,9 +118,7 @@ public class PlayerLevelManager : SingletonMonoBehaviour<PlayerLevelManager>
         SaveController.OnLoad += Deserialize;
 
 
-        CraftManager.OnTakeItem += () =>
-        {
-        };
+        CraftManager.OnTakeItem += OnTakeItem;
 
         DataBaseManager.OnGetDrop += OnGetDrop;
     }
@@ -129,8 +127,13 @@ public class PlayerLevelManager : SingletonMonoBehaviour<PlayerLevelManager>
     {
         SaveController.OnSave -= Serialize;
         SaveController.OnLoad -= Deserialize;
+        CraftManager.OnTakeItem -= OnTakeItem;
 
         DataBaseManager.OnGetDrop -= OnGetDrop;
+    }
+
+    private void OnTakeItem()
+    {
     }
 
     private void OnGetDrop(System.Collections.Generic.List<InventoryRecord> list)
@@ -154,7 +157,8 @@ public class PlayerLevelManager : SingletonMonoBehaviour<PlayerLevelManager>
 
     public float GetExpToNextLevel(int experience)
     {
-        return (experience - ExpToLevel(CurrentLevel)) / (ExpToLevel(CurrentLevel+1) - ExpToLevel(CurrentLevel));
+        var level = (int)CurrentLevel;
+        return (experience - ExpToLevel(level)) / (ExpToLevel(level+1) - ExpToLevel(level));
     }
 
     private void FishingSucseed(bool state)

@@ -32,7 +32,7 @@ public class PlayerStaminaManager : MonoBehaviour
     /// </summary>
     public bool DrowStamina()
     {
-        if (SingletonMonoBehaviour<CharacterMove>.Instance.MoveState == 1 && SingletonMonoBehaviour<CharacterMove>.Instance.HorizontalInput + SingletonMonoBehaviour<CharacterMove>.Instance.VerticalInput > 0.8)
+        if (SingletonMonoBehaviour<CharacterMove>.Instance.MoveState == 1 && Mathf.Abs(SingletonMonoBehaviour<CharacterMove>.Instance.HorizontalInput) + Mathf.Abs(SingletonMonoBehaviour<CharacterMove>.Instance.VerticalInput) > 0.8)
         {
             return true;
         }

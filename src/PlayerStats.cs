@@ -263,8 +263,8 @@ public class PlayerStats : EnvironmentObject, IWater, IEat, ISaveObject
             { PLAYER_STAT_KEY+"Energy", Energy.CurrentValue }
         }, id);
 
-        // The save time is written to the global save id, but it is read back with the slot id.
-        SaveController.WriteKey(PLAYER_STAT_KEY + "EnergyTime", TimeManager.CurrentDateTime, SaveController.GlobalSaveId);
+        // The save time is written to the slot, where the load reads it back.
+        SaveController.WriteKey(PLAYER_STAT_KEY + "EnergyTime", TimeManager.CurrentDateTime, id);
     }
 
     public void OnLoadHandler(int id)

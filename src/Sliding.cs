@@ -55,9 +55,9 @@ public class Sliding
     private void GroundCheck(CharacterController cc)
     {
         Debug.DrawRay(cc.transform.position, Vector3.down, Color.magenta);
-        // The ray length is the distance from the controller centre down to the centre of the
-        // bottom hemisphere, e.g. height 2 and radius 0.5 give 0.5.
-        if (Physics.RaycastNonAlloc(cc.transform.position, -Vector3.up, rayHit, cc.height / 2 - cc.radius, ~0, QueryTriggerInteraction.Ignore) > 0)
+        // The ray goes down from the controller centre as far as its height, half of it past its
+        // bottom, e.g. height 2 and radius 0.5 reach the ground under slopes up to about 70 degrees.
+        if (Physics.RaycastNonAlloc(cc.transform.TransformPoint(cc.center), -Vector3.up, rayHit, cc.height, ~0, QueryTriggerInteraction.Ignore) > 0)
         {
             Debug.DrawRay(rayHit[0].point, rayHit[0].normal, Color.yellow);
             _groundContactNormal = rayHit[0].normal;

@@ -94,29 +94,33 @@ public class PlayerTests : GameTest
         Assert.Equal((h + 300, hp + 20, e + 20, 1, 1), (Stats.Hunger.CurrentValue, HP, Stats.Energy.CurrentValue, meat.Count, wood.Count));
     }
 
-    [Fact]
-    public void StatsAndPlaceLoadWithEnergyGainedAway()
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)] // not the current slot: the save time goes with the slot all the same
+    public void StatsAndPlaceLoadWithEnergyGainedAway(int slot)
     {
         var go = Player();
         Stats.Health.CurrentValue = 300; Stats.Hunger.CurrentValue = 700; Stats.Thirst.CurrentValue = 1000; Stats.Energy.CurrentValue = 50;
         go.transform.position = new Vector3(5, 0, 7); go.transform.eulerAngles = new Vector3(0, 90, 0);
-        SaveController.Instance.SaveAll(0);
+        SaveController.Instance.SaveAll(slot);
         Engine.Frame(3600);
         Stats.SetMaxStats(); go.transform.position = go.transform.eulerAngles = Vector3.zero;
-        SaveController.Instance.LoadAll(0);
+        SaveController.Instance.LoadAll(slot); SaveController.GlobalSaveId = 0;
         Assert.Equal((300f, 700f, 1000f, 62f), (HP, Stats.Hunger.CurrentValue, Stats.Thirst.CurrentValue, Stats.Energy.CurrentValue));
         Assert.Equal("(5.00, 0.00, 7.00)(0.00, 90.00, 0.00)", go.transform.position.ToString() + go.transform.eulerAngles);
         Run(.5f); // the body keeps the loaded facing as it turns to the look
         Assert.Equal(90, go.transform.eulerAngles.y, 1);
     }
 
-    [Fact]
-    public void StaminaDrainsRunningOrSwimmingAndRefills()
+    [Theory]
+    [InlineData(1)]
+    [InlineData(-1)] // backward
+    public void StaminaDrainsRunningOrSwimmingAndRefills(float forward)
     {
         Player();
         float p = 1; Action<float> h = v => p = v;
         PlayerStaminaManager.OnStaminaPercentsChange += h;
-        UserControl.Instance.OnSetRun(true); CnInputManager.SetAxis("Vertical", 1);
+        UserControl.Instance.OnSetRun(true); CnInputManager.SetAxis("Vertical", forward);
         Run(2);
         Assert.Equal(.98f, p, 2);
         CnInputManager.SetAxis("Vertical", 0); Engine.Frame(.25f);
@@ -149,6 +153,7 @@ public class PlayerTests : GameTest
         Player();
         PlayerLevelManager.Instance.Experience = 20;
         Assert.Equal(3.328f, PlayerLevelManager.Instance.CurrentLevel, 2);
+        Assert.Equal(.328f, PlayerLevelManager.Instance.GetExpToNextLevel(20), 2); // of the way from level 3 to 4
     }
 
     InputField Name()
@@ -173,13 +178,13 @@ public class PlayerTests : GameTest
     }
 
     // A touch on the pad aimed at a target 1.5 m ahead; the attack clip plays as the example's player has it.
-    T Swing<T>(string target) where T : Component
+    T Swing<T>(string target, Action held = null) where T : Component
     {
         var c = Add<BoxCollider>(target, null, 1.7f, 1.5f); c.isTrigger = typeof(T) == typeof(DropBase);
         var t = c.gameObject.AddComponent<T>(); Add<CrossHairUIController>("CrossHair");
         Anim.runtimeAnimatorController = new RuntimeAnimatorController { condition = "IsAttack", curve = "AttackProgress",
             keys = new[] { new Vector2(0, 0), new Vector2(.3f, 1), new Vector2(.6f, 1), new Vector2(.9f, 0) } };
-        CnInputManager.SetButton("Screen Touch", true); Engine.Frame(.25f); CnInputManager.SetButton("Screen Touch", false);
+        CnInputManager.SetButton("Screen Touch", true); Engine.Frame(.25f); held?.Invoke(); CnInputManager.SetButton("Screen Touch", false);
         Run(1.25f);
         return t;
     }
@@ -224,6 +229,23 @@ public class PlayerTests : GameTest
         Assert.Equal((tip, 100f), (Tip.text, boar.Health.CurrentValue));
     }
 
+    [Fact]
+    public void PistolShootsOnlyWithBulletsEquipped()
+    {
+        Player();
+        Menu.Equip(Item(12000001, 1)); Menu.TakeSupply(Item(15000001, 5));
+        Assert.Equal(100f, Swing<EnvironmentObject>("Boar").Health.CurrentValue);
+    }
+
+    [Fact]
+    public void AnotherWeaponTakenWhileTheBowIsDrawnEndsTheShot()
+    {
+        Player();
+        Menu.Equip(Item(12000002, 1)); Menu.TakeSupply(Item(15000001, 5));
+        Swing<EnvironmentObject>("Boar", () => Menu.Equip(Item(12100001, 1)));
+        Assert.Equal((false, 0, 0f), (Anim.GetBool("IsAttack"), Attack.ArrowDot.childCount, Anim.GetFloat("AttackProgress")));
+    }
+
     [Theory]
     [InlineData(1, false)]
     [InlineData(2, true)]
@@ -250,6 +272,7 @@ public class PlayerTests : GameTest
         ui.SetActive(true);
         InventoryRecord axe = Item(12100001, 1), helmet = Item(13000001, 1), arrows = Item(15000001, 5);
         Menu.Equip(axe); Menu.Equip(helmet); Menu.TakeSupply(arrows);
+        ui.GetComponent<EquipSystemUIController>().RefreshDurability(); // a weapon and a supply are no armour
         Assert.Equal((1, 1, 5, 30, "Axe(Clone)", 3f), (axe.EquipedCount, helmet.EquipedCount, arrows.EquipedCount, axe.Durability, EquipSystem.Instance.WeaponSpawSpot.GetChild(0).name, Anim.GetFloat("AttackState")));
         Assert.Equal((icon, 1f, "5"), (s[0].SlotImage.sprite, s[0].Fill.fillAmount, s[1].CountText.text));
         s[0].OnClick(); s[1].OnClick();
@@ -300,6 +323,15 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void SlidesWithTheControllersOwnCentreAndSize()
+    {
+        var slope = Add<BoxCollider>("Slope"); slope.size = new Vector3(20, 1, 20); slope.transform.rotation = Quaternion.Euler(60, 0, 0);
+        var cc = Add<CharacterController>("Body", null, 3); cc.Move(Vector3.down * 5);
+        var y = cc.transform.position.y; new Sliding().Slide(cc, 1);
+        Assert.True(cc.transform.position.y < y - 1, cc.transform.position.ToString()); // down the slope
+    }
+
+    [Fact]
     public void DeathCountsDownPayingOrWaitingRespawnsAtSpawnOrBed()
     {
         var root = Obj("UI", null, 0, 0, false);
@@ -324,5 +356,14 @@ public class PlayerTests : GameTest
         Stats.GetDamage(1000, 0); Engine.Frame(200);
         over.RespawnNow(); // the countdown is over: free
         Assert.Equal((11, new Vector3(5, 0, 5), 29), (Wallet.GetCurrency("SOFT"), Move.transform.position, bed.gameObject.layer));
+    }
+
+    [Fact]
+    public void GameOverManagerOfALeftSceneTakesNoDeath()
+    {
+        UnityEngine.Object.Destroy(Add<GameOverManager>("GameOverManager").gameObject); Engine.Frame();
+        Player();
+        Stats.GetDamage(1000, 0); Engine.Frame(.25f);
+        Assert.False(Anim.GetBool("Dead"));
     }
 }
