@@ -210,6 +210,8 @@ public class SmartAITame : InteractableBase
 
     void OnDisable()
     {
+        // A disabled or destroyed animal stops taking the feed.
+        if (_currentTame == this) CurrentTame = null;
     }
 
     void Update()

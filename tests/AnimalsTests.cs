@@ -84,10 +84,50 @@ public class AnimalsTests : GameTest
         Engine.Run(11, 0.25f);
         Assert.True(group.Ai.Count == 0 && members.All(a => !a.gameObject.activeSelf));
         Engine.Run(leader.Data.SpawnTime, 0.25f);
-        var back = Assert.Single(group.Ai);
+        Assert.Equal(members.Count, group.Ai.Count); // one back a pass, the first after SpawnTime
+        var back = group.Ai[0];
         Engine.Run(2.5f);
         Assert.True(back.IsHitable && back.TargetObject == player);
         Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void DelayedRespawnAddsAMemberAndLeavesTheOthersAsTheyAre()
+    {
+        var go = Off("Boars");
+        var group = Boars(go);
+        UnityEngine.Random.InitState(1); // two boars
+        go.SetActive(true);
+        Engine.Run(0.5f);
+        var hurt = group.Ai[1];
+        hurt.Health.CurrentValue = 50;
+        group.UpdateDelayRespawn(1, 0);
+        Assert.Equal(3, group.Ai.Count);
+        Assert.InRange(hurt.Health.CurrentValue, 50, 51);
+    }
+
+    [Fact]
+    public void FollowerGivenItsLeaderTakesTheLeadersTarget()
+    {
+        var (player, leader, follower) = (Player(new Vector3(5, 0, 0)), Lone("Boar", 0), Lone("Boar", -2));
+        Engine.Frame();
+        follower.Leader = leader.transform;
+        Engine.Run(4.5f);
+        Assert.Same(player, leader.TargetObject);
+        Assert.Same(player, follower.TargetObject);
+    }
+
+    [Fact]
+    public void SpeedEasesAgainAfterTheAnimalIsSwitchedOffMidEase()
+    {
+        var (player, boar) = (Player(new Vector3(30, 0, 0)), Lone("Boar", 0));
+        Engine.Frame();
+        boar.TargetObject = player; // pursued at the run speed
+        Engine.Run(0.2f);
+        boar.gameObject.SetActive(false);
+        boar.gameObject.SetActive(true);
+        Engine.Run(3);
+        Assert.Equal(boar.Data.RunSpeed, boar.NavAgent.speed, 1);
     }
 
     [Fact]
@@ -334,6 +374,24 @@ public class AnimalsTests : GameTest
         ui.BackToGame();
         Engine.Run(1);
         Assert.True(!ui.Panel.activeSelf && !map.camera.gameObject.activeSelf && head.activeSelf && GameObject.Find("GameCanvas").activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TripEndsWhenTheBoatLeavesMidTrip()
+    {
+        MapSide();
+        var boat = Boat(new Vector3(5, 0, 0));
+        Engine.Run(0.5f);
+        var (info, wolf) = (GlobalMapController.Instance.infoPanel, GameObject.Find("WolfIsland").GetComponent<IslandInfo>());
+        var timer = Object.FindObjectOfType<PathManager>().GetComponentInChildren<Text>();
+        info.SetInfo(wolf);
+        info.SwimButton(false);
+        Assert.True(timer.enabled);
+        boat.gameObject.SetActive(false);
+        BoatManager.Instance.SetActive(boat, false); // a boat switched off leaves the manager
+        Engine.Run(1);
+        Assert.False(timer.enabled);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -239,6 +239,13 @@ namespace GALMEZA.Game.AI
             _Behaviour.UpdateStateMachine();
         }
 
+        private void OnDisable()
+        {
+            // Switching the object off stops its coroutines, the speed lerp among them, so the handle is dropped
+            // and the next LerpSpeed starts the lerp again.
+            _lerpingSpeed = null;
+        }
+
         #endregion
 
         public Transform Leader
@@ -517,9 +524,9 @@ namespace GALMEZA.Game.AI
 
                 // A follower copies the leader's target only when the leader has one. Otherwise it
                 // keeps its previous TargetObject.
-                if (_leaderAI != null && _leaderAI.TargetObject != null) //если нет то уже следуем следуем за лидером
+                if (leaderAI != null && leaderAI.TargetObject != null) //если нет то уже следуем следуем за лидером
                 {
-                    TargetObject = _leaderAI.TargetObject;
+                    TargetObject = leaderAI.TargetObject;
                 }
             }
 

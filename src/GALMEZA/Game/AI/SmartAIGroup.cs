@@ -78,6 +78,8 @@ namespace GALMEZA.Game.AI
         {
             SaveController.OnSave -= OnSaveHandler;
             SaveController.OnLoad -= OnLoadHandler;
+            // Switching the object off stops the respawn coroutine; the next UpdateDelayRespawn starts it again.
+            _delayRespawn = null;
         }
 
         /// <summary>
@@ -98,13 +100,12 @@ namespace GALMEZA.Game.AI
         }
 
         /// <summary>
-        /// Tops the group up to a random size from 1 to groupMaxMembers. If the group already has
-        /// that many or more, spawnCount is zero or negative and nothing spawns; e.g. 2 members and
-        /// a roll of 3 spawns one.
+        /// Adds a random number of members, from 1 to groupMaxMembers; e.g. a roll of 3 spawns three.
         /// </summary>
         public void SpawnAi(GameObject prefab, int groupMaxMembers, float maxScale)
         {
-            int spawnCount = Random.Range(1, groupMaxMembers + 1) - Ai.Count;
+            int spawnCount = Random.Range(1, groupMaxMembers + 1);
+            int first = Ai.Count;
 
             for (int i = 0; i < spawnCount; i++)
             {
@@ -126,9 +127,9 @@ namespace GALMEZA.Game.AI
                 Ai.Add(ai);
             }
 
-            // Every member, old and new, is re-activated and has its leader cleared, so NewLeader
-            // must run afterwards to restore leaders.
-            foreach (var ai in Ai)
+            // Each new member is activated and has its leader cleared, so the Leader getter asks
+            // NewLeader for one; the members already in the group keep their state.
+            foreach (var ai in Ai.Skip(first))
 			{
 				ai.SetActive(true);
                 ai.Group = this;
@@ -234,8 +235,8 @@ namespace GALMEZA.Game.AI
                     yield return null;
                 }
 
-                // Passing 1 as the group size means this only spawns when the group is empty.
-                SpawnAi(CreepToSpawn, 1, .5f);
+                // One member a pass while the group is under groupMaxMembers.
+                if (Ai.Count < groupMaxMembers) SpawnAi(CreepToSpawn, 1, .5f);
 
                 SpawnCount--;
                 _currentSpawnTimer = _spawnTime;
