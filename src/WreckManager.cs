@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GALMEZA.Game.GlobalMap;
 using UnityEngine;
 
@@ -68,9 +69,11 @@ public class GameTimeEvent : MonoBehaviour
 
         if (TimeEvent.IsActive())
         {
-            // A random wreck is taken from the manager's pool; AddEvent ignores this if the key is
-            // already active, so repeated checks keep the first pick.
-            manager.AddEvent(EVENT_KEY, manager.Awalible.PeekRandom());
+            // A random wreck that no other event shows is taken from the manager's pool (none free: no
+            // wreck yet); AddEvent ignores this if the key is already active, so repeated checks keep the
+            // first pick.
+            var free = manager.Awalible.Except(manager.Active.Values).ToArray();
+            if (free.Length > 0) manager.AddEvent(EVENT_KEY, free.PeekRandom());
         }
 
         if (TimeEvent.IsEnded())

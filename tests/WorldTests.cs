@@ -453,6 +453,18 @@ public class WorldTests : GameTest, IDisposable
         Assert.Single(wrecks.Awalible, w => w.info.pointer.gameObject.activeSelf);
     }
 
+    [Fact]
+    public void Wrecks_TwoEventsAtOnce_EachShowsItsOwnWreck()
+    {
+        Add<SaveController>("SaveController");
+        var wrecks = MapScene("Wreck", "Wreck2");
+        wrecks.AllEvents = new GameTimeEvent[] { wrecks.AllEvents[0], wrecks.gameObject.AddComponent<RegularWreckEvent>() };
+        UnityEngine.Random.InitState(1); // both picks fall on one wreck when any may be taken
+        wrecks.Initialize();
+        Assert.Equal(2, wrecks.Active.Count);
+        Assert.All(wrecks.Awalible, w => Assert.True(w.info.pointer.gameObject.activeSelf));
+    }
+
     // ================= rules =================
     [Theory]
     [InlineData(BuildType.Foundation, 0, false), InlineData(BuildType.Foundation, 1, true)]

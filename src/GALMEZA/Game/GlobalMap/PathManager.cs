@@ -135,8 +135,8 @@ namespace GALMEZA.Game.GlobalMap
                 yield return null;
             }
             // After arrival the agent speed is set to 200 and the arrival time recomputed before
-            // the data is dropped.
-            UpdateNavMeshSpeed(200);
+            // the data is dropped; a boat gone mid-trip has no agent left to set.
+            if (BoatManager.Instance.BoatController) UpdateNavMeshSpeed(200);
             Debug.Log(data._arrivalTime + " " + TimeManager.CurrentDateTime);
             Debug.Log(string.Format("{0} {1} ", span.TotalSeconds, !BoatManager.Instance.BoatController));
             data = null;
