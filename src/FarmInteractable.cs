@@ -148,8 +148,8 @@ public class FarmInteractable : InteractableBase
             _canvas.Init(Camera.main);
         }
 
-        // Each call adds another subscription; calling it twice makes progress update twice per
-        // tick.
+        // Subscribed once however often it is called (Start and the garden may both restore it).
+        PlayerStats.OnPlayerUpdate -= UpdateProgress;
         PlayerStats.OnPlayerUpdate += UpdateProgress;
         GoogleAnalyticsService.SendEvent("Farm", "Initialize");
 
