@@ -30,8 +30,8 @@ public class CloudSavesLoader : AutoSingletonMonoBehaviour<CloudSavesLoader>
     private void Initialize(int i = 0)
     {
         Debug.Log("[CloudSavesLoader] -> Initialize");
-        // Keys carry the save id, for example "SaveSlot2" when GlobalSaveId is 2; the database
-        // entry's path does not include the id.
+        // Keys carry the save id, for example "SaveSlot2" when GlobalSaveId is 2; each key is also
+        // its file's name in the save folder (the database's through gameDataBaseName).
         saveFiles = new Dictionary<string, string>
         {
             {
