@@ -198,6 +198,18 @@ public class AnimalsTests : GameTest
     }
 
     [Fact]
+    public void TamedMemberStaysTameWhenItsGroupChoosesANewLeader()
+    {
+        UnityEngine.Random.InitState(1); // two boars
+        var group = SavedGame();
+        var (leader, tame) = (group.Ai[0], group.Ai[1].SmartAiTame);
+        tame.Tame();
+        leader.GetDamage(1000, 0, PlayerStats.Instance.transform);
+        Engine.Run(12, 0.25f); // the dead leader leaves the group
+        Assert.True(tame.IsTamed);
+    }
+
+    [Fact]
     public void TamedAnimalSavedWithTheSlotComesBackTameAndFollows()
     {
         var tame = SavedGame().Ai[0].SmartAiTame;

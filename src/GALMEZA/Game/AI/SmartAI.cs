@@ -388,6 +388,9 @@ namespace GALMEZA.Game.AI
 
         public void SetLeader(Transform newLeader)
         {
+            // A tamed animal, led by the player rather than by an animal, keeps its leader when the
+            // group elects a new one.
+            if (_leader && !_leader.GetComponent<SmartAI>()) return;
             _leader = newLeader;
             _leaderAI = _leader.GetComponent<SmartAI>();
         }
