@@ -114,6 +114,8 @@ public class SmartAITame : InteractableBase
     public void Tame()
 	{
 		Entity.Leader = AutoSingletonMonoBehaviour<PlayerAttack>.Instance.transform;
+        // The wild members follow a new leader, not the tamed one.
+        if (Entity.Group) Entity.Group.NewLeader();
     
         Entity.SmartAiTame.Init(Entity, 100, 100); 
         Health.CurrentValue = Health.MaxValue;

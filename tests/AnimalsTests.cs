@@ -210,6 +210,18 @@ public class AnimalsTests : GameTest
     }
 
     [Fact]
+    public void TamedGroupLeaderLeadsNoWildMember()
+    {
+        UnityEngine.Random.InitState(1); // two boars
+        var group = SavedGame();
+        var (leader, wild) = (group.Ai[0], group.Ai[1]);
+        Assert.Same(leader.transform, wild.Leader);
+        leader.SmartAiTame.Tame();
+        Engine.Frame();
+        Assert.Same(wild.transform, wild.Leader);
+    }
+
+    [Fact]
     public void TamedAnimalSavedWithTheSlotComesBackTameAndFollows()
     {
         var tame = SavedGame().Ai[0].SmartAiTame;

@@ -386,11 +386,15 @@ namespace GALMEZA.Game.AI
             return true;
         }
 
+        /// <summary>
+        /// A tamed animal: led by the player rather than by an animal. Reads the field, so no leader is elected.
+        /// </summary>
+        public bool IsPlayerLed => _leader && !_leader.GetComponent<SmartAI>();
+
         public void SetLeader(Transform newLeader)
         {
-            // A tamed animal, led by the player rather than by an animal, keeps its leader when the
-            // group elects a new one.
-            if (_leader && !_leader.GetComponent<SmartAI>()) return;
+            // A tamed animal keeps its leader when the group elects a new one.
+            if (IsPlayerLed) return;
             _leader = newLeader;
             _leaderAI = _leader.GetComponent<SmartAI>();
         }

@@ -83,13 +83,13 @@ namespace GALMEZA.Game.AI
         }
 
         /// <summary>
-        /// The leader is the first member still hitable; with none left, members keep their
-        /// previous leader.
+        /// The leader is the first member still hitable and not tamed; with none left, members keep
+        /// their previous leader.
         /// </summary>
         public void NewLeader()
         {
             _groupLeader = null;
-            _groupLeader = Ai.FirstOrDefault(x => x.IsHitable);
+            _groupLeader = Ai.FirstOrDefault(x => x.IsHitable && !x.IsPlayerLed);
 
             if (_groupLeader == null) { return; }
 
