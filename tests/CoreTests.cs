@@ -7,7 +7,7 @@ using GALMEZA.Reusable;
 using UnityEngine;
 using Xunit;
 
-// Issue 4 (core): save slots across runs, stable instance ids, ranged values, the state machine.
+// Save slots across runs, stable instance ids, ranged values, the state machine.
 public class CoreTests : GameTest
 {
     // A new run of the program: quitting closes what is open, then everything in the engine goes.

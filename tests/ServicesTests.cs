@@ -12,7 +12,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 10: bundles from a folder served over HTTP on loopback, saved games, remote config, sign-in.
+// Bundles from a folder served over HTTP on loopback, saved games, remote config, sign-in.
 // (The player name over saved games is tested in PlayerActionTests.)
 public class ServicesTests : GameTest, IDisposable
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using S = AmbientSoundState;
 
-// Issue 12: the ambient and additive sounds that follow the camera's sound zone.
+// The ambient and additive sounds that follow the camera's sound zone.
 public class SoundTests : GameTest
 {
     Transform _camera;
