@@ -89,16 +89,16 @@ public class GameUIManager : UIControllerParent
     }
 
     /// <summary>
-    /// Reports go.Name, so go must not be null.
+    /// Reports controller.Name, so controller must not be null.
     /// </summary>
-    public override void SetActiveController(UIController go)
+    public override void SetActiveController(UIController controller)
     {
-        Debug.Log("SetActive" + go);
-        base.SetActiveController(go);
+        Debug.Log("SetActive" + controller);
+        base.SetActiveController(controller);
 
         if (OnChangeActive != null)
         {
-            OnChangeActive(go.Name);
+            OnChangeActive(controller.Name);
         }
     }
 
