@@ -331,7 +331,7 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
         SetActivePanel(true,"Loading manifest.");
 
         string fullURL = AssetBundleManager.BaseDownloadingURL + _bundlesConfig.ManifestBundlesName;
-        WWW readCache =  WWW.LoadFromCacheOrDownload(fullURL,(int)(_bundlesConfig.version)); //returns cache or http request
+        WWW readCache =  WWW.LoadFromCacheOrDownload(fullURL,_bundlesConfig.version); //returns cache or http request
 
         Debug.Log("[BundlesLoader] -> InitializeManifest: " + Connected + _bundlesConfig.version + "  "  + fullURL);
 
