@@ -355,7 +355,6 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
             yield break;
         }
 
-        AssetBundle assetBundle = readCache.assetBundle;
         AssetBundle assetbundle = readCache.assetBundle;
         if (assetbundle == null)
         {
@@ -371,7 +370,7 @@ public class BundlesLoader : SingletonMonoBehaviour<BundlesLoader>
             {yield return null;}
 
         if(!(request.asset is AssetBundleManifest))
-            Debug.LogError("[BundlesLoader] -> :"+fullURL+": Manifest not foung in bunle " + assetBundle.name);
+            Debug.LogError("[BundlesLoader] -> :"+fullURL+": Manifest not foung in bunle " + assetbundle.name);
 
         AssetBundleManager.AssetBundleManifestObject = request.asset as AssetBundleManifest;
         
