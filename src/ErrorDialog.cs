@@ -138,7 +138,7 @@ public class ErrorDialog : MonoBehaviour
         title = Localization.GetValueWithinCategory("Error.", title);
         RemoveListeners(CloseButton);
         CloseButton.SetActive(true);
-        (CloseButton.GetComponent<Button>().onClick as UnityEvent).AddListener( canselAction ?? _closePanelAction);
+        CloseButton.GetComponent<Button>().onClick.AddListener( canselAction ?? _closePanelAction);
         _messageText.text =  message;
         _titleText.text = title;
 
@@ -146,7 +146,7 @@ public class ErrorDialog : MonoBehaviour
         {
             RemoveListeners(ActionButton);
             ActionButton.SetActive(true);
-            (ActionButton.GetComponent<Button>().onClick as UnityEvent).AddListener( action);
+            ActionButton.GetComponent<Button>().onClick.AddListener( action);
         }
         else
         {
@@ -185,7 +185,7 @@ public class ErrorDialog : MonoBehaviour
 	
     void RemoveListeners(GameObject go)
     {
-        (go.GetComponent<Button>().onClick as UnityEvent).RemoveAllListeners();
+        go.GetComponent<Button>().onClick.RemoveAllListeners();
     }
 
     public void SetActive(bool state)
