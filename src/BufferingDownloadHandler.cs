@@ -78,8 +78,7 @@ public class BufferingDownloadHandler : DownloadHandlerScript
                 string nFile = string.Empty;
                 foreach(byte nByte in _buffer)
                 {
-                    char curChar = Convert.ToChar(nByte);
-                    nFile+=curChar;
+                    nFile+=Convert.ToChar(nByte);
                 }
                 Debug.Log("File Size got : " + nFile);
                 FileSize = Convert.ToInt32(nFile);
