@@ -27,7 +27,7 @@ public class CloudSavesLoader : AutoSingletonMonoBehaviour<CloudSavesLoader>
     /// The int parameter lets this method subscribe to OnSaveIdChange; the value is ignored and
     /// GlobalSaveId is read instead.
     /// </summary>
-    private void Initialize(int i = 0)
+    private void Initialize(int saveId = 0)
     {
         Debug.Log("[CloudSavesLoader] -> Initialize");
         // Keys carry the save id, for example "SaveSlot2" when GlobalSaveId is 2; each key is also
