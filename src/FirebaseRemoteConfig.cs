@@ -141,8 +141,8 @@ public class FirebaseRemoteConfig : Singleton<FirebaseRemoteConfig>
     void Log()
     {
         Debug.Log("[Remote Config] Keys " + Firebase.RemoteConfig.FirebaseRemoteConfig.Keys.Count());
-        foreach(string str in Firebase.RemoteConfig.FirebaseRemoteConfig.Keys)
-            Debug.Log( str + " " + Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue(str).StringValue);
+        foreach(string key in Firebase.RemoteConfig.FirebaseRemoteConfig.Keys)
+            Debug.Log( key + " " + Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue(key).StringValue);
 
     }
 
@@ -151,9 +151,9 @@ public class FirebaseRemoteConfig : Singleton<FirebaseRemoteConfig>
         Debug.Log("[RemoteConfig]  SaveToFile " );
         Pair[] pairs = new Pair[Firebase.RemoteConfig.FirebaseRemoteConfig.Keys.Count()];
         int counter = 0;
-        foreach(string str in Firebase.RemoteConfig.FirebaseRemoteConfig.Keys)
+        foreach(string key in Firebase.RemoteConfig.FirebaseRemoteConfig.Keys)
         {
-            pairs[counter] = new Pair(str,Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue(str).StringValue);
+            pairs[counter] = new Pair(key,Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue(key).StringValue);
             counter++;
         }
 
