@@ -85,10 +85,9 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
 
     static GP_Snapshot Read(string name)
     {
-        var path = PathOf(name);
         return new GP_Snapshot
         {
-            bytes = File.ReadAllBytes(path),
+            bytes = File.ReadAllBytes(PathOf(name)),
             meta = new GP_SnapshotMeta { Title = name }
         };
     }

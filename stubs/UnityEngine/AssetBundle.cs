@@ -94,8 +94,7 @@ namespace UnityEngine
             if (_assets.TryGetValue(key, out var a)) return a;
             var bytes = _entries[key];
             var text = Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
-            var file = Path.GetFileName(key);
-            if (string.Equals(file, "AssetBundleManifest", StringComparison.OrdinalIgnoreCase)) a = AssetBundleManifest.Parse(text);
+            if (string.Equals(Path.GetFileName(key), "AssetBundleManifest", StringComparison.OrdinalIgnoreCase)) a = AssetBundleManifest.Parse(text);
             else if (key.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase)) a = Resources.Load(text.Trim());
             else if (key.EndsWith(".unity", StringComparison.OrdinalIgnoreCase)) a = null;
             else a = new TextAsset(bytes) { name = Path.GetFileNameWithoutExtension(key) };

@@ -235,8 +235,7 @@ namespace UnityEngine
             if (src == null)
             {
                 var copy = Cloner.New(original.GetType()) as Object;
-                var m = new Dictionary<Object, Object> { [original] = copy };
-                Cloner.CopyFields(original, copy, m);
+                Cloner.CopyFields(original, copy, new Dictionary<Object, Object> { [original] = copy });
                 copy.name = original.name + "(Clone)";
                 if (copy is ScriptableObject so) ScriptableObject.Register(so);
                 return copy;

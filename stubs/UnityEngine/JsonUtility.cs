@@ -80,10 +80,7 @@ namespace UnityEngine
             if (e.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON must represent an object type.");
             foreach (var f in Fields(obj.GetType()))
                 if (e.TryGetProperty(f.Name, out var p))
-                {
-                    var cur = f.GetValue(obj);
-                    f.SetValue(obj, Read(p, f.FieldType, cur));
-                }
+                    f.SetValue(obj, Read(p, f.FieldType, f.GetValue(obj)));
         }
 
         static object Read(JsonElement e, Type t, object current)

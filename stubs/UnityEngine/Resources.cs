@@ -40,7 +40,7 @@ namespace UnityEngine
             if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
             {
                 var file = FindFile(path);
-                if (file != null) { var t = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(Norm(path)) }; return t; }
+                if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(Norm(path)) };
             }
             return null;
         }

@@ -85,8 +85,7 @@ namespace UnityEngine
             if (worldPositionStays)
             {
                 position = wp; rotation = wr;
-                var ps = p == null ? Vector3.one : p.lossyScale;
-                localScale = Div(ws, ps);
+                localScale = Div(ws, p == null ? Vector3.one : p.lossyScale);
             }
             Engine.RefreshTree(_go);
         }
