@@ -165,8 +165,7 @@ static class Program
             }
             try
             {
-                var r = m.Invoke(c, args);
-                if (r is IEnumerator e) c.StartCoroutine(e);
+                if (m.Invoke(c, args) is IEnumerator e) c.StartCoroutine(e);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return;
