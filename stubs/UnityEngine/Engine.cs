@@ -51,22 +51,22 @@ namespace UnityEngine
             {
                 Time.BeginFrame(dt);
                 SceneManager.ProcessPending(includeAsync: true);
-                foreach (var c in Behaviours()) EnsureStarted(c);
+                foreach (var c in SceneComponents()) EnsureStarted(c);
                 _fixedAccumulator += Time.deltaTime;
                 int steps = 0;
                 while (_fixedAccumulator >= Time.fixedDeltaTime - 1e-6f && steps++ < 10)
                 {
                     _fixedAccumulator -= Time.fixedDeltaTime;
                     Time.inFixedTimeStep = true;
-                    foreach (var c in Behaviours()) if (Runs(c)) { EnsureStarted(c); Messages.Call(c, "FixedUpdate"); }
+                    foreach (var c in SceneComponents()) if (Runs(c)) { EnsureStarted(c); Messages.Call(c, "FixedUpdate"); }
                     Time.inFixedTimeStep = false;
                 }
-                foreach (var c in Behaviours()) if (Runs(c)) { EnsureStarted(c); if (Runs(c)) Messages.Call(c, "Update"); }
+                foreach (var c in SceneComponents()) if (Runs(c)) { EnsureStarted(c); if (Runs(c)) Messages.Call(c, "Update"); }
                 try { AfterUpdate?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
                 _context.Run();
                 Invokes.Run();
                 Coroutines.Resume();
-                foreach (var c in Behaviours()) if (Runs(c) && c._started) Messages.Call(c, "LateUpdate");
+                foreach (var c in SceneComponents()) if (Runs(c) && c._started) Messages.Call(c, "LateUpdate");
                 ProcessDestroys();
                 SceneManager.ProcessPending();
             }
@@ -127,7 +127,7 @@ namespace UnityEngine
             }
             foreach (var so in _scriptables.ToArray()) if (!so._destroyed && type.IsInstanceOfType(so)) yield return so;
         }
-        static List<Component> Behaviours()
+        static List<Component> SceneComponents()
         {
             var list = new List<Component>();
             foreach (var go in _gameObjects.ToArray()) if (!go._destroyed && !go._isAsset) list.AddRange(go._components);
