@@ -180,10 +180,7 @@ namespace UnityEngine
         }
         public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
     }
-}
 
-namespace UnityEngine
-{
     /// <summary>Editor scene-view drawing: nothing is drawn (only the colour is kept).</summary>
     public static class Gizmos
     {
