@@ -8,7 +8,7 @@ using GALMEZA.Patterns;
 using UnityEngine;
 using Xunit;
 
-// Issue 5 (database): balance rows at start, the inventory kept with the save, its limit, the wallet.
+// Database: balance rows at start, the inventory kept with the save, its limit, the wallet.
 public class DatabaseTests : GameTest
 {
     const int Wood = 11000001, Stone = 11000002, Apple = 14000001;

@@ -20,7 +20,7 @@ using M = HelperSystem.HelperMessageType;
 using E = HelperSystem.HelperEventType;
 using N = GameUIManager.ControllerNames;
 
-// Issue 12: the new-game cutscene, the tutorial helper and its hints, joined as the scenes join them.
+// The new-game cutscene, the tutorial helper and its hints, joined as the scenes join them.
 public class HelperTests : GameTest
 {
     internal static GameObject Obj(string n, Transform p = null, bool on = true, float y = 0, float z = 0)

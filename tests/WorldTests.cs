@@ -20,7 +20,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 using S = CraftPanelUIController.CraftStates;
 
-// Issue 8 (world): one test a job, from its handler, in scenes joined as the game scene joins them; then the rules.
+// World: one test a job, from its handler, in scenes joined as the game scene joins them; then the rules.
 public class WorldTests : GameTest, IDisposable
 {
     const int Wood = 11000001, Stone = 11000002, Fiber = 11000003, Axe = 12100001, Apple = 14000001, Seeds = 17000001, ChestItem = 18000001, FoundationItem = 18000002;
