@@ -76,9 +76,9 @@ public class InventoryUIController : UIController
             CreateSlots(lastType);
     }
 
-    public void UpdateOnUnequip(Weapon armour)
+    public void UpdateOnUnequip(Weapon weapon)
     {
-        if (armour == null)
+        if (weapon == null)
             CreateSlots(lastType);
     }
 
