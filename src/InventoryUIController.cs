@@ -227,14 +227,14 @@ public class InventoryUIController : UIController
     /// Opens a five-cell row under the row of the clicked slot, with the item card in the middle
     /// cell. A null slot only closes the open card.
     /// </summary>
-    public void CreateInfoSlot(SimpleUISlot transform)
+    public void CreateInfoSlot(SimpleUISlot itemSlot)
     {
         DespawnInfoSlot();
 
-        if (transform == null)
+        if (itemSlot == null)
             return;
 
-        var indexOf = _inventorySlots.FindIndex(x=> x == transform);
+        var indexOf = _inventorySlots.FindIndex(x=> x == itemSlot);
 
         // Points at the start of the next row of five, e.g. index 7 gives 10 and index 10 gives
         // 15.
@@ -260,7 +260,7 @@ public class InventoryUIController : UIController
                 var slot = go.GetComponent<DesciptedUISlot>();
                 slot.Clear();
 
-                var record = transform.OnClickData as InventoryRecord;
+                var record = itemSlot.OnClickData as InventoryRecord;
 
                 slot.Init(Localization.GetValueWithinCategory("Item.", DataBaseManager.ClearName(record.Name)), null,
                      default, 0);
