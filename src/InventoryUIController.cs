@@ -150,10 +150,10 @@ public class InventoryUIController : UIController
 
             // Tier above 0 picks a border colour from TirColors, indexed by tier, so the array
             // must cover every tier.
-            int num = UltimateDataService.ToItemTir(rec.Id);
-            if (num > 0)
+            int tier = UltimateDataService.ToItemTir(rec.Id);
+            if (tier > 0)
             {
-                uiSlot.Border(true, uiSlot.TirColors[num]);
+                uiSlot.Border(true, uiSlot.TirColors[tier]);
             }
         }
 
@@ -163,15 +163,15 @@ public class InventoryUIController : UIController
 
         // A last slot always shows used/limit capacity with the plus sprite, and its click does
         // nothing.
-        var go_ = AutoSingletonMonoBehaviour<SmartPool>.Instance
+        var capacityObject = AutoSingletonMonoBehaviour<SmartPool>.Instance
                  .Spawn(_slotPrefab, _rootTransform, Vector3.one);
-        var uiSlot_ = go_.GetComponent<SimpleUISlot>();
-        _inventorySlots.Add(uiSlot_);
-        uiSlot_.Clear();
+        var capacitySlot = capacityObject.GetComponent<SimpleUISlot>();
+        _inventorySlots.Add(capacitySlot);
+        capacitySlot.Clear();
 
-        uiSlot_.Init(string.Format("{0}/{1}", GALMEZA.Patterns.Singleton<DataBaseManager>.Instance.TotalInventorySlots(), DataBaseManager.INVENTORY_LIMIT), plusSprite,
+        capacitySlot.Init(string.Format("{0}/{1}", GALMEZA.Patterns.Singleton<DataBaseManager>.Instance.TotalInventorySlots(), DataBaseManager.INVENTORY_LIMIT), plusSprite,
              Color.white, 0);
-        uiSlot_.SetCallback(null, (obj) =>
+        capacitySlot.SetCallback(null, (obj) =>
         {
 
         });
