@@ -99,7 +99,7 @@ public class FarmInteractable : InteractableBase
     }
 
     public void OnEnable() {
-        Base.SetLayer(gameObject, 29);
+        Base.SetLayer(gameObject, LayerEnum.GameInteractable);
     }
 
     // A plot on its own restores its saved growth here; in a state machine the machine calls Initialize.

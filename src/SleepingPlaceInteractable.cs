@@ -43,7 +43,7 @@ public class SleepingPlaceInteractable : InteractableBase
     private void OnEnable()
     {
         // Sets the layer on all children as well, unlike the farm and tree, which call SetLayer.
-        GALMEZA.Patterns.Base.SetLayerRecursive(gameObject, 29);
+        GALMEZA.Patterns.Base.SetLayerRecursive(gameObject, (int)LayerEnum.GameInteractable);
     }
     public Transform layingPosition;
     public void SetLaying()

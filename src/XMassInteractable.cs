@@ -121,7 +121,7 @@ public class XMassInteractable : InteractableBase
         // Subscribed on enable, so progress is checked every player update even before growth
         // starts; UpdateProgress guards with IsGrowing.
         PlayerStats.OnPlayerUpdate += UpdateProgress;
-        Base.SetLayer(gameObject, 29);
+        Base.SetLayer(gameObject, LayerEnum.GameInteractable);
     }
 
 public void Start() {

@@ -97,7 +97,7 @@ namespace GALMEZA.Game.Chests
             capacity = DataBaseManager.BalanceDataBase.GetRecord<global::Game.DataBase.Chest, UltimateData>(x => x.Id == id).Capasity;
             _canInteract = true;
             // Layer 29 is set here so that initialized chests end up on that layer.
-            Base.SetLayer (gameObject, 29);
+            Base.SetLayer (gameObject, LayerEnum.GameInteractable);
         }
 
         // Validators.
