@@ -15,8 +15,8 @@ namespace HelperSystem.Utils {
 
         private static List<int> _itemsCanEquip = new List<int>()
         {
-            3,
-            2
+            (int)ItemTypes.Armour,
+            (int)ItemTypes.Weapon
         };
 
         /// <summary>
