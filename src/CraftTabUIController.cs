@@ -16,9 +16,9 @@ public class CraftTabUIController : UIController
     {
         ButtonIndicator.Indicate(null);
         CraftManager.Instance.ActiveWorkbench = null;
-        foreach (var VARIABLE in _uiControllers)
+        foreach (var controller in _uiControllers)
         {
-            VARIABLE.Initialize();
+            controller.Initialize();
         }
     }
 }
