@@ -55,7 +55,7 @@ public class MatrixManager : Singleton<MatrixManager>
             {
                 for (int k = 0; k < matrix[i][j].Length; k++)
                 {
-                    GameObject obj = null;
+                    GameObject primitive = null;
                     // Empty cells get no primitive.
                     if (matrix[i][j][k] == null)
                         continue;
@@ -64,22 +64,22 @@ public class MatrixManager : Singleton<MatrixManager>
                     {
                         // A Null type gets no primitive either.
                         case BuildType.Null:                                                        continue;
-                        case BuildType.Foundation: obj = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
-                        case BuildType.Floor:      obj = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
-                        case BuildType.Wall:       obj = GameObject.CreatePrimitive(PrimitiveType.Sphere);break;
-                        case BuildType.Stairs:     obj = GameObject.CreatePrimitive(PrimitiveType.Quad);break;
-                        case BuildType.Pole:       obj = GameObject.CreatePrimitive(PrimitiveType.Cylinder);break;
-                        case BuildType.Roof:       obj = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
+                        case BuildType.Foundation: primitive = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
+                        case BuildType.Floor:      primitive = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
+                        case BuildType.Wall:       primitive = GameObject.CreatePrimitive(PrimitiveType.Sphere);break;
+                        case BuildType.Stairs:     primitive = GameObject.CreatePrimitive(PrimitiveType.Quad);break;
+                        case BuildType.Pole:       primitive = GameObject.CreatePrimitive(PrimitiveType.Cylinder);break;
+                        case BuildType.Roof:       primitive = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
                         default:
-                            obj = GameObject.CreatePrimitive(PrimitiveType.Cube);
+                            primitive = GameObject.CreatePrimitive(PrimitiveType.Cube);
                             Debug.Log("Type not found.");
                             break;
                     }
                     
-                    debugPrimitives.Add(obj);
+                    debugPrimitives.Add(primitive);
                     // Index order is [i][j][k] but the primitive goes to (j, k, i), so the first
                     // index is placed on the world z axis.
-                    obj.transform.position = new Vector3(j, k, i);
+                    primitive.transform.position = new Vector3(j, k, i);
                 }
             }
         }
