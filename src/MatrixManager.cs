@@ -387,17 +387,17 @@ public class MatrixManager : Singleton<MatrixManager>
                 return null;
             case BuildType.Wall :
                 // Looks at non-null cells at the top of the piece, spanning x and z but not y.
-                var lol        = matrix.NotNullElements(matrixPosition + buildObject.Size, (Vector3.one - Vector3.up));
-                Debug.Log(buildObject.BuildType+" "+ lol);
-                return lol;
+                var wallDependencies = matrix.NotNullElements(matrixPosition + buildObject.Size, (Vector3.one - Vector3.up));
+                Debug.Log(buildObject.BuildType+" "+ wallDependencies);
+                return wallDependencies;
             case BuildType.Stairs :
                 return null;
             case BuildType.Pole :
                 
-                var obj_pole = matrix.NotNullElements(matrixPosition + buildObject.Size, (Vector3.one - Vector3.up));
-                Debug.Log(buildObject.BuildType+" "+ obj_pole.Count + " "+ (matrixPosition + buildObject.Size + Vector3.up));
+                var poleDependencies = matrix.NotNullElements(matrixPosition + buildObject.Size, (Vector3.one - Vector3.up));
+                Debug.Log(buildObject.BuildType+" "+ poleDependencies.Count + " "+ (matrixPosition + buildObject.Size + Vector3.up));
 
-                return obj_pole;
+                return poleDependencies;
             
             case BuildType.Roof :
                 return null;
@@ -445,8 +445,8 @@ public class MatrixManager : Singleton<MatrixManager>
             case BuildType.Stairs :
                 break;
             case BuildType.Pole :
-                var lol        = matrix.NotNullCount(matrixPosition - Vector3.up, (Vector3.one - Vector3.up));
-                if (lol == 0) return false;
+                var countForPole        = matrix.NotNullCount(matrixPosition - Vector3.up, (Vector3.one - Vector3.up));
+                if (countForPole == 0) return false;
                 break;
             
             case BuildType.Roof :
