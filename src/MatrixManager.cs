@@ -466,25 +466,25 @@ public class MatrixManager : Singleton<MatrixManager>
     {
         // Takes occupied cells within 2 steps on x and z, except cells where the x and z offsets
         // are equal, which drops the piece's own cell and its diagonals.
-        var nulls = matrix.NotNullElementsPositions
+        var neighbours = matrix.NotNullElementsPositions
                 (matrixPosition, (Vector3.right + Vector3.forward) * 2)
            .Where(x => (x.second - matrixPosition).x != (x.second - matrixPosition).z).ToList();
 
-        Debug.LogWarning($"{matrixPosition} Not Null elements {nulls.Count}");
+        Debug.LogWarning($"{matrixPosition} Not Null elements {neighbours.Count}");
         
         // This array is sized to the matches but never filled, so callers get default vectors.
-        var setActiveCombiny = new Vector3[nulls.Count];
-        for (int i = 0; i < nulls.Count; i++)
+        var setActiveCombiny = new Vector3[neighbours.Count];
+        for (int i = 0; i < neighbours.Count; i++)
         {
             Debug.LogWarning($"[BuildObject] SetActiveCombines SELF {matrix.MatrixRotation}");
             // The offset from the neighbour to this piece is turned by the grid rotation into a
             // world direction; the neighbour's join then gets the opposite direction.
-            buildObject.SetActiveCombines(matrix.MatrixRotation * (matrixPosition - nulls[i].second), false);
+            buildObject.SetActiveCombines(matrix.MatrixRotation * (matrixPosition - neighbours[i].second), false);
         }
-        for (int i = 0; i < nulls.Count; i++)
+        for (int i = 0; i < neighbours.Count; i++)
         {
             Debug.LogWarning($"[BuildObject] SetActiveCombines elements {matrix.MatrixRotation}");
-            nulls[i].first.SetActiveCombines(matrix.MatrixRotation * (nulls[i].second - matrixPosition), false);
+            neighbours[i].first.SetActiveCombines(matrix.MatrixRotation * (neighbours[i].second - matrixPosition), false);
         }
 
         return setActiveCombiny;
@@ -495,14 +495,14 @@ public class MatrixManager : Singleton<MatrixManager>
     /// </summary>
     public static void DeactivateCombinesNearby(Matrix<BuildObject> matrix, BuildObject buildObject,Vector3 matrixPosition)
     {
-        var nulls = matrix.NotNullElementsPositions
+        var neighbours = matrix.NotNullElementsPositions
                 (matrixPosition, (Vector3.right + Vector3.forward) * 2)
            .Where(x => (x.second - matrixPosition).x != (x.second - matrixPosition).z).ToList();
 
-        for (int i = 0; i < nulls.Count; i++)
+        for (int i = 0; i < neighbours.Count; i++)
         {
             Debug.LogWarning($"[BuildObject] SetActiveCombines SELF {matrix.MatrixRotation}");
-            buildObject.SetActiveCombines(matrix.MatrixRotation * (matrixPosition - nulls[i].second), false);
+            buildObject.SetActiveCombines(matrix.MatrixRotation * (matrixPosition - neighbours[i].second), false);
         }
     }
 
