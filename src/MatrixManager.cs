@@ -592,7 +592,7 @@ public class MatrixManager : Singleton<MatrixManager>
                             matrix.Id,
                             obj.gameObject.name.Split('(')[0], obj.transform.position, obj.transform.rotation.eulerAngles, 
                             $"({matrix.Elements.Length},{matrix.Elements[j][k].Length},{matrix.Elements[j].Length})",
-                            $"({j},{s},{k})", (bool)obj.InstanceSave ? obj.InstanceSave.HandlerId : 0));
+                            $"({j},{s},{k})", obj.InstanceSave ? obj.InstanceSave.HandlerId : 0));
                     }
                 }
             }
