@@ -30,8 +30,7 @@ public class MatrixManager : Singleton<MatrixManager>
     {
         // Returns null when no grid has this id, and callers below dereference the result without
         // checking.
-        Matrix<BuildObject> found = MatrixList.FirstOrDefault(matrix => matrix.Id == id);
-        return found;
+        return MatrixList.FirstOrDefault(matrix => matrix.Id == id);
     }
     
     private static readonly List<GameObject> debugPrimitives = new List<GameObject>(10);
