@@ -85,14 +85,14 @@ public class Matrix<T> : UnityEngine.Object where T : MonoBehaviour
                 continue;
             }
 
-            UnityEngine.Object uo = Resources.Load("BuildPrimitives/" + DataBaseManager.GetResourcesPath(sm[i].ObjectId));
-            if (uo == null)
+            UnityEngine.Object prefab = Resources.Load("BuildPrimitives/" + DataBaseManager.GetResourcesPath(sm[i].ObjectId));
+            if (prefab == null)
             {
                 UnityEngine.Debug.Log("[MATRIX] Try to spawn Null |" + sm[i].ObjectId + "|");
             }
             else
             {
-                UnityEngine.GameObject go = Instantiate(uo) as UnityEngine.GameObject;
+                UnityEngine.GameObject go = Instantiate(prefab) as UnityEngine.GameObject;
                 go.transform.position = sm[i].parsedPosition;
                 go.transform.rotation = Quaternion.Euler(sm[i].eulerRotation);
                 BuildObject cube = go.GetComponent<BuildObject>();
@@ -119,19 +119,19 @@ public class Matrix<T> : UnityEngine.Object where T : MonoBehaviour
         }
 
         // This cast succeeds only when T is BuildObject.
-        BuildObject[][][] temp = this.Elements as BuildObject[][][];
-        for (int x = 0; x < temp.Length; x++)
+        BuildObject[][][] pieces = this.Elements as BuildObject[][][];
+        for (int x = 0; x < pieces.Length; x++)
         {
-            var temp1 = temp[x];
-            for (int z = 0; z < temp1.Length; z++)
+            var slice = pieces[x];
+            for (int z = 0; z < slice.Length; z++)
             {
-                for (int y = 0; y < temp1[z].Length; y++)
+                for (int y = 0; y < slice[z].Length; y++)
                 {
-                    if (temp1[z][y] != null)
+                    if (slice[z][y] != null)
                     {
                         // The position is passed as (x, y, z) even though the array is indexed
                         // [x][z][y].
-                        MatrixManager.DeactivateCombinesNearby(this as Matrix<BuildObject>, temp1[z][y], new Vector3(x,y,z));
+                        MatrixManager.DeactivateCombinesNearby(this as Matrix<BuildObject>, slice[z][y], new Vector3(x,y,z));
                     }
                     
                 }
