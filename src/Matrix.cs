@@ -187,7 +187,7 @@ public class Matrix<T> : UnityEngine.Object where T : MonoBehaviour
             int newX = Elements.Length + Mathf.Abs(xDelta);
             int newZ = Elements[0].Length + Mathf.Abs(zDelta);
             int newY = Elements[0][0].Length + Mathf.Abs(yDelta);
-            T[][][] tmp = this.CreateMatrix(newX, newZ, newY);
+            T[][][] expanded = this.CreateMatrix(newX, newZ, newY);
 
             //смещение
             int _x = 0;
@@ -219,12 +219,12 @@ public class Matrix<T> : UnityEngine.Object where T : MonoBehaviour
                 {
                     for (int k = 0; k < Elements[i][j].Length; k++)
                     {
-                        tmp[i + _x][j + _z][k + _y] = Elements[i][j][k];
+                        expanded[i + _x][j + _z][k + _y] = Elements[i][j][k];
                     }
                 }
             }
 
-            Elements = tmp;
+            Elements = expanded;
         }
     }
 
@@ -232,24 +232,24 @@ public class Matrix<T> : UnityEngine.Object where T : MonoBehaviour
     /// Dimensions are taken from the first slices, which is valid because the grid is always
     /// rectangular.
     /// </summary>
-    public static bool CheckOutOfRange(int x, int y, int z, T[][][] mas)
+    public static bool CheckOutOfRange(int x, int y, int z, T[][][] matrix)
     {
         if (x < 0 || z < 0 || y < 0)
         {
             return true;
         }
 
-        if (mas.Length - 1 < x)
+        if (matrix.Length - 1 < x)
         {
             return true;
         }
 
-        if (mas[0].Length - 1 < z)
+        if (matrix[0].Length - 1 < z)
         {
             return true;
         }
 
-        if (mas[0][0].Length - 1 < y)
+        if (matrix[0][0].Length - 1 < y)
         {
             return true;
         }
