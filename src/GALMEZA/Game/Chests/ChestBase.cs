@@ -42,9 +42,9 @@ namespace GALMEZA.Game.Chests
         /// <summary>
         /// Shares the list reference instead of copying the items.
         /// </summary>
-        private void ChestRefresh(ChestBase db_ch)
+        private void ChestRefresh(ChestBase chest)
         {
-            itemsListChest = db_ch.itemsListChest;
+            itemsListChest = chest.itemsListChest;
         }
 
         public override void Use()

@@ -101,7 +101,7 @@ namespace GALMEZA.Game.Chests
             (
                 _recordToAdd,
                 (ChestRecord rec) => rec.Id == _recordToAdd.Id && rec.HandlerId == _recordToAdd.HandlerId,
-                (record, record1) => record + record1
+                (existing, added) => existing + added
             );
             Debug.Log("MoveToChest");
             OnChestUpdate?.Invoke(ActiveChest);
@@ -121,7 +121,7 @@ namespace GALMEZA.Game.Chests
             (
                 _recordToAdd,
                 (InventoryRecord rec) => rec.Id == _recordToAdd.Id,
-                (record, record1) => record + record1
+                (existing, added) => existing + added
             );
             Debug.Log("MoveToInventory");
             OnChestUpdate?.Invoke(ActiveChest);
