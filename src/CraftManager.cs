@@ -59,9 +59,9 @@ public class CraftManager : Singleton<CraftManager>
         }
     }
 
-    public void SetActiveWorkbench(GameWorkbench gwb)
+    public void SetActiveWorkbench(GameWorkbench workbench)
     {
-        ActiveWorkbench = gwb;
+        ActiveWorkbench = workbench;
         GameUIManager.Instance.SetActiveController<PlayerCanvasUIController>().SetActiveController<CraftTabUIController>();
     }
 
