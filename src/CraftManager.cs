@@ -182,14 +182,12 @@ public class CraftManager : Singleton<CraftManager>
 
     public List<CraftPivot> GetAvalibleRecepies(int wbType = 0)
     {
-        var records = DataBaseManager.BalanceDataBase.GetRecords<CraftPivot, CraftPivot>(x => x.WorkbenchType == wbType).ToList();
-        return records;
+        return DataBaseManager.BalanceDataBase.GetRecords<CraftPivot, CraftPivot>(x => x.WorkbenchType == wbType).ToList();
     }
 
     public List<CraftPivot> GetAvalibleRecepiesByLevel(int playerLevel = 100)
     {
-        var records = DataBaseManager.BalanceDataBase.GetRecords<CraftPivot, CraftPivot>(x => x.PlayerLevel <= playerLevel).ToList();
-        return records;
+        return DataBaseManager.BalanceDataBase.GetRecords<CraftPivot, CraftPivot>(x => x.PlayerLevel <= playerLevel).ToList();
     }
 
     #endregion
@@ -461,8 +459,7 @@ public class CraftManager : Singleton<CraftManager>
     {
         // Null data skips the write, so cleared crafts rely on DeleteData to drop the old key.
         if (data == null) return;
-        var encodedString = data.GetXML();
-        SaveController.WriteKey(key, encodedString, SaveController.GlobalSaveId);
+        SaveController.WriteKey(key, data.GetXML(), SaveController.GlobalSaveId);
     }
 
     void DeleteData(string key)
