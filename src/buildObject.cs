@@ -62,7 +62,7 @@ public class BuildObject : MonoBehaviour, IMatrixPart
             return;
         }
 
-        Extensions.GameObjectVector3Pair goManager = null;
+        Extensions.GameObjectVector3Pair match = null;
         foreach (Extensions.GameObjectVector3Pair item in combineDeactivate)
         {
             // Stored offsets are half steps relative to the piece, so they are doubled and turned
@@ -73,14 +73,14 @@ public class BuildObject : MonoBehaviour, IMatrixPart
             bool isFound = GALMEZA.Patterns.Base.Round(trs, 0.1f) == GALMEZA.Patterns.Base.Round(worldSpaceCombines, 0.1f);
             if (isFound)
             {
-                goManager = item;
+                match = item;
                 break;
             }
         }
 
-        if (goManager != null && goManager.first != null)
+        if (match != null && match.first != null)
         {
-            goManager.first.SetActive(false);
+            match.first.SetActive(false);
         }
     }
 
