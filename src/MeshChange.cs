@@ -11,7 +11,7 @@ public class MeshChange : MonoBehaviour
     [SerializeField] bool cut;
     [SerializeField] bool empty;
     [SerializeField] GameObject cut_obj;
-    int i;
+    int current;
     [SerializeField] Vector3 deltaCut = Vector3.zero;
 
     void Update()
@@ -25,8 +25,8 @@ public class MeshChange : MonoBehaviour
         if (empty)
         {
             empty = !empty;
-            // Setting i to -1 makes the next call step to index 0.
-            i = -1;
+            // Setting current to -1 makes the next call step to index 0.
+            current = -1;
             Next();
         }
 
@@ -54,14 +54,14 @@ public class MeshChange : MonoBehaviour
 
     public void Next()
     {
-        i++;
+        current++;
         // Stops at the last renderer rather than wrapping around.
-        i = Mathf.Clamp(i, 0, renderers.Length - 1);
+        current = Mathf.Clamp(current, 0, renderers.Length - 1);
         foreach (var item in renderers)
         {
             if (item == null)
                 continue;
-            item.enabled = renderers[i] == item;
+            item.enabled = renderers[current] == item;
         }
     }
 
@@ -72,7 +72,7 @@ public class MeshChange : MonoBehaviour
 
     public int GetCurrentCut()
     {
-        return i;
+        return current;
     }
 
     public Vector3 GetCutPosition()
