@@ -15,8 +15,8 @@ namespace GameUI.Quest {
         /// </summary>
         public List<QuestUnit> GetCollection() {
             List<QuestUnit> quests = new List<QuestUnit>();
-            foreach (int quest in _tracker.CompletedQuests) {
-                quests.Add(_tracker.GetQuest(quest));
+            foreach (int questId in _tracker.CompletedQuests) {
+                quests.Add(_tracker.GetQuest(questId));
             }
             return quests;
         }
