@@ -64,11 +64,11 @@ namespace GALMEZA.Game.Farm.UI
             }
             // Only the item whose id matches currentItemName can be placed, e.g. selecting wood
             // while the panel wants "Seeds" leaves the button off.
-            bool setActive = inventory != null && inventory.Id == DataBaseManager.NameToId(currentItemName);
+            bool canPlace = inventory != null && inventory.Id == DataBaseManager.NameToId(currentItemName);
 
             // A null farm or tame counts as passing its check, so the button depends only on the
             // item when neither target is set.
-            ActionButton.interactable = setActive && CheckFarm() && CheckAnimal();
+            ActionButton.interactable = canPlace && CheckFarm() && CheckAnimal();
         }
 
         /// <summary>
