@@ -76,9 +76,9 @@ public class InventoryUIController : UIController
             CreateSlots(lastType);
     }
 
-    public void UpdateOnUnequip(Weapon armour)
+    public void UpdateOnUnequip(Weapon weapon)
     {
-        if (armour == null)
+        if (weapon == null)
             CreateSlots(lastType);
     }
 
@@ -150,10 +150,10 @@ public class InventoryUIController : UIController
 
             // Tier above 0 picks a border colour from TirColors, indexed by tier, so the array
             // must cover every tier.
-            int num = UltimateDataService.ToItemTir(rec.Id);
-            if (num > 0)
+            int tier = UltimateDataService.ToItemTir(rec.Id);
+            if (tier > 0)
             {
-                uiSlot.Border(true, uiSlot.TirColors[num]);
+                uiSlot.Border(true, uiSlot.TirColors[tier]);
             }
         }
 
@@ -163,15 +163,15 @@ public class InventoryUIController : UIController
 
         // A last slot always shows used/limit capacity with the plus sprite, and its click does
         // nothing.
-        var go_ = AutoSingletonMonoBehaviour<SmartPool>.Instance
+        var capacityObject = AutoSingletonMonoBehaviour<SmartPool>.Instance
                  .Spawn(_slotPrefab, _rootTransform, Vector3.one);
-        var uiSlot_ = go_.GetComponent<SimpleUISlot>();
-        _inventorySlots.Add(uiSlot_);
-        uiSlot_.Clear();
+        var capacitySlot = capacityObject.GetComponent<SimpleUISlot>();
+        _inventorySlots.Add(capacitySlot);
+        capacitySlot.Clear();
 
-        uiSlot_.Init(string.Format("{0}/{1}", GALMEZA.Patterns.Singleton<DataBaseManager>.Instance.TotalInventorySlots(), DataBaseManager.INVENTORY_LIMIT), plusSprite,
+        capacitySlot.Init(string.Format("{0}/{1}", GALMEZA.Patterns.Singleton<DataBaseManager>.Instance.TotalInventorySlots(), DataBaseManager.INVENTORY_LIMIT), plusSprite,
              Color.white, 0);
-        uiSlot_.SetCallback(null, (obj) =>
+        capacitySlot.SetCallback(null, (obj) =>
         {
 
         });
@@ -227,14 +227,14 @@ public class InventoryUIController : UIController
     /// Opens a five-cell row under the row of the clicked slot, with the item card in the middle
     /// cell. A null slot only closes the open card.
     /// </summary>
-    public void CreateInfoSlot(SimpleUISlot transform)
+    public void CreateInfoSlot(SimpleUISlot itemSlot)
     {
         DespawnInfoSlot();
 
-        if (transform == null)
+        if (itemSlot == null)
             return;
 
-        var indexOf = _inventorySlots.FindIndex(x=> x == transform);
+        var indexOf = _inventorySlots.FindIndex(x=> x == itemSlot);
 
         // Points at the start of the next row of five, e.g. index 7 gives 10 and index 10 gives
         // 15.
@@ -260,7 +260,7 @@ public class InventoryUIController : UIController
                 var slot = go.GetComponent<DesciptedUISlot>();
                 slot.Clear();
 
-                var record = transform.OnClickData as InventoryRecord;
+                var record = itemSlot.OnClickData as InventoryRecord;
 
                 slot.Init(Localization.GetValueWithinCategory("Item.", DataBaseManager.ClearName(record.Name)), null,
                      default, 0);

@@ -85,14 +85,14 @@ public class Matrix<T> : UnityEngine.Object where T : MonoBehaviour
                 continue;
             }
 
-            UnityEngine.Object uo = Resources.Load("BuildPrimitives/" + DataBaseManager.GetResourcesPath(sm[i].ObjectId));
-            if (uo == null)
+            UnityEngine.Object prefab = Resources.Load("BuildPrimitives/" + DataBaseManager.GetResourcesPath(sm[i].ObjectId));
+            if (prefab == null)
             {
                 UnityEngine.Debug.Log("[MATRIX] Try to spawn Null |" + sm[i].ObjectId + "|");
             }
             else
             {
-                UnityEngine.GameObject go = Instantiate(uo) as UnityEngine.GameObject;
+                UnityEngine.GameObject go = Instantiate(prefab) as UnityEngine.GameObject;
                 go.transform.position = sm[i].parsedPosition;
                 go.transform.rotation = Quaternion.Euler(sm[i].eulerRotation);
                 BuildObject cube = go.GetComponent<BuildObject>();
@@ -119,19 +119,19 @@ public class Matrix<T> : UnityEngine.Object where T : MonoBehaviour
         }
 
         // This cast succeeds only when T is BuildObject.
-        BuildObject[][][] temp = this.Elements as BuildObject[][][];
-        for (int x = 0; x < temp.Length; x++)
+        BuildObject[][][] pieces = this.Elements as BuildObject[][][];
+        for (int x = 0; x < pieces.Length; x++)
         {
-            var temp1 = temp[x];
-            for (int z = 0; z < temp1.Length; z++)
+            var slice = pieces[x];
+            for (int z = 0; z < slice.Length; z++)
             {
-                for (int y = 0; y < temp1[z].Length; y++)
+                for (int y = 0; y < slice[z].Length; y++)
                 {
-                    if (temp1[z][y] != null)
+                    if (slice[z][y] != null)
                     {
                         // The position is passed as (x, y, z) even though the array is indexed
                         // [x][z][y].
-                        MatrixManager.DeactivateCombinesNearby(this as Matrix<BuildObject>, temp1[z][y], new Vector3(x,y,z));
+                        MatrixManager.DeactivateCombinesNearby(this as Matrix<BuildObject>, slice[z][y], new Vector3(x,y,z));
                     }
                     
                 }
@@ -187,7 +187,7 @@ public class Matrix<T> : UnityEngine.Object where T : MonoBehaviour
             int newX = Elements.Length + Mathf.Abs(xDelta);
             int newZ = Elements[0].Length + Mathf.Abs(zDelta);
             int newY = Elements[0][0].Length + Mathf.Abs(yDelta);
-            T[][][] tmp = this.CreateMatrix(newX, newZ, newY);
+            T[][][] expanded = this.CreateMatrix(newX, newZ, newY);
 
             //смещение
             int _x = 0;
@@ -219,12 +219,12 @@ public class Matrix<T> : UnityEngine.Object where T : MonoBehaviour
                 {
                     for (int k = 0; k < Elements[i][j].Length; k++)
                     {
-                        tmp[i + _x][j + _z][k + _y] = Elements[i][j][k];
+                        expanded[i + _x][j + _z][k + _y] = Elements[i][j][k];
                     }
                 }
             }
 
-            Elements = tmp;
+            Elements = expanded;
         }
     }
 
@@ -232,24 +232,24 @@ public class Matrix<T> : UnityEngine.Object where T : MonoBehaviour
     /// Dimensions are taken from the first slices, which is valid because the grid is always
     /// rectangular.
     /// </summary>
-    public static bool CheckOutOfRange(int x, int y, int z, T[][][] mas)
+    public static bool CheckOutOfRange(int x, int y, int z, T[][][] matrix)
     {
         if (x < 0 || z < 0 || y < 0)
         {
             return true;
         }
 
-        if (mas.Length - 1 < x)
+        if (matrix.Length - 1 < x)
         {
             return true;
         }
 
-        if (mas[0].Length - 1 < z)
+        if (matrix[0].Length - 1 < z)
         {
             return true;
         }
 
-        if (mas[0][0].Length - 1 < y)
+        if (matrix[0][0].Length - 1 < y)
         {
             return true;
         }

@@ -30,8 +30,7 @@ public class MatrixManager : Singleton<MatrixManager>
     {
         // Returns null when no grid has this id, and callers below dereference the result without
         // checking.
-        Matrix<BuildObject> found = MatrixList.FirstOrDefault(matrix => matrix.Id == id);
-        return found;
+        return MatrixList.FirstOrDefault(matrix => matrix.Id == id);
     }
     
     private static readonly List<GameObject> debugPrimitives = new List<GameObject>(10);
@@ -55,7 +54,7 @@ public class MatrixManager : Singleton<MatrixManager>
             {
                 for (int k = 0; k < matrix[i][j].Length; k++)
                 {
-                    GameObject obj = null;
+                    GameObject primitive = null;
                     // Empty cells get no primitive.
                     if (matrix[i][j][k] == null)
                         continue;
@@ -64,22 +63,22 @@ public class MatrixManager : Singleton<MatrixManager>
                     {
                         // A Null type gets no primitive either.
                         case BuildType.Null:                                                        continue;
-                        case BuildType.Foundation: obj = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
-                        case BuildType.Floor:      obj = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
-                        case BuildType.Wall:       obj = GameObject.CreatePrimitive(PrimitiveType.Sphere);break;
-                        case BuildType.Stairs:     obj = GameObject.CreatePrimitive(PrimitiveType.Quad);break;
-                        case BuildType.Pole:       obj = GameObject.CreatePrimitive(PrimitiveType.Cylinder);break;
-                        case BuildType.Roof:       obj = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
+                        case BuildType.Foundation: primitive = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
+                        case BuildType.Floor:      primitive = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
+                        case BuildType.Wall:       primitive = GameObject.CreatePrimitive(PrimitiveType.Sphere);break;
+                        case BuildType.Stairs:     primitive = GameObject.CreatePrimitive(PrimitiveType.Quad);break;
+                        case BuildType.Pole:       primitive = GameObject.CreatePrimitive(PrimitiveType.Cylinder);break;
+                        case BuildType.Roof:       primitive = GameObject.CreatePrimitive(PrimitiveType.Cube);   break;
                         default:
-                            obj = GameObject.CreatePrimitive(PrimitiveType.Cube);
+                            primitive = GameObject.CreatePrimitive(PrimitiveType.Cube);
                             Debug.Log("Type not found.");
                             break;
                     }
                     
-                    debugPrimitives.Add(obj);
+                    debugPrimitives.Add(primitive);
                     // Index order is [i][j][k] but the primitive goes to (j, k, i), so the first
                     // index is placed on the world z axis.
-                    obj.transform.position = new Vector3(j, k, i);
+                    primitive.transform.position = new Vector3(j, k, i);
                 }
             }
         }
@@ -387,17 +386,17 @@ public class MatrixManager : Singleton<MatrixManager>
                 return null;
             case BuildType.Wall :
                 // Looks at non-null cells at the top of the piece, spanning x and z but not y.
-                var lol        = matrix.NotNullElements(matrixPosition + buildObject.Size, (Vector3.one - Vector3.up));
-                Debug.Log(buildObject.BuildType+" "+ lol);
-                return lol;
+                var wallDependencies = matrix.NotNullElements(matrixPosition + buildObject.Size, (Vector3.one - Vector3.up));
+                Debug.Log(buildObject.BuildType+" "+ wallDependencies);
+                return wallDependencies;
             case BuildType.Stairs :
                 return null;
             case BuildType.Pole :
                 
-                var obj_pole = matrix.NotNullElements(matrixPosition + buildObject.Size, (Vector3.one - Vector3.up));
-                Debug.Log(buildObject.BuildType+" "+ obj_pole.Count + " "+ (matrixPosition + buildObject.Size + Vector3.up));
+                var poleDependencies = matrix.NotNullElements(matrixPosition + buildObject.Size, (Vector3.one - Vector3.up));
+                Debug.Log(buildObject.BuildType+" "+ poleDependencies.Count + " "+ (matrixPosition + buildObject.Size + Vector3.up));
 
-                return obj_pole;
+                return poleDependencies;
             
             case BuildType.Roof :
                 return null;
@@ -445,8 +444,8 @@ public class MatrixManager : Singleton<MatrixManager>
             case BuildType.Stairs :
                 break;
             case BuildType.Pole :
-                var lol        = matrix.NotNullCount(matrixPosition - Vector3.up, (Vector3.one - Vector3.up));
-                if (lol == 0) return false;
+                var countForPole        = matrix.NotNullCount(matrixPosition - Vector3.up, (Vector3.one - Vector3.up));
+                if (countForPole == 0) return false;
                 break;
             
             case BuildType.Roof :
@@ -466,25 +465,25 @@ public class MatrixManager : Singleton<MatrixManager>
     {
         // Takes occupied cells within 2 steps on x and z, except cells where the x and z offsets
         // are equal, which drops the piece's own cell and its diagonals.
-        var nulls = matrix.NotNullElementsPositions
+        var neighbours = matrix.NotNullElementsPositions
                 (matrixPosition, (Vector3.right + Vector3.forward) * 2)
            .Where(x => (x.second - matrixPosition).x != (x.second - matrixPosition).z).ToList();
 
-        Debug.LogWarning($"{matrixPosition} Not Null elements {nulls.Count}");
+        Debug.LogWarning($"{matrixPosition} Not Null elements {neighbours.Count}");
         
         // This array is sized to the matches but never filled, so callers get default vectors.
-        var setActiveCombiny = new Vector3[nulls.Count];
-        for (int i = 0; i < nulls.Count; i++)
+        var setActiveCombiny = new Vector3[neighbours.Count];
+        for (int i = 0; i < neighbours.Count; i++)
         {
             Debug.LogWarning($"[BuildObject] SetActiveCombines SELF {matrix.MatrixRotation}");
             // The offset from the neighbour to this piece is turned by the grid rotation into a
             // world direction; the neighbour's join then gets the opposite direction.
-            buildObject.SetActiveCombines(matrix.MatrixRotation * (matrixPosition - nulls[i].second), false);
+            buildObject.SetActiveCombines(matrix.MatrixRotation * (matrixPosition - neighbours[i].second), false);
         }
-        for (int i = 0; i < nulls.Count; i++)
+        for (int i = 0; i < neighbours.Count; i++)
         {
             Debug.LogWarning($"[BuildObject] SetActiveCombines elements {matrix.MatrixRotation}");
-            nulls[i].first.SetActiveCombines(matrix.MatrixRotation * (nulls[i].second - matrixPosition), false);
+            neighbours[i].first.SetActiveCombines(matrix.MatrixRotation * (neighbours[i].second - matrixPosition), false);
         }
 
         return setActiveCombiny;
@@ -495,14 +494,14 @@ public class MatrixManager : Singleton<MatrixManager>
     /// </summary>
     public static void DeactivateCombinesNearby(Matrix<BuildObject> matrix, BuildObject buildObject,Vector3 matrixPosition)
     {
-        var nulls = matrix.NotNullElementsPositions
+        var neighbours = matrix.NotNullElementsPositions
                 (matrixPosition, (Vector3.right + Vector3.forward) * 2)
            .Where(x => (x.second - matrixPosition).x != (x.second - matrixPosition).z).ToList();
 
-        for (int i = 0; i < nulls.Count; i++)
+        for (int i = 0; i < neighbours.Count; i++)
         {
             Debug.LogWarning($"[BuildObject] SetActiveCombines SELF {matrix.MatrixRotation}");
-            buildObject.SetActiveCombines(matrix.MatrixRotation * (matrixPosition - nulls[i].second), false);
+            buildObject.SetActiveCombines(matrix.MatrixRotation * (matrixPosition - neighbours[i].second), false);
         }
     }
 
@@ -592,7 +591,7 @@ public class MatrixManager : Singleton<MatrixManager>
                             matrix.Id,
                             obj.gameObject.name.Split('(')[0], obj.transform.position, obj.transform.rotation.eulerAngles, 
                             $"({matrix.Elements.Length},{matrix.Elements[j][k].Length},{matrix.Elements[j].Length})",
-                            $"({j},{s},{k})", (bool)obj.InstanceSave ? obj.InstanceSave.HandlerId : 0));
+                            $"({j},{s},{k})", obj.InstanceSave ? obj.InstanceSave.HandlerId : 0));
                     }
                 }
             }

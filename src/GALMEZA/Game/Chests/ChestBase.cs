@@ -42,9 +42,9 @@ namespace GALMEZA.Game.Chests
         /// <summary>
         /// Shares the list reference instead of copying the items.
         /// </summary>
-        private void ChestRefresh(ChestBase db_ch)
+        private void ChestRefresh(ChestBase chest)
         {
-            itemsListChest = db_ch.itemsListChest;
+            itemsListChest = chest.itemsListChest;
         }
 
         public override void Use()
@@ -97,7 +97,7 @@ namespace GALMEZA.Game.Chests
             capacity = DataBaseManager.BalanceDataBase.GetRecord<global::Game.DataBase.Chest, UltimateData>(x => x.Id == id).Capasity;
             _canInteract = true;
             // Layer 29 is set here so that initialized chests end up on that layer.
-            Base.SetLayer (gameObject, 29);
+            Base.SetLayer (gameObject, LayerEnum.GameInteractable);
         }
 
         // Validators.
