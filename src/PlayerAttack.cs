@@ -332,10 +332,10 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
 
     void PlayerUpdate()
     {
-        GetCrossHair(SingletonMonoBehaviour<CharacterMove>.Instance._firstPersonCamera._cameraTransform);
+        UpdateCrossHair(SingletonMonoBehaviour<CharacterMove>.Instance._firstPersonCamera._cameraTransform);
     }
 
-    void GetCrossHair(Transform cameraTransform)
+    void UpdateCrossHair(Transform cameraTransform)
     {
         if (!SingletonMonoBehaviour<CrossHairUIController>.Instance) return;
         if (EquipedWeapon == null)
