@@ -151,12 +151,12 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
 
         if (arrow)
         {
-            ArrowScript _as = arrow.GetComponent<ArrowScript>();
-            if (_as)
+            ArrowScript arrowScript = arrow.GetComponent<ArrowScript>();
+            if (arrowScript)
             {
-                _as.transform.parent = null;
+                arrowScript.transform.parent = null;
                 var weapon = EquipedWeapon;
-                _as.LaunchTo(eo, (reciver, sender) =>
+                arrowScript.LaunchTo(eo, (reciver, sender) =>
                 {
                     reciver.GetDamage(weapon.Damage + BaseDamage + supplyKey.Damage, weapon.DefensePenetration + supplyKey.DefensePenetration, transform, sender.position, null);
                     SingletonMonoBehaviour<TargetInfoUIController>.Instance.SetInto(reciver.Health.Percents, reciver.DisplayName);
@@ -396,9 +396,9 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
     public bool CanAttack()
     {
         if (EquipedWeapon == null) return false;
-        var ro = this.GetHitted<EnvironmentObject>(SingletonMonoBehaviour<CrossHairUIController>.Instance.attackRay, out RaycastHit hit, 0.3f);
+        var eo = this.GetHitted<EnvironmentObject>(SingletonMonoBehaviour<CrossHairUIController>.Instance.attackRay, out RaycastHit hit, 0.3f);
 
-        return ro && ro.IsHitable;
+        return eo && eo.IsHitable;
     }
 
     public float aimRaduis = 0.75f;
