@@ -316,8 +316,7 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
             if (raycastHit.transform.root == transform.root) continue;
             // The parent lookup comes first so a hit on a child collider still finds the object
             // that owns it.
-            var component = raycastHit.collider.GetComponentInParent<T>() ?? raycastHit.collider.GetComponent<T>();
-            T envObj = component;
+            T envObj = raycastHit.collider.GetComponentInParent<T>() ?? raycastHit.collider.GetComponent<T>();
             if (envObj == null) continue;
             hit = raycastHit;
 
@@ -346,7 +345,7 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
 
         // Without a main camera no target is looked for, which clears the crosshair and turns auto
         // attack off.
-        var eo = (bool)Camera.main ? this.GetHitted<EnvironmentObject>(SingletonMonoBehaviour<CrossHairUIController>.Instance.attackRay, out RaycastHit hit, 0.3f) : null;
+        var eo = Camera.main ? this.GetHitted<EnvironmentObject>(SingletonMonoBehaviour<CrossHairUIController>.Instance.attackRay, out RaycastHit hit, 0.3f) : null;
         if (eo)
         {
             var ai = eo as GALMEZA.Game.AI.SmartAI;
