@@ -69,9 +69,9 @@ public class HandsIKManager : MonoBehaviour
         EquipSystem.OnWeaponEquiped -= SetActivePair;
     }
 
-    public void SetActivePair(global::Game.DataBase.Weapon type)
+    public void SetActivePair(global::Game.DataBase.Weapon weapon)
     {
-        if (type != null) SetActivePair(type.AttackType);
+        if (weapon != null) SetActivePair(weapon.AttackType);
     }
 
     public void SetActivePair(AttackType type)
