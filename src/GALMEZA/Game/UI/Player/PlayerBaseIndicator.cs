@@ -44,12 +44,12 @@ namespace GALMEZA.Game.UI.Player
         {
         }
         /// <summary>
-        /// Picks the first record whose item type is 4 and whose count is above zero, or null if
+        /// Picks the first record whose item type is Food and whose count is above zero, or null if
         /// none.
         /// </summary>
         public virtual InventoryRecord FindEatable() =>
              DataBaseManager.GameDataBase
-            .GetRecord<InventoryRecord, InventoryRecord>(x => ((int)UltimateDataService.ToItemType(x.Id)) == 4 && x.Count > 0);
+            .GetRecord<InventoryRecord, InventoryRecord>(x => UltimateDataService.ToItemType(x.Id) == (int)ItemTypes.Food && x.Count > 0);
 
         /// <summary>
         /// Opens the inventory tab and, if such an item exists, selects it and opens its card.
