@@ -74,7 +74,7 @@ namespace GALMEZA.Game.UI
             
             // Current over maximum, e.g. 30 of 120 fills to 0.25. A maximum of 0 gives infinity or
             // NaN.
-            Durability.fillAmount = (float)(record.Durability / (float)weapon.Durability) ;
+            Durability.fillAmount = record.Durability / (float)weapon.Durability;
             Debug.LogWarning("[WeaponFill] -> " + record.Durability + "  " + Durability.fillAmount);
 
         }
