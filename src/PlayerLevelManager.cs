@@ -56,12 +56,12 @@ public class PlayerLevelManager : SingletonMonoBehaviour<PlayerLevelManager>
             // The level is read before and after the write so that a whole-level change can be
             // detected. A level-up event fires once per call, even when several levels are
             // crossed.
-            var cur = CurrentLevel;
+            var previousLevel = CurrentLevel;
             Debug.Log("Adding exp " + (value - _experience));
             _experience = value;
             var level = CurrentLevel;
 
-            if ((int) level != (int) cur)
+            if ((int) level != (int) previousLevel)
             {
                 GoogleAnalyticsService.SendEvent("Player", "LevelUp", (int)level);
 
