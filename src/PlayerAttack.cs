@@ -151,12 +151,12 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
 
         if (arrow)
         {
-            ArrowScript _as = arrow.GetComponent<ArrowScript>();
-            if (_as)
+            ArrowScript arrowScript = arrow.GetComponent<ArrowScript>();
+            if (arrowScript)
             {
-                _as.transform.parent = null;
+                arrowScript.transform.parent = null;
                 var weapon = EquipedWeapon;
-                _as.LaunchTo(eo, (reciver, sender) =>
+                arrowScript.LaunchTo(eo, (reciver, sender) =>
                 {
                     reciver.GetDamage(weapon.Damage + BaseDamage + supplyKey.Damage, weapon.DefensePenetration + supplyKey.DefensePenetration, transform, sender.position, null);
                     SingletonMonoBehaviour<TargetInfoUIController>.Instance.SetInto(reciver.Health.Percents, reciver.DisplayName);
@@ -316,8 +316,7 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
             if (raycastHit.transform.root == transform.root) continue;
             // The parent lookup comes first so a hit on a child collider still finds the object
             // that owns it.
-            var component = raycastHit.collider.GetComponentInParent<T>() ?? raycastHit.collider.GetComponent<T>();
-            T envObj = component;
+            T envObj = raycastHit.collider.GetComponentInParent<T>() ?? raycastHit.collider.GetComponent<T>();
             if (envObj == null) continue;
             hit = raycastHit;
 
@@ -332,10 +331,10 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
 
     void PlayerUpdate()
     {
-        GetCrossHair(SingletonMonoBehaviour<CharacterMove>.Instance._firstPersonCamera._cameraTransform);
+        UpdateCrossHair(SingletonMonoBehaviour<CharacterMove>.Instance._firstPersonCamera._cameraTransform);
     }
 
-    void GetCrossHair(Transform cameraTransform)
+    void UpdateCrossHair(Transform cameraTransform)
     {
         if (!SingletonMonoBehaviour<CrossHairUIController>.Instance) return;
         if (EquipedWeapon == null)
@@ -346,7 +345,7 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
 
         // Without a main camera no target is looked for, which clears the crosshair and turns auto
         // attack off.
-        var eo = (bool)Camera.main ? this.GetHitted<EnvironmentObject>(SingletonMonoBehaviour<CrossHairUIController>.Instance.attackRay, out RaycastHit hit, 0.3f) : null;
+        var eo = Camera.main ? this.GetHitted<EnvironmentObject>(SingletonMonoBehaviour<CrossHairUIController>.Instance.attackRay, out RaycastHit hit, 0.3f) : null;
         if (eo)
         {
             var ai = eo as GALMEZA.Game.AI.SmartAI;
@@ -396,9 +395,9 @@ public class PlayerAttack : AutoSingletonMonoBehaviour<PlayerAttack>
     public bool CanAttack()
     {
         if (EquipedWeapon == null) return false;
-        var ro = this.GetHitted<EnvironmentObject>(SingletonMonoBehaviour<CrossHairUIController>.Instance.attackRay, out RaycastHit hit, 0.3f);
+        var eo = this.GetHitted<EnvironmentObject>(SingletonMonoBehaviour<CrossHairUIController>.Instance.attackRay, out RaycastHit hit, 0.3f);
 
-        return ro && ro.IsHitable;
+        return eo && eo.IsHitable;
     }
 
     public float aimRaduis = 0.75f;
