@@ -16,7 +16,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Issue 9: animals, taming and feeding, the boat, the global map and its game event.
+// Animals, taming and feeding, the boat, the global map and its game event.
 public class AnimalsTests : GameTest
 {
     static T Add<T>(string name, Component parent = null) where T : Component
@@ -58,7 +58,7 @@ public class AnimalsTests : GameTest
     static States StateOf(SmartAI ai) => ai._Behaviour.StateMachine.GetCurrentState();
 
     [Fact]
-    public void Job1_GroupSpawnsHuntsDiesAndRespawns()
+    public void GroupSpawnsHuntsDiesAndRespawns()
     {
         var (player, go) = (Player(new Vector3(36, 0, 30)), Off("Boars"));
         var group = Boars(go);
@@ -131,7 +131,7 @@ public class AnimalsTests : GameTest
     }
 
     [Fact]
-    public void Job2_WeakAnimalIsTamedWithFeedFollowsHungersAndIsFed()
+    public void WeakAnimalIsTamedWithFeedFollowsHungersAndIsFed()
     {
         // The game UI down to the panel that takes the feed, and the tame canvas prefab.
         var root = Off("GameUI");
@@ -314,7 +314,7 @@ public class AnimalsTests : GameTest
     }
 
     [Fact]
-    public void Job3_TapsPushTheBoatTowardTheAimAndItSlows()
+    public void TapsPushTheBoatTowardTheAimAndItSlows()
     {
         var (boat, _, manager) = (Boat(Vector3.up), Add<UserControl>("UserControl"), Manager());
         var player = CharacterMove.Instance;
@@ -353,7 +353,7 @@ public class AnimalsTests : GameTest
     }
 
     [Fact]
-    public void Job4_MapOpensPicksAnIslandTravelsAndReturns()
+    public void MapOpensPicksAnIslandTravelsAndReturns()
     {
         // The game scene (boat, player, tips, game UI); its boat opens the map.
         SceneManager.Register("GlobalMap", MapSide);
