@@ -207,7 +207,7 @@ public class SmartAITame : InteractableBase
 
 	void OnEnable() 
 	{
-        GALMEZA.Patterns.Base.SetLayerRecursive(gameObject, 29);
+        GALMEZA.Patterns.Base.SetLayerRecursive(gameObject, (int)LayerEnum.GameInteractable);
     }
 
     void OnDisable()
