@@ -114,7 +114,7 @@ namespace GALMEZA.Game.GlobalMap
         {
             if (CnInputManager.GetButtonUp("Map Screen Touch"))
             {
-                CastRange((Vector3)CnInputManager.GetButtonPossition("Map Screen Touch"));
+                CastRange(CnInputManager.GetButtonPossition("Map Screen Touch"));
             }
 
             RenderSettings.fog = !camera.gameObject.activeSelf;
