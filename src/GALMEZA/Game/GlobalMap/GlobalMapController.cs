@@ -82,11 +82,11 @@ namespace GALMEZA.Game.GlobalMap
             if (Physics.Raycast(ray, out hit, 100000, 1 << 28))
             {
                 Debug.Log("Raycasted " + hit.transform.gameObject);
-                var m_Collider = hit.transform;
+                var hitTransform = hit.transform;
 
                 // The island component may sit on a parent of the hit collider or on the collider
                 // itself.
-                var island = m_Collider.GetComponentInParent<IslandInfo>() ?? m_Collider.GetComponent<IslandInfo>();
+                var island = hitTransform.GetComponentInParent<IslandInfo>() ?? hitTransform.GetComponent<IslandInfo>();
 
                 infoPanel.SetInfo(island);
             }
