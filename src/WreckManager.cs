@@ -229,9 +229,9 @@ public class WreckManager : MonoBehaviour
         }
         // Events are initialized before the wrecks, and the map check runs last so active events
         // can pick already initialized wrecks.
-        foreach (GameTimeEvent TimeEvent in AllEvents)
+        foreach (GameTimeEvent gameEvent in AllEvents)
         {
-            TimeEvent.Initialize();
+            gameEvent.Initialize();
         }
         foreach (ShipWreckGenerator item in Awalible)
         {
@@ -245,9 +245,9 @@ public class WreckManager : MonoBehaviour
     {
         if (state)
         {
-            foreach (GameTimeEvent TimeEvent in AllEvents)
+            foreach (GameTimeEvent gameEvent in AllEvents)
             {
-                TimeEvent.CheckIsActive(this);
+                gameEvent.CheckIsActive(this);
             }
         }
     }
@@ -291,11 +291,11 @@ public class WreckManager : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        foreach (GameTimeEvent TimeEvent in AllEvents)
+        foreach (GameTimeEvent gameEvent in AllEvents)
         {
-            if (Active.ContainsKey(TimeEvent.EVENT_KEY))
+            if (Active.ContainsKey(gameEvent.EVENT_KEY))
             {
-                Active[TimeEvent.EVENT_KEY].info.pointer.SetTitle(TimeEvent.TimeEvent.SecondsToEndString());
+                Active[gameEvent.EVENT_KEY].info.pointer.SetTitle(gameEvent.TimeEvent.SecondsToEndString());
             }
         }
     }
