@@ -303,7 +303,7 @@ public class WreckManager : MonoBehaviour
     /// <summary>
     /// Wrecks not in Active have their saved state deleted, so only shown wrecks survive a reload.
     /// </summary>
-    private void Save(int i)
+    private void Save(int saveId)
     {
         foreach (var item in Awalible)
         {
