@@ -196,17 +196,17 @@ namespace GALMEZA.Game.GlobalMap
 
         private void Save()
         {
-            string json = Base.XmlSerial.GetXML<PathData>(data);
-            Debug.Log(json);
+            string xml = Base.XmlSerial.GetXML<PathData>(data);
+            Debug.Log(xml);
 
-            SaveController.WriteKey<string>(PAT_MANAGER_KEY, json, SaveController.GlobalSaveId);
+            SaveController.WriteKey<string>(PAT_MANAGER_KEY, xml, SaveController.GlobalSaveId);
         }
 
         private PathData Load()
         {
-            string json = SaveController.GetKey<string>(PAT_MANAGER_KEY, SaveController.GlobalSaveId);
+            string xml = SaveController.GetKey<string>(PAT_MANAGER_KEY, SaveController.GlobalSaveId);
 
-            return Base.XmlSerial.GetObjectFromXML<PathData>(json);
+            return Base.XmlSerial.GetObjectFromXML<PathData>(xml);
         }
 
         void OnApplicationPause(bool state)
