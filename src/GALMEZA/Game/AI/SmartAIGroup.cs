@@ -176,9 +176,9 @@ namespace GALMEZA.Game.AI
         {
             var keyToLoad = ANIMALS_GROUP_KEY + _instanceSave;
 
-            string animalsJson = SaveController.GetKey<string>(keyToLoad, SaveController.GlobalSaveId);
+            string animalsXml = SaveController.GetKey<string>(keyToLoad, SaveController.GlobalSaveId);
 
-            if (string.IsNullOrEmpty(animalsJson))
+            if (string.IsNullOrEmpty(animalsXml))
             {
                 Debug.Log("empty str");
                 UpdateDelayRespawn(groupMaxMembers, _spawnTime);
@@ -188,9 +188,9 @@ namespace GALMEZA.Game.AI
             // The saved members take the place of the ones spawned on Awake.
             AutoSingletonMonoBehaviour<SmartPool>.Instance.DespawnAll(Ai.Select(x => x.gameObject));
             Ai.Clear();
-            var tamedJson = SaveController.GetKey<string>(SmartAITame.SMART_AI_KEY + keyToLoad, SaveController.GlobalSaveId);
-            StartCoroutine(Restore(animalsJson.GetObjectFromXML<SmartAITame.TamedAnimalState[]>(),
-                tamedJson.GetObjectFromXML<SmartAITame.TamedAnimalState[]>() ?? new SmartAITame.TamedAnimalState[0]));
+            var tamedXml = SaveController.GetKey<string>(SmartAITame.SMART_AI_KEY + keyToLoad, SaveController.GlobalSaveId);
+            StartCoroutine(Restore(animalsXml.GetObjectFromXML<SmartAITame.TamedAnimalState[]>(),
+                tamedXml.GetObjectFromXML<SmartAITame.TamedAnimalState[]>() ?? new SmartAITame.TamedAnimalState[0]));
         }
 
         /// <summary>
