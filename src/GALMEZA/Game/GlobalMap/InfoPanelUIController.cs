@@ -39,8 +39,7 @@ namespace GALMEZA.Game.GlobalMap
             foreach (var island in info.IslandDatas)
             {
 
-                GameObject go = SmartPool.Instance.Spawn(prefab, resourcesRoot, Vector3.one);
-                var slot = go.GetComponent<SimpleUISlot>();
+                var slot = SmartPool.Instance.Spawn(prefab, resourcesRoot, Vector3.one).GetComponent<SimpleUISlot>();
                 slot.Clear();
                 slot.Init(string.Empty, DataBaseManager.ToSprite(island.Resources), Color.white, 0f);
             }
